@@ -39,7 +39,7 @@ namespace CalteZa.Common
             Assembly assembly = Assembly.GetAssembly(typeof(ConfigFactory));
 
             // Locate the configuration files
-            configDir = Path.GetDirectoryName(Regex.Replace(assembly.CodeBase, "file:///", string.Empty));
+            configDir = Path.GetDirectoryName(new Uri(assembly.CodeBase).LocalPath);
 
             // Fill the tas_usb3210_interfaceMap table
             tas_usb3210_interfaceMap.Add("II2C", "TASI2C.dll");

@@ -14,7 +14,12 @@ namespace CalteZa.Utilities
             PA_MiniDSP,
             HA_MiniDSP,
             HA_DAP,
-            HA_MicroDSP
+            HA_MicroDSP,
+            Shadowbrook,
+            MM,
+            ADS,
+            V4QP,
+            V2EVM
         }
         /// <summary>
         /// Mutable static field; anything can reassign Product at runtime, so readers should not

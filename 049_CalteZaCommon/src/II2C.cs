@@ -22,7 +22,23 @@ namespace CalteZa.Common
         driverError = 6,
         deviceNotFound = 7,
         unsupportedFeature = 8,
-        notConnected = 9
+        notConnected = 9,
+        TIMEOUT = 10,
+        I2C_READ_ERROR = 11,
+        ArbitrationLost = 12,
+        ACK_ERROR = 13,
+
+        // The names the plug-ins, controllers and tabs use for the same values.
+        SUCCESS = success, Success = success, I2C_SUCCESS = success, I2C_NO_ERROR = success,
+        NO_ERROR = success, NoError = success, I2CNoError = success, I2COK = success,
+        I2CSuccess = success, I2C_PASS = success, PASS = success, Pass = success, OK = success,
+        None = success, ACK = success, AIC_OK = success, STATUS_SUCCESS = success,
+        Failure = generalFailure, failure = generalFailure,
+        I2C_NOT_CONNECTED = notConnected, I2CDisconnect = notConnected, docked = notConnected,
+        I2C_DEVICE_NOT_INITIALIZED = notConnected,
+        I2C_DEVICE_NOT_FOUND = deviceNotFound,
+        InvalidLength = invalidLength,
+        I2U_IO_ERROR = driverError, I2C_WRITE_ERROR = driverError, writeError = driverError
     }
 
     public interface II2C

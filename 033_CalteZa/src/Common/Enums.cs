@@ -20,7 +20,13 @@ namespace CalteZa.Common
             TAS570x,
             uDSP,
             sCPU,
-            None
+            None,
+            AIC3x,
+            FixedPoint,
+
+            // The names other parts use for the same targets.
+            AIC = AIC3xxx,
+            TAS3108 = TAS3x0x
         }
 
         /// <summary>
@@ -74,7 +80,18 @@ namespace CalteZa.Common
             TAS_TUSB3210 = 0,
             AIC_TUSB1020B,
             TAS_TUSB1020B,
-            None
+            None,
+            Aardvark,
+
+            // The names other parts use for the same adapters.
+            TAS3210 = TAS_TUSB3210,
+            TUSB1020B_AIC3xxx = AIC_TUSB1020B,
+            TUSB1020B_TAS3xxx = TAS_TUSB1020B,
+            TAS3103 = TAS_TUSB3210,
+            USBHID = TAS_TUSB3210,
+            AIC3254 = AIC_TUSB1020B,
+            USB1020B = AIC_TUSB1020B,
+            HydraBoard = AIC_TUSB1020B
         }
 
         /// <summary>
@@ -157,7 +174,16 @@ namespace CalteZa.Common
             uDSP03,
             uDSP04,
             sCPU,
-            None
+            None,
+            DIX9211,
+            TAS3003,
+            UCD9080,
+            UCD9081,
+            UCD90120A,
+            UCD90124A,
+            UCD90160A,
+
+            TUSB_Unknown = None
         }
 
         /// <summary>
@@ -699,19 +725,31 @@ namespace CalteZa.Common
         public enum AICCoefBuffer : byte
         {
             BufferA = 0,
-            BufferB
+            BufferB,
+
+            Primary = BufferA,
+            Secondary = BufferB
         }
         public enum AICCoefArea : byte
         {
             Coef = 0,
             Coef0,
             Coef1,
-            Coef2
+            Coef2,
+
+            Single = Coef,
+            Dual = Coef0,
+            CoefA = Coef1,
+            CoefB = Coef2
         }
         public enum AICTargetProcessor : byte
         {
             ADC = 0,
-            DAC = 1
+            DAC = 1,
+            Dec32 = 2,
+            Mart = 3,
+
+            ADC_miniDSP = ADC
         }
         /// <summary>
         /// The values are given explicitly and are not consecutive, so members can be reordered or
@@ -725,7 +763,26 @@ namespace CalteZa.Common
             miniDSP_D_Coef = 0x08,
             miniDSP_A_Data = 0x09,
             miniDSP_D_Data = 0x0A,
-            NONE = 0xFF
+            ADC_COEFF_PRIMARY = 0x0B,
+            ADC_COEFF_SECONDARY = 0x0C,
+            DAC_COEFF_PRIMARY = 0x0D,
+            DAC_COEFF_SECONDARY = 0x0E,
+            Dec32 = 0x0F,
+            Mart = 0x10,
+            NONE = 0xFF,
+
+            // The names other parts use for the same memories.
+            ADC_PROG = miniDSP_A_Instr,
+            ADC_COEFF = miniDSP_A_Coef,
+            ADC_REG = miniDSP_A_Data,
+            DAC_PROG = miniDSP_D_Instr,
+            DAC_COEFF = miniDSP_D_Coef,
+            INSTR_A = miniDSP_A_Instr,
+            COEF_A = miniDSP_A_Coef,
+            RAM_A = miniDSP_A_Data,
+            INSTR_B = miniDSP_D_Instr,
+            COEF_B = miniDSP_D_Coef,
+            RAM_B = miniDSP_D_Data
         }
 
         /// <summary>
@@ -745,7 +802,29 @@ namespace CalteZa.Common
             DspHiData = 0x09,
             DspHiCoef = 0x0A,
             DspFIRData = 0x20,
-            DspFIRCoef = 0x10
+            DspFIRCoef = 0x10,
+            DspForegroundCoef = 0x0B,
+            DspIRAM = 0x0C,
+            AdcFine = 0x30,
+            AdcCoaese = 0x31,
+            DacFine = 0x32,
+            DacCoaese = 0x33,
+            AdcOld = 0x34,
+            DacOld = 0x35,
+            EEPROMCoef = 0x40,
+            Param = 0x41,
+            UniversalAddress = 0x42,
+            UniversalData = 0x43,
+            BIQUAD_COEF = 0x44,
+            BIQUAD_ADDR = 0x45,
+
+            // The names TASPeeker uses for the same memories.
+            DspMicroProg = MicroProg,
+            DspMiniDSPCoef = DspCoef,
+            DspMicroIX = MicroIData,
+            DspMicroDX = MicroXData,
+            DspMiniDSPHi = DspHiData,
+            DspFIRCoefAdap = DspFIRCoef
         }
         public enum TASArea : byte
         {
@@ -763,7 +842,11 @@ namespace CalteZa.Common
             Code = 0x00,
             X = 0x01,
             Y = 0x02,
-            NONE = 0xFF
+            NONE = 0xFF,
+
+            Instruction = Code,
+            Coefficient = X,
+            Data = Y
         }
 
         public enum ComponentInterfaceType
@@ -778,7 +861,9 @@ namespace CalteZa.Common
         {
             Code = 0x00,
             Data = 0x01,
-            NONE = 0xFF
+            NONE = 0xFF,
+
+            Coefficient = Code
         }
 
         /// <summary>

@@ -377,7 +377,7 @@ namespace CalteZa.Common
             /// These tests need the image files under the test process's exe folder. They only
             /// return true and check paths; they do not check file contents.
             /// </summary>
-            [NUnit.Framework.Ignore]
+            [NUnit.Framework.Ignore("Needs the firmware image files beside the test program")]
             [NUnit.Framework.Test]
             public void CheckFile_Std()
             {
@@ -434,7 +434,7 @@ namespace CalteZa.Common
                 NUnit.Framework.Assert.IsTrue(File.Exists(path));
             }
 
-            [NUnit.Framework.Ignore]
+            [NUnit.Framework.Ignore("Needs the firmware image files beside the test program")]
             [NUnit.Framework.Test]
             public void CheckFile_PCM51XX()
             {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using CalteZa.Common;
-using CalteZa.Common.Enums;
+using static CalteZa.Common.Enums;
 
 namespace CalteZa.Ide
 {
