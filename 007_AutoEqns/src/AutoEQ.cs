@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
-using Excel;
+using ExcelDataReader;
 
 
 namespace AutoEq_ns
@@ -162,7 +162,7 @@ namespace AutoEq_ns
             proc.StartInfo.WorkingDirectory = curDir;
             proc.StartInfo.Arguments = "-cmd " + samplingRate.ToString()
                 + " \"" + this.speakerResponseFile + "\" "
-                + ((this.spkResFormat == SpeakerResponseFileFormat.Artisan) ? "asr" : "csv")
+                + ((this.spkResFormat == SpeakerResponseFileFormat.ASR) ? "asr" : "csv")
                 + " \"" + filtersFile + "\""
                 + " \"" + targetResponseFile + "\""
                 + " -noprompt";

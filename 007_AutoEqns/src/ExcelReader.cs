@@ -1,30 +1,24 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.OleDb;
 using System.IO;
+using ExcelDataReader;
 
 namespace AutoEq_ns
 {
     // This class allows to (a) read column 0 and column 1 of given Excel sheet and (b) write them to a text file.
     public class ExcelReader : IDisposable
     {
-        private const string dbProvider = "Microsoft.Jet.OLEDB.4.0";
         /// <summary>
-        /// With HDR=NO the first row is returned as data rather than as column names, so columns
-        /// are read by index 0 and 1.
+        /// The first row is returned as data rather than as column names, so columns are read by
+        /// index 0 and 1.
         /// </summary>
-        private const string connStringExtendedProperties = "Excel 8.0;HDR=NO;";
-
-        private System.Data.OleDb.OleDbConnection conn;
-        private System.Data.OleDb.OleDbCommand cmd;
+        private const string sheetName = "sheet1";
 
         private bool disposed;   // To detect redundant calls
 
         public ExcelReader()
         {
-            conn = new System.Data.OleDb.OleDbConnection();
-            cmd = conn.CreateCommand();
         }
 
         #region IDisposable Members
@@ -37,16 +31,6 @@ namespace AutoEq_ns
 
         protected virtual void Dispose(bool disposing)
         {
-            if (!this.disposed)
-            {
-                if (disposing)
-                {
-                    if (conn.State == ConnectionState.Open)
-                        conn.Close();
-                    conn.Dispose();
-                    cmd.Dispose();
-                }
-            }
             this.disposed = true;
         }
 
@@ -54,7 +38,7 @@ namespace AutoEq_ns
         // does not get called.
         ~ExcelReader()
         {
-            // Only managed objects are held, so the finalizer has nothing to release.
+            // Nothing is held between calls, so the finalizer has nothing to release.
             Dispose(false);
         }
         #endregion
@@ -68,17 +52,13 @@ namespace AutoEq_ns
                 return null; // i.e. failed
 
             List<SpeakerCurvePoint> listPoints = null;
-            OleDbDataReader reader = null;
+            IExcelDataReader reader = null;
             try
             {
                 listPoints = new List<SpeakerCurvePoint>();
 
-                conn.ConnectionString = "provider=" + dbProvider + "; data source='" + path + "'; Extended Properties='" + connStringExtendedProperties + "'";
-                conn.Open();
-
-                // The sheet must be named sheet1. Otherwise the query throws and the call fails.
-                cmd.CommandText = "SELECT * FROM [sheet1$];";
-                reader = cmd.ExecuteReader();
+                // The sheet must be named sheet1. Otherwise OpenSheet throws and the call fails.
+                reader = OpenSheet(path);
                 while (reader.Read())
                 {
                     if (!reader.IsDBNull(0) && !reader.IsDBNull(1))
@@ -102,13 +82,10 @@ namespace AutoEq_ns
             }
             finally
             {
+                // Closing the reader closes the file, so the same instance can run Read or
+                // ReadAndWrite again.
                 if (reader != null)
                     reader.Close();
-                // The connection is only closed, not disposed, so the same instance can run Read
-                // or ReadAndWrite again. The connection string can be changed only while the
-                // connection is closed.
-                if (conn != null)
-                    conn.Close();
             }
             return listPoints;
         }
@@ -122,16 +99,12 @@ namespace AutoEq_ns
             if (!File.Exists(inputFile))
                 return false;
 
-            OleDbDataReader reader = null;
+            IExcelDataReader reader = null;
             bool success = false;
             StreamWriter sw = null;
             try
             {
-                conn.ConnectionString = "provider=" + dbProvider + "; data source='" + inputFile + "'; Extended Properties='" + connStringExtendedProperties + "'";
-                conn.Open();
-
-                cmd.CommandText = "SELECT * FROM [sheet1$];";
-                reader = cmd.ExecuteReader();
+                reader = OpenSheet(inputFile);
                     
                 // Create a file to write to.
                 sw = new StreamWriter(outputFile);
@@ -164,10 +137,34 @@ namespace AutoEq_ns
                 // Closing the writer flushes its buffered lines to the output file.
                 if (sw != null)
                     sw.Close();
-                if (conn != null)
-                    conn.Close();
             }
             return success;
+        }
+
+        /// <summary>
+        /// Opens the workbook and moves to the sheet named sheet1 (the name is matched ignoring
+        /// case); throws if the workbook has no such sheet.
+        /// </summary>
+        private static IExcelDataReader OpenSheet(string path)
+        {
+            Stream stream = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read);
+            IExcelDataReader reader;
+            try
+            {
+                reader = ExcelReaderFactory.CreateReader(stream);
+            }
+            catch (Exception)
+            {
+                stream.Close();
+                throw;
+            }
+            do
+            {
+                if (string.Equals(reader.Name, sheetName, StringComparison.OrdinalIgnoreCase))
+                    return reader;
+            } while (reader.NextResult());
+            reader.Close();
+            throw new InvalidDataException("The workbook has no sheet named " + sheetName + ".");
         }
     }
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CalteZa.Common.Enums;
+using static CalteZa.Common.Enums;
 
 namespace AutoEq_ns
 {
