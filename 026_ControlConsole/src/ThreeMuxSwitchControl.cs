@@ -9,6 +9,8 @@ namespace ControlConsole {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
     public partial class ThreeMuxSwitchControl : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+        internal ControlConsole.SwitchControl switch1;
+
         private bool _contentLoaded;
 
         public ControlConsole.SwitchControl Switch1 {
