@@ -26,12 +26,13 @@ namespace CalteZa.Common
     public static class AssemblerOverlaySupport
     {
         /// <summary>
-        /// Cycles the loop costs besides its iterations: acc_init, nop, acc, jump and the two
-        /// iterations the jump counts in, plus the extra nop of a register pipeline phase.
+        /// Cycles the loop costs besides its count: acc_init and nop, then the two extra
+        /// iterations (acc, jump) the jump counts in (n+2). A register pipeline phase adds a nop
+        /// and a third extra iteration (n+3).
         /// </summary>
         public static int GetLoopCycles(Enums.DeviceType device)
         {
-            return new MemorySupport().HasRegisterPipelinePhase(device) ? 7 : 6;
+            return new MemorySupport().HasRegisterPipelinePhase(device) ? 9 : 6;
         }
     }
 

@@ -2716,18 +2716,18 @@ namespace ControlConsole
         private static string GetSampleRateTextFromInt(int nSampleRate)
         {
 
-            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Sr8kHz) == nSampleRate) return "8kHz";
-            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Sr11_025kHz) == nSampleRate) return "11kHz";
-            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Sr16kHz) == nSampleRate) return "16kHz";
-            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Sr22_05kHz) == nSampleRate) return "22kHz";
-            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Sr24kHz) == nSampleRate) return "24kHz";
-            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Sr32kHz) == nSampleRate) return "32kHz";
-            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Sr44_1kHz) == nSampleRate) return "44.1kHz";
-            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Sr48kHz) == nSampleRate) return "48kHz";
-            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Sr88_2kHz) == nSampleRate) return "88.2kHz";
-            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Sr96kHz) == nSampleRate) return "96kHz";
-            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Sr176_4kHz) == nSampleRate) return "176.4kHz";
-            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Sr192kHz) == nSampleRate) return "192kHz";
+            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Rate8) == nSampleRate) return "8kHz";
+            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Rate11) == nSampleRate) return "11kHz";
+            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Rate16) == nSampleRate) return "16kHz";
+            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Rate22) == nSampleRate) return "22kHz";
+            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Rate24) == nSampleRate) return "24kHz";
+            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Rate32) == nSampleRate) return "32kHz";
+            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Rate44) == nSampleRate) return "44.1kHz";
+            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Rate48) == nSampleRate) return "48kHz";
+            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Rate88) == nSampleRate) return "88.2kHz";
+            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Rate96) == nSampleRate) return "96kHz";
+            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Rate176) == nSampleRate) return "176.4kHz";
+            if (SampleRateSupport.GetRateValue(SampleRateSupport.SampleRate.Rate192) == nSampleRate) return "192kHz";
 
             return "";
         }

@@ -124,12 +124,12 @@ namespace CalteZa.Common
             {
                 // More cycles than memory: a delay loop is used, and the remaining memory is
                 // filled with nops.
-                if (memory < AssemblerOverlaySupport.GetLoopCycles(device))
+                if (memory < NUM_MEMORY_TO_ADD_LOOP)
                 {
                     throw new Exception("Not enough memory to complete loop");
                 }
 
-                if (cycles < NUM_MEMORY_TO_ADD_LOOP)
+                if (cycles < AssemblerOverlaySupport.GetLoopCycles(device))
                 {
                     throw new Exception("Not enough cycles to complete loop");
                 }

@@ -20,12 +20,7 @@ namespace CalteZa.Common
             [System.ComponentModel.Description("88.2kHz")]  Rate88       = 9,
             [System.ComponentModel.Description("96kHz")] Rate96      = 10,
             [System.ComponentModel.Description("176.4kHz")]  Rate176     = 11,
-            [System.ComponentModel.Description("192kHz")] Rate192     = 12,
-
-            // The names the Direct I2C tab uses for the same rates.
-            Sr8kHz = Rate8, Sr11_025kHz = Rate11, Sr16kHz = Rate16, Sr22_05kHz = Rate22,
-            Sr24kHz = Rate24, Sr32kHz = Rate32, Sr44_1kHz = Rate44, Sr48kHz = Rate48,
-            Sr88_2kHz = Rate88, Sr96kHz = Rate96, Sr176_4kHz = Rate176, Sr192kHz = Rate192
+            [System.ComponentModel.Description("192kHz")] Rate192     = 12
         }
 
         /// <summary>
