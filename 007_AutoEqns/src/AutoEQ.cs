@@ -33,7 +33,7 @@ namespace AutoEq_ns
             regAddress = new string[7];
             data = new string[NumberOfFilters, NumberOfInstance];
             this.outputByteFormat = BytesFormat.TwentyBytes;
-            curDir = Environment.CurrentDirectory + @"\";
+            curDir = Environment.CurrentDirectory + Path.DirectorySeparatorChar;
             filtersFile = curDir + filtersFile;
         }
         #endregion ctor
