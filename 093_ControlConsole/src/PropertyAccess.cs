@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 
 using CalteZa.Gde;
@@ -39,6 +42,12 @@ namespace ControlConsole
         /// aliases.
         /// </summary>
         bool settingAliasComponents;
+
+        /// <summary>
+        /// Property-window status of single properties, keyed "component.property".
+        /// </summary>
+        private List<string> readOnlyProperties = new List<string>();
+        private List<string> hiddenProperties = new List<string>();
 
         public bool RunningFireAllPFC = false;
         #endregion
@@ -376,7 +385,7 @@ namespace ControlConsole
                     case CCProperty.PropType.Int:
                         int i = Convert.ToInt32(p.Value);
                         return String.Format("0x{0:X}", i);
-                    case CCProperty.PropType.QFixedPt:
+                    case CCProperty.PropType.QFixed:
                         QFixed f = new QFixed(p.Value, p.QSize, p.QValue);
                         ulong u = f.ToULong();
                         switch (p.QSize)
@@ -399,7 +408,7 @@ namespace ControlConsole
                                 return String.Format("0x{0,8:X8}", u);
                         }
                         return p.Value;
-                    case CCProperty.PropType.CString:
+                    case CCProperty.PropType.String:
                     case CCProperty.PropType.Float:
                     default:
                         return p.Value;
@@ -881,6 +890,155 @@ namespace ControlConsole
                 return string.Empty;
             }
             return c.ComponentName;
+        }
+
+        public ArrayList FindComponentsMatching(string regex)
+        {
+            ArrayList names = new ArrayList();
+            foreach (string s in library.Components.Keys)
+            {
+                if (Regex.IsMatch(s, regex))
+                {
+                    names.Add(s);
+                }
+            }
+            return names;
+        }
+
+        /// <summary>
+        /// Console components have no ports.
+        /// </summary>
+        public bool HasPort(string component, string portName)
+        {
+            return false;
+        }
+
+        public List<string> GetDelayProperties(string component)
+        {
+            return new List<string>();
+        }
+
+        public string GetPropertyDescription(string component, string property)
+        {
+            return GetPropertyType(component, property);
+        }
+
+        public void SetPropertyMin(string component, string property, string value)
+        {
+            CCComponent c = library.Components[component];
+            c.PropertyList[property].Min = value;
+        }
+
+        public void SetPropertyMax(string component, string property, string value)
+        {
+            CCComponent c = library.Components[component];
+            c.PropertyList[property].Max = value;
+        }
+
+        public void SetPropertyDelta(string component, string property, string value)
+        {
+            CCComponent c = library.Components[component];
+            c.PropertyList[property].Delta = value;
+        }
+
+        /// <summary>
+        /// The console has no encryption, so the string is returned as it is.
+        /// </summary>
+        public string Encrypt(string s)
+        {
+            return s;
+        }
+
+        /// <summary>
+        /// Returns -1 for an unknown component or property, or a value that is not a number.
+        /// </summary>
+        public int GetEnumValue(string component, string property)
+        {
+            string value;
+            int i;
+            if (TryGetPropertyValue(component, property, out value) && int.TryParse(value, out i))
+            {
+                return i;
+            }
+            return -1;
+        }
+
+        public bool GetPropertyReadOnly(string component, string property)
+        {
+            return readOnlyProperties.Contains(component + "." + property);
+        }
+
+        public void SetPropertyReadOnly(string component, string property, bool isReadonly)
+        {
+            readOnlyProperties.Remove(component + "." + property);
+            if (isReadonly)
+            {
+                readOnlyProperties.Add(component + "." + property);
+            }
+        }
+
+        public bool GetPropertyHidden(string component, string property)
+        {
+            return hiddenProperties.Contains(component + "." + property);
+        }
+
+        public void SetPropertyHidden(string component, string property, bool isHidden)
+        {
+            hiddenProperties.Remove(component + "." + property);
+            if (isHidden)
+            {
+                hiddenProperties.Add(component + "." + property);
+            }
+        }
+
+        public string GetCurrentDirectory()
+        {
+            return baseDir;
+        }
+
+        /// <summary>
+        /// The console has no overlays or build configurations.
+        /// </summary>
+        public string GetCurrentOverlay()
+        {
+            return String.Empty;
+        }
+
+        public string GetCurrentConfiguration()
+        {
+            return String.Empty;
+        }
+
+        /// <summary>
+        /// The console draws no component images.
+        /// </summary>
+        public void SetImage(string component, Bitmap bitmap)
+        {
+        }
+
+        public void SetImage(string component, Image image)
+        {
+        }
+
+        public void ShowPorts(string component)
+        {
+        }
+
+        public void ReportPropertyChange(string component, string property, string value)
+        {
+            OnPropertyChange(this, new PropertyChangeEventArgs(component, property, value));
+        }
+
+        /// <summary>
+        /// Components are kept flat under their instance names, which are already full names.
+        /// </summary>
+        public string GetFullComponentName(string comp)
+        {
+            return comp;
+        }
+
+        public void WriteStateHelper()
+        {
         }
 
         #endregion
