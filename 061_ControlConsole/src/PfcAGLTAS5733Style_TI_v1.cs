@@ -1,5 +1,4 @@
 using System;
-using CalteZa.Utility;
 using CalteZa.Gde;
 using CalteZa.Common;
 

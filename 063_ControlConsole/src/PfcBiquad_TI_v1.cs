@@ -2,7 +2,6 @@ using System;
 using System.Text.RegularExpressions;
 using CalteZa.Gde;
 using CalteZa.Common;
-using ControlConsoleGUI;
 
 namespace ControlConsole
 {

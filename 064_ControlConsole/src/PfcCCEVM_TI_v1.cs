@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using CalteZa.Gde;
 using CalteZa.Common;
-using ControlConsoleHelper;
 using System.IO;
 using System.Text.RegularExpressions;
 
@@ -304,9 +303,8 @@ namespace ControlConsole
                         // The three coefficient bytes are written at the address held in the
                         // DSPCoefBlockStart1 property, after SetState has pushed the register
                         // values.
-                        I2CStatus i2cStatus = ipeek.Poke(true, intDSPCoef1, newDSPValue, 8);
-                        // Swap is called right after the Poke, and the returned status is not
-                        // checked before it.
+                        ipeek.Poke(true, intDSPCoef1, newDSPValue, 8);
+                        // Swap is called right after the Poke.
                         ipeek.Swap();
                     }
                 }

@@ -2,7 +2,6 @@ using System;
 using CalteZa.Gde;
 using CalteZa.Common;
 using System.Reflection;
-using PurePathConsole;
 using System.IO;
 
 namespace ControlConsole

@@ -53,7 +53,7 @@ namespace ControlConsole
 
 				// I2C
 				II2CHandler i2cHandler = new II2CHandler();
-				i2cHandler.I2C = ConfigFactory.GetII2C(Common.Enums.USBTypeFromString(usbType), slaveAddress, deviceType);
+				i2cHandler.I2C = ConfigFactory.GetII2C(Enums.USBTypeFromString(usbType), slaveAddress, deviceType);
 
 				// We only move forward if the I2C has established a connection.
 				if ((i2cHandler.I2C == null) || (i2cHandler.I2C.DeviceConnect() != I2CStatus.Success))

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using CalteZa.Gde.Dac;
 using CalteZa.Gde;
 using CalteZa.Common;
 using ControlConsole;
@@ -28,7 +27,7 @@ namespace ControleConsole
         {
             string frameworkComponent;
             II2CHandler i2cHandler;
-            USBType mUsbType;
+            Enums.USBType mUsbType;
             byte defaultI2C;
             string deviceType;
 

@@ -1,8 +1,6 @@
 using System;
-using DacPlug;
 
 using CalteZa.Gde;
-using CalteZa.Gde.I2C;
 using CalteZa.Common;
 
 using Comp = ControlConsole.PfcLevelMeterTAS5745;

@@ -5,7 +5,7 @@ using CalteZa.Common;
 
 namespace ControleConsole 
 {
-    public class PfcOutputMixDALDAREL_v1 : CalteZa.Gde.IProcessFlowController, CalteZa.Gde.IProcessFlowController2, ControlConsole.IProcessFlowController3 
+    public class PfcOutputMixDALDAREL_v1 : CalteZa.Gde.IProcessFlowController, CalteZa.Gde.IProcessFlowController2, CalteZa.Gde.IProcessFlowController3 
     { 
         private CalteZa.Gde.IPropertyAccess pAccess;
         #region IProcessFlowController3 Members

@@ -32,7 +32,7 @@ namespace PfcSystemControl_TI_v1
             // fails, the change is dropped without notice.
             if (ihandler.I2C != null && ihandler.I2C.DeviceConnect() == I2CStatus.I2C_SUCCESS)
             {
-                // This buffer is replaced by the out argument of Read before it is used.
+                // Read fills this buffer with the register bytes before they are changed.
                 byte[] data = new byte[4];
                 // Property names match in any case; unknown names do nothing after connecting.
                 switch (property.ToUpper())
@@ -46,7 +46,7 @@ namespace PfcSystemControl_TI_v1
                             int length1 = Int32.Parse(pAccess.GetPropertyValue(component, "I2CLength1"));
                             // Read before write so the other bits of the register are written back
                             // unchanged.
-                            ihandler.I2C.Read(offset1, length1, out data);
+                            ihandler.I2C.Read(offset1, length1, ref data);
                             int val = (value.ToUpper() == "ENTER") ? 1 : 0;
                             // Only bit 6 of the first byte changes; 0xBF clears it and the rest of
                             // the read byte is kept, e.g. 0x0F with "ENTER" becomes 0x4F.
@@ -59,7 +59,7 @@ namespace PfcSystemControl_TI_v1
                             ushort address = UInt16.Parse(pAccess.GetPropertyValue(component, "I2CAddress1"));
                             byte offset1 = Convert.ToByte(address & 0xFF);
                             int length1 = Int32.Parse(pAccess.GetPropertyValue(component, "I2CLength1"));
-                            ihandler.I2C.Read(offset1, length1, out data);
+                            ihandler.I2C.Read(offset1, length1, ref data);
                             int val = (value.ToUpper() == "2.1") ? 1 : 0;
                             // Only bit 2 of the first byte changes; 0xFB clears it, so 0x40 with
                             // "2.1" becomes 0x44 and any other value writes 0x40.
@@ -76,7 +76,7 @@ namespace PfcSystemControl_TI_v1
                             ushort address = UInt16.Parse(pAccess.GetPropertyValue(component, "I2CAddress2"));
                             byte offset2 = Convert.ToByte(address & 0xFF);
                             int length2 = Int32.Parse(pAccess.GetPropertyValue(component, "I2CLength2"));
-                            ihandler.I2C.Read(offset2, length2, out data);
+                            ihandler.I2C.Read(offset2, length2, ref data);
                             // Boolean.Parse accepts only "true" or "false" in any case and throws
                             // on anything else, including null.
                             int val = Boolean.Parse(value) ? 0x01 : 0;
@@ -93,7 +93,7 @@ namespace PfcSystemControl_TI_v1
                             ushort address = UInt16.Parse(pAccess.GetPropertyValue(component, "I2CAddress2"));
                             byte offset2 = Convert.ToByte(address & 0xFF);
                             int length2 = Int32.Parse(pAccess.GetPropertyValue(component, "I2CLength2"));
-                            ihandler.I2C.Read(offset2, length2, out data);
+                            ihandler.I2C.Read(offset2, length2, ref data);
                             int val = Boolean.Parse(value) ? 0x02 : 0x00;
                             data[0] = (byte)((data[0] & 0xfd) | val);
                             ihandler.I2C.Write(offset2, length2, data);
@@ -104,7 +104,7 @@ namespace PfcSystemControl_TI_v1
                             ushort address = UInt16.Parse(pAccess.GetPropertyValue(component, "I2CAddress2"));
                             byte offset2 = Convert.ToByte(address & 0xFF);
                             int length2 = Int32.Parse(pAccess.GetPropertyValue(component, "I2CLength2"));
-                            ihandler.I2C.Read(offset2, length2, out data);
+                            ihandler.I2C.Read(offset2, length2, ref data);
                             int val = Boolean.Parse(value) ? 0x04 : 0x00;
                             data[0] = (byte)((data[0] & 0xfb) | val);
                             ihandler.I2C.Write(offset2, length2, data);

@@ -1,7 +1,6 @@
 using System;
 using CalteZa.Common;
 using CalteZa.Gde;
-using TI.TIDcs.CommandFramework;
 
 namespace ControlConsole
 {
