@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using CalteZa.CCS;
 using CalteZa.Common;
-using CalteZa.Common.Enums;
-using CalteZa.Common.SampleRateSupport;
+using static CalteZa.Common.Enums;
+using static CalteZa.Common.SampleRateSupport;
 using CalteZa.Gde;
 
 namespace ControlConsole

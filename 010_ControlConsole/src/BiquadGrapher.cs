@@ -1,9 +1,9 @@
-using ComplexLibrary;
+using System.Numerics;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Threading;
-using CalteZa.Common.Enums;
+using static CalteZa.Common.Enums;
 
 namespace ControlConsole
 {
@@ -244,9 +244,9 @@ namespace ControlConsole
 
             double magnitude = 0;
 
-            if (result.Abs() != 0)
+            if (result.Magnitude != 0)
             {
-                magnitude = 20 * Math.Log10(result.Abs());
+                magnitude = 20 * Math.Log10(result.Magnitude);
                 if (Double.IsNaN(magnitude))
                     magnitude = 0.0;
             }
@@ -276,7 +276,7 @@ namespace ControlConsole
 
             Complex result = (parameters.B0 + b1 * z + parameters.B2 * z2) / (1 - a1 * z - parameters.A2 * z2);
 
-            double phase = 180 * result.Angle() / Math.PI;
+            double phase = 180 * result.Phase / Math.PI;
 
             if (Double.IsNaN(phase))
                 phase = 0.0;

@@ -548,7 +548,7 @@ namespace ControlConsole
                 {
                     if (currentRate.Equals(r.ToString()))
                     {
-                        return Convert.ToDouble(r.GetRateValue());
+                        return Convert.ToDouble(SampleRateSupport.GetRateValue(r));
                     }
                 }
                 // Used when CurrentRate matches no SampleRate name.

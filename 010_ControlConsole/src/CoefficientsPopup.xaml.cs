@@ -25,11 +25,11 @@ namespace ControlConsole
             InitializeComponent();
 
             Title = String.Format("{0} Coefficients", component);
-            lblB0.Content = String.Format("Inst{0}__B0", this.bqInstance.InstanceName);
-            lblB1.Content = String.Format("Inst{0}__B1", this.bqInstance.InstanceName);
-            lblB2.Content = String.Format("Inst{0}__B2", this.bqInstance.InstanceName);
-            lblA1.Content = String.Format("Inst{0}__A1", this.bqInstance.InstanceName);
-            lblA2.Content = String.Format("Inst{0}__A2", this.bqInstance.InstanceName);
+            lblB0.Content = String.Format("Inst{0}_B0", this.bqInstance.InstanceName);
+            lblB1.Content = String.Format("Inst{0}_B1", this.bqInstance.InstanceName);
+            lblB2.Content = String.Format("Inst{0}_B2", this.bqInstance.InstanceName);
+            lblA1.Content = String.Format("Inst{0}_A1", this.bqInstance.InstanceName);
+            lblA2.Content = String.Format("Inst{0}_A2", this.bqInstance.InstanceName);
             
             // Both properties must parse as integers, or construction throws.
             int coefWidth = Int32.Parse(propAccess.GetPropertyValue(component, "CoefWidth"));
@@ -48,7 +48,7 @@ namespace ControlConsole
             // One least significant bit, 2^-Q. It has exactly Q decimals, so Q=3 gives "0.125"
             // under "0.###".
             QFixed temp = new QFixed((1 / Math.Pow(2, coefDefaultQ)).ToString(format), coefWidth, coefDefaultQ);
-            double tick = temp.ToExactDouble();
+            double tick = FixedPoint.ToExactDouble(temp);
 
             txtB0.Setup(bi.parameters.B0, min, max, tick, format);
             txtB1.Setup(bi.parameters.B1, min, max, tick, format);

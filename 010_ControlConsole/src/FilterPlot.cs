@@ -1,6 +1,5 @@
 namespace ControlConsole
 {
-    using Orfx;
     using System.Windows;
 
     /// <summary>
