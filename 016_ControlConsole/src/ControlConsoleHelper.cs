@@ -82,10 +82,9 @@ namespace ControlConsole
         public static string GetInstallDirectory()
         {
             var assembly = Assembly.GetAssembly(typeof (ControlConsoleStaticHelper));
-            // CodeBase is a file URI; stripping the scheme leaves a local path such as C:/Program
-            // Files/App/x.dll, whose folder is returned. A UNC share or an escaped character in
-            // the path passes through unchanged.
-            return Path.GetDirectoryName(Regex.Replace(assembly.CodeBase, "file:///", String.Empty));
+            // CodeBase is a file URI; its local path, such as C:\Program Files\App\x.dll, gives
+            // the folder that is returned.
+            return Path.GetDirectoryName(new Uri(assembly.CodeBase).LocalPath);
         }
 
         public static string GetStartMenuProject()

@@ -142,10 +142,24 @@ namespace ControlConsole
         #region Private functions
 
         /// <summary>
-        /// Empty, so the directory constructor always produces an empty library.
+        /// Builds one component for each folder of the library directory, from its
+        /// &lt;id&gt;/&lt;id&gt;.xml, keyed by the folder name. A missing directory gives an empty
+        /// library.
         /// </summary>
         private void DeserializeComponents()
         {
+            if (!Directory.Exists(componentLibraryDir))
+            {
+                return;
+            }
+
+            ComponentFactory factory = new ComponentFactory(componentLibraryDir);
+            foreach (string compDir in Directory.GetDirectories(componentLibraryDir))
+            {
+                string componentId = Path.GetFileName(compDir);
+                factory.Build(componentId);
+                components[componentId] = factory.Component;
+            }
         }
 
         #endregion
