@@ -1,5 +1,4 @@
 using System;
-using CalteZa.Common.II2CCommand;
 
 namespace CalteZa.Common
 {

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Threading;
 using Microsoft.Win32;
 using System.Text;
-using CalteZa.Common.Enums;
+using static CalteZa.Common.Enums;
 
 namespace CalteZa.Common
 {

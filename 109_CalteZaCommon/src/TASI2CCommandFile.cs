@@ -5,7 +5,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
-using CalteZa.TI.Common;
 
 namespace CalteZa.Common
 {

@@ -6,9 +6,7 @@ namespace CalteZa.Common
     
     using System;
     using Common;
-    using CalteZa.ConfigFactory;
 
-    using CalteZa.DspFixedPoint;
 	
     #endregion
 
@@ -30,6 +28,8 @@ namespace CalteZa.Common
         private DapShortFixed shortFixed;
         private string result;
         private Enums.DeviceType deviceType;
+        private bool doSwap;
+        private bool useDoSwapFlag;
 
         #endregion Members		
         #region Constructor
@@ -342,6 +342,60 @@ namespace CalteZa.Common
             }
                 i2c.Write((byte)(peekPokeRegister + 1), pokeData.Length, pokeData);
 
+        }
+
+        /// <summary>
+        /// Poke with the auto write state of the adapter; the TAS adapters have no write-state
+        /// timer, so it is the same as Poke.
+        /// </summary>
+        public void Poke(bool autoWriteState, uint address, byte[] pokeData, byte memorySelect)
+        {
+            Poke(address, pokeData, memorySelect);
+        }
+
+        /// <summary>
+        /// TAS devices have no adaptive coefficient buffers: there is never a swap pending.
+        /// </summary>
+        public bool DoSwap
+        {
+            get
+            {
+                return doSwap;
+            }
+
+            set
+            {
+                doSwap = value;
+            }
+        }
+
+        public bool UseDoSwapFlag
+        {
+            get
+            {
+                return useDoSwapFlag;
+            }
+
+            set
+            {
+                useDoSwapFlag = value;
+            }
+        }
+
+        /// <summary>
+        /// Swaps the coefficient buffers; TAS devices have a single buffer, so there is nothing
+        /// to swap.
+        /// </summary>
+        public void Swap()
+        {
+            doSwap = false;
+        }
+
+        /// <summary>
+        /// Rebuilds the cached target state; TAS devices keep no buffer or adaptive state.
+        /// </summary>
+        public void SetState()
+        {
         }
         
         #region Utility methods

@@ -722,6 +722,14 @@ namespace CalteZa.Common
             return AICTargetProcessor.DAC;
         }
 
+        /// <summary>
+        /// Result of a host-side adapter call (TASPeeker.SetTargetIP).
+        /// </summary>
+        public enum HostStatus
+        {
+            Success = 0
+        }
+
         public enum AICCoefBuffer : byte
         {
             BufferA = 0,
