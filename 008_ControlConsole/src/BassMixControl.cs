@@ -10,7 +10,7 @@ using CalteZa.Gde;
 using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
 using System.Windows.Media.Animation;
-using CalteZa.Common.Enums;
+using static CalteZa.Common.Enums;
 
 namespace ControlConsole
 {

@@ -5,7 +5,6 @@ namespace ControlConsole
     using System.Windows.Controls;
     using System.Windows.Input;
     using CalteZa.Gde;
-    using CalteZa.Tools;
 
 
     /// <summary>

@@ -129,7 +129,7 @@ namespace ControlConsole
       {
         // Always reported under property "Ch1_dB"; a null value sends nothing, and any exception
         // from the handlers or the conversion is swallowed here.
-        OnPropertyChange(this, new FixedGainPropertyChangeEventArgs(InstanceName, "Ch1_dB", DoubleConverter.ToExactString((double)txtValue.Value)));
+        OnPropertyChange(this, new FixedGainPropertyChangeEventArgs(InstanceName, "Ch1_dB", CalteZa.Common.DoubleConverter.ToExactString((double)txtValue.Value)));
       }
       }
       catch (Exception )

@@ -8,6 +8,8 @@ namespace ControlConsole
     public partial class LevelMeterControl : UserControl
     {
         private string tabName;
+        private PopUpGUIManager lmPopupManager;
+        private IPropertyAccess pAccess;
 
         public LevelMeterControl()
         {

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using CalteZa.Gde;
 using System.Windows.Media.Animation;
 using System.Windows.Input;
-using PopUpGUIManager;
 
 namespace ControlConsole
 {
@@ -18,7 +17,7 @@ namespace ControlConsole
         private string popUpDll;
         private string popUpText;
         private string tabName;
-        private PopUpGUIManager.PopUpGUIManager bqPopUpManager;
+        private PopUpGUIManager bqPopUpManager;
         public string InstanceName { get; set; }
 
 
@@ -31,7 +30,7 @@ namespace ControlConsole
         /// Call Init before any mouse input, because the handlers use the property access and popup
         /// manager without checks.
         /// </summary>
-        public void Init(string componentDir, string component, IPropertyAccess propAccess, string tab, PopUpGUIManager.PopUpGUIManager popUpGUIManger)
+        public void Init(string componentDir, string component, IPropertyAccess propAccess, string tab, PopUpGUIManager popUpGUIManger)
         {
             RegisterPropertyAccess(propAccess);
             this.InstanceName = component;
