@@ -9,7 +9,7 @@ using CalteZa.Gde;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.ComponentModel;
-using ControlConsoleGUI;
+using static ControlConsole.ControlConsoleGUI;
 
 namespace ControlConsole
 {
@@ -508,9 +508,9 @@ namespace ControlConsole
                     // Load suggested configuration
                     String lines = propAccess.GetPropertyValue(fcomponent, "InitCFG");
                     // The property stores line breaks as the two characters backslash and n; they
-                    // become real line feeds here.
+                    // become real line feeds here, and the lines are split on LF or CRLF.
                     lines = lines.Replace("\\n", "\n");
-                    String[] cfglines = System.Text.RegularExpressions.Regex.Split(lines, @"\r\n");
+                    String[] cfglines = System.Text.RegularExpressions.Regex.Split(lines, @"\r?\n");
                     initCFGLines.AddRange(cfglines);
 
                     // Execute configuration 
@@ -561,6 +561,7 @@ namespace ControlConsole
             byte defaultI2C = (byte)int.Parse(propAccess.GetPropertyValue(fcomponent, "DefaultI2C"));
             String dType = propAccess.GetPropertyValue(fcomponent, "DeviceType");
             II2C currentII2C = ConfigFactory.GetII2C(utype, defaultI2C, dType);
+            iHelper.I2C = currentII2C;
             // saddr tracks the device address the script last selected. It starts at DefaultI2C,
             // so lines naming that address reuse the instance built here.
             byte saddr = defaultI2C;

@@ -13,7 +13,6 @@ namespace ControlConsole
 
     using CalteZa.Common;
     using CalteZa.Gde;
-    using CalteZa.Gde.Source;
 
     /// <summary>
     /// Owns the loaded panel list and its setup file. Tab insertion code counts checked entries in

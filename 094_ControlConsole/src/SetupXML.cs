@@ -4,8 +4,6 @@ using System.IO;
 using System.Text;
 using System.Windows;
 using System.Xml.Serialization;
-using ControlConsoleDialogs;
-using PropertyAccess;
 using CalteZa.Common;
 
 namespace ControlConsole
@@ -118,11 +116,11 @@ namespace ControlConsole
 
                 if (sxmls.Components.Count > 0)
                 {
-                    diagram.PropAccess = new PropertyAccess.PropertyAccess(Path.Combine(Path.Combine(ControlConsoleStaticHelper.GetAppDataProject(), "TargetLibrary"), diagram.FolderName), sxmls.Components);
+                    diagram.PropAccess = new PropertyAccess(Path.Combine(Path.Combine(ControlConsoleStaticHelper.GetAppDataProject(), "TargetLibrary"), diagram.FolderName), sxmls.Components);
                 }
                 else
                 {
-                    diagram.PropAccess = new PropertyAccess.PropertyAccess(Path.Combine(Path.Combine(ControlConsoleStaticHelper.GetAppDataProject(), "TargetLibrary"), diagram.FolderName));
+                    diagram.PropAccess = new PropertyAccess(Path.Combine(Path.Combine(ControlConsoleStaticHelper.GetAppDataProject(), "TargetLibrary"), diagram.FolderName));
                 }
                 // Set up the popup GUI manager again, as this loaded file has new devices and components potentially
                 diagram.SetupPopupGUIManager();
@@ -172,6 +170,10 @@ namespace ControlConsole
                         return false;
                     }
                 }
+
+                // Tabs of the target and Common folders the file doesn't list are added after its own;
+                // the ones it lists that failed to load are not tried again.
+                diagram.SetupRemainingDlls(tempTabInfoStructureList, diagram.FileName);
 
                 ControlConsoleGUI.MainForm.PrimarySetup.DemoGUITabInfoList.Sort();
                 foreach (ControlConsoleTabInfo tabInfo in ControlConsoleGUI.MainForm.PrimarySetup.DemoGUITabInfoList)

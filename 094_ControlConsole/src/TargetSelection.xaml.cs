@@ -1,8 +1,5 @@
-using CCInfo;
-using CommonCC;
 using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.Win32;
-using PopUpGUIManager;
 using Syncfusion.Windows.Tools.Controls;
 using System;
 using System.Collections.Generic;
@@ -100,7 +97,7 @@ namespace ControlConsole
                 try
                 {
                     CCDEFStructure ccdef = null;
-                    var success = ControlConsoleSetup.DeserializeSetupXML(Path.Combine(di.FullName.ToString(), "DefaultSetup.ccdef"), out ccdef);
+                    var success = ControlConsoleSetup.DeserializeSetupXML(Path.Combine(di.FullName.ToString(), "DefaultSetup.ccdef"), ref ccdef);
                     // A file that cannot be deserialized drops the folder; a thrown exception only
                     // logs, and the folder is still listed under its folder name.
                     if (!success)
