@@ -13,7 +13,7 @@ using CalteZa.ModuleSystem;
 using CalteZa.InstructionIO;
 using CalteZa.CommandLine;
 
-using ControlConsoleGUI;
+using static ControlConsole.ControlConsoleGUI;
 using CalteZa.Gde;
 
 namespace ControlConsole

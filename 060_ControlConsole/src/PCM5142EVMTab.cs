@@ -6,7 +6,7 @@ using Microsoft.Win32;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
-using ControlConsoleGUI;
+using static ControlConsole.ControlConsoleGUI;
 using CalteZa.Gde;
 using IUserTabControl;
 namespace ControlConsole
