@@ -1617,8 +1617,8 @@ namespace CalteZa.Common
             for (i = 0; i < NumBytes; i++) {
                 buffer[index] = data[i];
                 if (index == 59) {
-                    // The count passed here is index, which is 59 for a full chunk of 60 bytes.
-                    status = StatusStr((int)i2cWrite(IICAddr, RegAddr, index, buffer));
+                    // A full chunk holds index + 1 = 60 bytes.
+                    status = StatusStr((int)i2cWrite(IICAddr, RegAddr, index + 1, buffer));
                     index = 0;
                 }
                 else {
@@ -1797,9 +1797,8 @@ namespace CalteZa.Common
         ///-------------------------------------------------------------------------
         public Status i2cWrite(byte devAddr, byte RegAddr, Int32 dataLen, byte[] data)
 		{
-			// This overload returns success without sending anything. Both WriteIICData(byte,
-			// byte, int, byte[]) and the overload above go through it.
-			return Status.success;
+			// The 8-bit register write goes out as the adapter's I2C write report.
+			return i2cWrite_TAS3x0x(devAddr, RegAddr, dataLen, data);
 		}
 
 		///-------------------------------------------------------------------------
@@ -2043,9 +2042,8 @@ namespace CalteZa.Common
         ///-------------------------------------------------------------------------
         public Status i2cRead(byte devAddr, byte RegAddr, Int32 dataLen, ref byte[] data)
 		{
-			// This overload returns success without reading. data is left unchanged, so
-			// ReadIICData(byte, byte, int, ref byte[]) copies whatever the buffer already held.
-			return Status.success;
+			// The 8-bit register read goes out as the adapter's I2C read report.
+			return i2cRead_TAS3x0x(devAddr, RegAddr, dataLen, ref data);
 		}
 
         ///-------------------------------------------------------------------------
@@ -2578,9 +2576,12 @@ namespace CalteZa.Common
 		///-------------------------------------------------------------------------
 		private bool sendAndReceive(byte[] inBuf)
 		{
-			// Blocks until Globals.dataRxDone is set elsewhere, then clears it so the next call
-			// waits for a new response. There is no timeout, so the caller hangs if the flag is
-			// never set.
+			// Sends the report, then waits until the HID layer has put the response in
+			// Globals.rxBuffer and set Globals.dataRxDone; the flag is cleared for the next call.
+			Globals.dataRxDone = false;
+			if (!mUsbHid.WriteReport(inBuf)) {
+				return false;
+			}
 			while (!Globals.dataRxDone) {
                 System.Threading.Thread.Sleep(0);
 			}
