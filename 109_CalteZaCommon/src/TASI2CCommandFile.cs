@@ -101,6 +101,10 @@ namespace CalteZa.Common
                     // pair from the regex. An X line carries at least one data byte.
                     string[] byteStr = dataFields.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     byte[] fieldValues = new byte[byteStr.Length];
+                    for (int i = 0; i < byteStr.Length; i++)
+                    {
+                        fieldValues[i] = byte.Parse(byteStr[i], NumberStyles.HexNumber);
+                    }
 
                     // Write command and data response
                     // For slave download
@@ -122,11 +126,6 @@ namespace CalteZa.Common
                         {
                             changeLetter = false;
                         }
-                    }
-
-                    for (int i = 0; i < byteStr.Length; i++)
-                    {
-                        fieldValues[i] = byte.Parse(byteStr[i], NumberStyles.HexNumber);
                     }
 
                     // The current wait is applied before every write, including the first one in
