@@ -892,7 +892,11 @@ namespace ControlConsole
             if (biquadSel != null)
             {
                 CoefficientsPopUp popup = new CoefficientsPopUp(BiquadName, biquadSel, this.propAccess);
-                popup.ShowDialog();
+                // OK stores the edited coefficients; the curves are redrawn from them.
+                if (popup.ShowDialog() == true)
+                {
+                    biquadSel.UpdateCalculations(true);
+                }
             }
         }
 
