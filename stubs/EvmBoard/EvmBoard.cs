@@ -108,7 +108,8 @@ namespace StandIns
         /// <summary>
         /// Byte-register write as the TUSB1020B targets take it: the register address increments
         /// per byte; register 0 selects the page, register 0x7F of page 0 the book. At 0x98-0x9E
-        /// (the devices that need it) bit 7 of the register address is the increment flag.
+        /// (the devices that need it) bit 7 of the register address is the increment flag. Register 1
+        /// of a page other than 0 swaps the adaptive coefficient buffers as a miniDSP does.
         /// Returns false when no device acknowledges.
         /// </summary>
         public static bool Write(byte slave, int reg, byte[] data, int offset, int count)
@@ -134,6 +135,13 @@ namespace StandIns
                     else if ((reg & 0xFF) == 0x7F && dev.Page == 0)
                     {
                         dev.Book = value;
+                    }
+                    else if ((reg & 0xFF) == 1 && dev.Page != 0 && (value & 0x05) == 0x05)
+                    {
+                        // Adaptive coefficient control (register 1 of a coefficient page): the
+                        // switch bit 0, written with adaptive mode (bit 2) on, swaps the buffers:
+                        // bit 1 (buffer in use) toggles and bit 0 clears itself.
+                        value = (byte)((value ^ 0x02) & ~0x01);
                     }
                     dev.Memory(dev.Book, dev.Page)[reg & 0xFF] = value;
                 }

@@ -2159,6 +2159,11 @@ namespace CalteZa.Common
         }
         public bool HasProcessor(Enums.DeviceType device, Enums.AICTargetProcessor processor)
         {
+            // Dec32 and Mart are there only where their memory is described.
+            if (processor == Enums.AICTargetProcessor.Dec32 || processor == Enums.AICTargetProcessor.Mart)
+            {
+                return HasMemory(device, processor == Enums.AICTargetProcessor.Dec32 ? Enums.AICMemorySelect.Dec32 : Enums.AICMemorySelect.Mart);
+            }
             // ADC-only devices answer true only for ADC, and DAC-only devices only for DAC.
             // Devices not listed return false rather than throwing.
             switch (device)
