@@ -45,7 +45,7 @@ namespace ControlConsole
             MainForm = this;
             this.InitializeComponent();
             this.Cch = new ControlConsoleHelper();
-            this.SlVM = new StatusLightsVM { ErrorRegister = -1 };
+            this.SlVM = new StatusLightsVM();
             this.outputWindow = new OutputWindow();
             this.mruFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ControlConsoleStaticHelper.ProjectName, "MRU.xml");
             this.mruData = MRUData.Load(this.mruFile);
@@ -266,15 +266,14 @@ namespace ControlConsole
         /// </summary>
         public bool OpenFile(string fileName)
         {
-            this.ClosePopupGuis();
-            this.PrimarySetup = new ControlConsoleSetup();
-            bool res = this.LoadSetup(fileName);
-            if (res)
+            if (this.connectMode != null && this.ConnectionHelper != null)
             {
-                this.mruData.Add(fileName);
+                this.Disconnect();
             }
 
-            return res;
+            this.ClosePopupGuis();
+            this.PrimarySetup = new ControlConsoleSetup();
+            return this.LoadSetup(fileName);
         }
 
         public void ClosePopupGuis()
@@ -527,6 +526,14 @@ namespace ControlConsole
             }
 
             this.ConnectionHelper = new ConnectionHelper(this.SlVM, this.PrimarySetup.PropAccess);
+            // The connection check talks to the setup's device until the Direct I²C tab sets another.
+            int address;
+            string framework = this.PrimarySetup.PropAccess.GetFrameworkComponent();
+            if (int.TryParse(this.PrimarySetup.PropAccess.GetPropertyValue(framework, "DefaultI2C"), out address))
+            {
+                this.SlVM.SlaveAddress = (byte)address;
+            }
+
             this.SetupConnectOptions();
             this.PrimarySetup.Modified = false;
             if (this.PrimarySetup.AutoConnect)
@@ -663,9 +670,9 @@ namespace ControlConsole
                 DefaultExt = "ccdef",
                 Title = "Open Setup"
             };
-            if (dialog.ShowDialog(this) == true && this.ConfirmDiscard())
+            if (dialog.ShowDialog(this) == true && this.ConfirmDiscard() && this.OpenFile(dialog.FileName))
             {
-                this.OpenFile(dialog.FileName);
+                this.mruData.Add(dialog.FileName);
                 this.mruData.Save(this.mruFile);
             }
         }

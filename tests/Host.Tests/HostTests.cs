@@ -60,6 +60,17 @@ namespace Host.Tests
             Assert.That(RegList.Load(file), Is.Null);
         }
 
+        [TestCase(@"C:\Program Files\folder1\folder2", @"C:\Program Files\file.txt", @"..\..\file.txt")]
+        [TestCase(@"C:\PPC", @"C:\PPC\TargetLibrary\Common\CommonCC.dll", @"TargetLibrary\Common\CommonCC.dll")]
+        [TestCase(@"C:\PPC\", @"C:\PPC\TargetLibrary\Common\CommonCC.dll", @"TargetLibrary\Common\CommonCC.dll")]
+        [TestCase(@"D:\PPC", @"C:\Other\Tab.dll", @"C:\Other\Tab.dll")]
+        public void SavedSetupNamesItsTabsRelativeToTheDataFolder(string dataFolder, string tabDll, string expected)
+        {
+            // SetupXML is internal to the console; its path rule runs without WPF.
+            MethodInfo relativePath = typeof(ControlConsoleSetup).Assembly.GetType("ControlConsole.SetupXML").GetMethod("RelativePath");
+            Assert.That(relativePath.Invoke(null, new object[] { dataFolder, tabDll }), Is.EqualTo(expected));
+        }
+
         private static Match Cfg(string command, string line)
         {
             var regex = (Regex)typeof(ConnectionHelper).GetField(command, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
