@@ -625,11 +625,11 @@ namespace ControlConsole
 
         private void StatusTimerTick(object sender, EventArgs e)
         {
-            // A poll only checks the link: ConnectDebugMode keeps it from rerunning the init
-            // configuration and the PFCs.
+            // While the link is up a poll only checks it: ConnectDebugMode keeps it from rerunning
+            // the init configuration and the PFCs. A board that comes back gets them again.
             if (this.connectMode != null && !this.connecting && this.ConnectionHelper != null && this.SlVM.IsConnectionCompleted)
             {
-                this.ConnectDebugMode = true;
+                this.ConnectDebugMode = this.lastConnected;
                 this.ConnectionHelper.Connect(false);
             }
         }
