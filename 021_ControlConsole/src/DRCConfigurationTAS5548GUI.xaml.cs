@@ -24,6 +24,13 @@ namespace ControlConsole
             //Required to initialize variables
             InitializeComponent();
 
+            // The routings the DRC controller knows for CHnControl.
+            foreach (ComboBox cb in new ComboBox[] { cbCh1, cbCh2, cbCh3, cbCh4, cbCh5, cbCh6, cbCh7, cbCh8 })
+            {
+                cb.Items.Add("Pre-Volume");
+                cb.Items.Add("Post-Volume");
+            }
+
             propAccess = pAccess;
             drcPopup = pop;
             ComponentChanged = cch;

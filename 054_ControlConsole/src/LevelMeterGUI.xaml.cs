@@ -3,7 +3,7 @@ using System.Windows;
 using Syncfusion.Windows.Tools.Controls;
 using CalteZa.Gde;
 using CalteZa.Common;
-using CalteZa.Common.Enums;
+using static CalteZa.Common.Enums;
 
 namespace ControlConsole
 {

@@ -131,13 +131,13 @@ namespace ControlConsole
             txtLogGain.Maximum = double.Parse(propAccess.GetPropertyMax(componentName, "LogGain"));
             txtLogGain.Minimum = double.Parse(propAccess.GetPropertyMin(componentName, "LogGain"));
             txtLogGain.Increment = double.Parse(propAccess.GetPropertyDelta(componentName, "LogGain"));
-            txtLogGain.Value = txtLogOffset.Minimum;
+            txtLogGain.Value = txtLogGain.Minimum;
             txtLogGain.Value = double.Parse(propAccess.GetPropertyValue(componentName, "LogGain"));
 
             txtGain.Maximum = double.Parse(propAccess.GetPropertyMax(componentName, "Gain"));
             txtGain.Minimum = double.Parse(propAccess.GetPropertyMin(componentName, "Gain"));
             txtGain.Increment = double.Parse(propAccess.GetPropertyDelta(componentName, "Gain"));
-            txtGain.Value = txtLogOffset.Minimum;
+            txtGain.Value = txtGain.Minimum;
             txtGain.Value = double.Parse(propAccess.GetPropertyValue(componentName, "Gain"));
 
             // The filter button is offered only for blocks that carry a FilterName property.
