@@ -57,8 +57,18 @@ public class CDRCGraph
 	{
 	}
 
-	[DllImport("gdi32.dll")]
-	public static extern int GetPixel(IntPtr hdc, int x, int y);
+	/// <summary>
+	/// The colour the panel shows at a point, as a COLORREF: read from MapMem, the image the panel
+	/// draws at xOffset/yOffset (gdi32's GetPixel on the window's DC exists on Windows only).
+	/// Outside the image it is -1, no colour.
+	/// </summary>
+	public int GetPixel(Graphics dc, Point pt)
+	{
+		int x = pt.X - xOffset, y = pt.Y - yOffset;
+		if (MapMem == null || x < 0 || y < 0 || x >= MapMem.Width || y >= MapMem.Height) return -1;
+		Color c = MapMem.GetPixel(x, y);
+		return c.R | (c.G << 8) | (c.B << 16);
+	}
     
     /// <summary>
     /// GetPixel returns a COLORREF laid out as 0x00BBGGRR, so red is the low byte; for 0x00FF0000
@@ -163,14 +173,10 @@ public class CDRCGraph
   
 	public int IsRedPixel(Graphics dc, Point ptTest)
 	{
-		// GetHdc locks the Graphics until ReleaseHdc; no other drawing on dc may happen between
-		// the two calls.
-		int rgb = GetPixel(dc.GetHdc(), ptTest.X, ptTest.Y);
+		int rgb = GetPixel(dc, ptTest);
 		int r = GetRValue(rgb);
 		int g = GetGValue(rgb);
 		int b = GetBValue(rgb);
-
-		dc.ReleaseHdc();
 
 		// Despite the name this matches pure blue (0,0,255).
 		if((r == 0 && g == 0 && b == 255)) return 1;
@@ -179,12 +185,10 @@ public class CDRCGraph
  
 	public int IsGreenPixel(Graphics dc, Point ptTest)
 	{
-		int rgb = GetPixel(dc.GetHdc(), ptTest.X, ptTest.Y);
+		int rgb = GetPixel(dc, ptTest);
 		int r = GetRValue(rgb);
 		int g = GetGValue(rgb);
 		int b = GetBValue(rgb);
-
-		dc.ReleaseHdc();
 
 		if(r == 165 && g == 42 && b == 42 ) return 1;
 		return 0;
@@ -192,12 +196,10 @@ public class CDRCGraph
 
 	public int IsLesserGreenPixel(Graphics dc, Point ptTest)
 	{
-		int rgb = GetPixel(dc.GetHdc(), ptTest.X, ptTest.Y);
+		int rgb = GetPixel(dc, ptTest);
 		int r = GetRValue(rgb);
 		int g = GetGValue(rgb);
 		int b = GetBValue(rgb);
-
-		dc.ReleaseHdc();
 
 		if(r == 165 && g == 42 && b == 41 ) return 1;
 		return 0;
@@ -666,7 +668,7 @@ public class CDRCGraph
 				}
 
 				//// first half
-				pointTmp.Y -= xOffset;
+				pointTmp.X -= xOffset;
 				pointTmp.Y -= yOffset;
 
 				

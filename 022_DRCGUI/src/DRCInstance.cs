@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using CalteZa.Gde;
-using CalteZa.Gde.FileManager;
 
 namespace DRCGUI
 {

@@ -151,7 +151,7 @@ namespace DRCGUI
                 Thread = new System.Threading.Thread(new System.Threading.ThreadStart(CallbackFunctionToChangeTextAndIcon));
                 Thread.Priority = System.Threading.ThreadPriority.BelowNormal;
                 nExit = 1;
-                Thread.Start();
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT) Thread.Start();
 
                 if (pDg.ShowDialog() == DialogResult.OK)
                 {

@@ -226,8 +226,7 @@ namespace DRCGUI
         /// </returns>
         public double GetDRCMax(string name)
         {
-            // Only the exact names "ae", "aa" and "ad" have a limit; any other name, including the
-            // "B{n}_" form built for multiband, returns 0.
+            // Only the exact names "ae", "aa" and "ad" have a limit; any other name returns 0.
             double val = 0;
             switch(name)
             {
@@ -264,13 +263,10 @@ namespace DRCGUI
 
         private string GetErrors(string errorName, string property, Control txtBox, int instanceNumber)
         {
-            var propertyName = Frame.InstanceInfo.SingleBand
-                                   ? property
-                                   : String.Format("B{0}_{1}", instanceNumber, property);
-
+            // The limits are the same for every band, so they are looked up by the plain name.
             var userVal = Convert.ToDouble(txtBox.Text);
-            var max = GetDRCMax(propertyName);
-            var min = GetDRCDelta(propertyName);
+            var max = GetDRCMax(property);
+            var min = GetDRCDelta(property);
 
             // A larger coefficient means a shorter time, so maxMS is the lower time bound and
             // minMS the upper one.

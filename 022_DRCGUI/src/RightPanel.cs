@@ -15,7 +15,7 @@ namespace DRCGUI
 	{
 		#region Class attributes and so on
 
-		private const int WM_SETICON = 0x0080;
+		public const int WM_SETICON = 0x0080;
 		private const uint ICON_BIG = 1;
 
 		private CDRCGraph.__SetRectDataType pFnSetRect;
@@ -318,8 +318,8 @@ namespace DRCGUI
 		{
 			Brush brs = new SolidBrush( Color.FromArgb( 75, Color.Gray ) );
 
-			// Two triangles along the diagonal, each satLevel away from it. One covers the
-			// upper-left corner and the other the lower-right corner.
+			// Two triangles along the diagonal, one satLevel above it covering the upper-left
+			// corner and one negSatLevel (negative) below it covering the lower-right corner.
 			Point[] SatArea = new Point[3];
 			SatArea[0] = new Point( -124, -124 + satLevel );
 			SatArea[1] = new Point( -124, 12 );
@@ -331,9 +331,9 @@ namespace DRCGUI
 
 			dcGraphTmp.FillPolygon( brs, SatArea );
 
-			SatArea[0] = new Point( -124 + satLevel, -124 );
+			SatArea[0] = new Point( -124 - negSatLevel, -124 );
 			SatArea[1] = new Point( 12, -124 );
-			SatArea[2] = new Point( 12, 12 - satLevel );
+			SatArea[2] = new Point( 12, 12 + negSatLevel );
 
 			Cnv.TexasToIndiaWithZoom( ref SatArea[0] );
 			Cnv.TexasToIndiaWithZoom( ref SatArea[1] );
@@ -1074,7 +1074,7 @@ namespace DRCGUI
 				thread = new Thread( new ThreadStart( CallbackFunctionToChangeTextAndIcon ) );
 				thread.Priority = ThreadPriority.BelowNormal;
 				nExit = 1;
-				thread.Start( );
+				if( Environment.OSVersion.Platform == PlatformID.Win32NT ) thread.Start( );
 
 				if( dlg.ShowDialog() == DialogResult.OK )
 				{

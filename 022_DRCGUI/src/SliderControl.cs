@@ -395,7 +395,7 @@ namespace DRCGUI
         {
             // Values outside the accepted range return 0, the control's top edge, rather than a
             // channel position.
-            if (nPos > nRange - 1)
+            if (nPos - nMin > nRange - 1)
                 return 0;
             if (nPos > nMax)
                 return 0;
