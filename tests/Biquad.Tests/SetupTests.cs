@@ -25,6 +25,15 @@ namespace Biquad.Tests
 
             Assert.That(pa.GetAllComponentNames("Biquad"), Has.Count.EqualTo(11));
             Assert.That(pa.GetAllComponentNames("Graph"), Has.Count.EqualTo(3));
+            foreach (string bq in pa.GetAllComponentNames("Biquad"))
+            {
+                // The rows InstanceReader builds, and the format BiquadCoefficientWriter.Run takes
+                // from Inst1_B0 and RunSilent from CoefWidth/CoefDefaultQ: they must agree.
+                Assert.That(pa.GetPropertyValue(bq, "Instances"), Is.EqualTo("1"), bq);
+                Assert.That(pa.GetPropertyValue(bq, "Inst1_FilterType"), Is.EqualTo("All Pass"), bq);
+                Assert.That(new[] { pa.GetQFixedSize(bq, "Inst1_B0"), pa.GetQFixedQValue(bq, "Inst1_A2") },
+                    Is.EqualTo(new[] { int.Parse(pa.GetPropertyValue(bq, "CoefWidth")), int.Parse(pa.GetPropertyValue(bq, "CoefDefaultQ")) }), bq);
+            }
             foreach (string component in new[] { "BQ1", "BQ11", "Graph2" })
             {
                 // As PopUpGUIManager.CreatePopUpInstance: the per-gui DLL, its IPopUp4 type.
