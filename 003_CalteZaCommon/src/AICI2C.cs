@@ -886,6 +886,10 @@ namespace CalteZa.Common
                         }
                         else
                         {
+                            if (AICMemory == null)
+                            {
+                                Init5151Memory();
+                            }
                             for (int i = 0; i < length; i++)
                             {
                                 data[i] = AICMemory[0][AICPage][addr + i];

@@ -41,6 +41,9 @@ namespace I2C.Tests
         public void SimulatedRegistersArePaged(USBType usb, byte address, string device, byte pageRegister)
         {
             II2C i2c = Simulated(usb, address, device);
+            i2c.Write(pageRegister, 1, new byte[] { 1 });
+            Assert.AreEqual(0, ReadOne(i2c, 0x10));
+            i2c.Write(pageRegister, 1, new byte[] { 0 });
             i2c.Write(0x10, 1, new byte[] { 0x11 });
             i2c.Write(pageRegister, 1, new byte[] { 1 });
             i2c.Write(0x10, 1, new byte[] { 0x22 });
