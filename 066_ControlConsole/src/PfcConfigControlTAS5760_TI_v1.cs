@@ -15,13 +15,10 @@ namespace ControlConsole
         public PfcConfigControlTAS5760_TI_v1()
         {
             string path = System.Reflection.Assembly.GetAssembly(typeof(PfcConfigControlTAS5760_TI_v1)).CodeBase;
-            string directory = Path.GetDirectoryName(System.Text.RegularExpressions.Regex.Replace(path, "file:///", string.Empty));
+            string directory = Path.GetDirectoryName(new Uri(path).LocalPath);
 
-            if (directory != null)
-                componentDir = directory.ToUpper();
-            // The path was upper-cased first, so the case-sensitive Replace finds "DLLS" whatever
-            // case the folder had on disk.
-            componentDir = componentDir.Replace("DLLS", "ComponentLibrary");
+            // The match ignores case, so "DLLS" is found whatever case the folder has on disk.
+            componentDir = System.Text.RegularExpressions.Regex.Replace(directory, "DLLS", "ComponentLibrary", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         }
 
         #region IProcessFlowController Members

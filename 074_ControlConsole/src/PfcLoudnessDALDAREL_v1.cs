@@ -69,7 +69,7 @@ namespace ControlConsole
                 // Gain, Offset. The order of the words must match the register layout written
                 // below.
                 byte[] dataWrite = new byte[16];
-                dataWrite[0] = System.Convert.ToByte((ch4VolVal & 0xF << 3 * 8) >> 3 * 8);
+                dataWrite[0] = System.Convert.ToByte((ch4VolVal & 0xFF << 3 * 8) >> 3 * 8);
                 dataWrite[1] = System.Convert.ToByte((ch4VolVal & 0xFF << 2 * 8) >> 2 * 8);
                 dataWrite[2] = System.Convert.ToByte((ch4VolVal & 0xFF << 1 * 8) >> 1 * 8);
                 dataWrite[3] = System.Convert.ToByte(ch4VolVal & 0xFF);

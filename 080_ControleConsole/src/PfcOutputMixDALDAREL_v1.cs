@@ -116,18 +116,17 @@ namespace ControleConsole
             byte[] writeBuffer = new byte[_byteCount];
             int index = 0;      
 
-            // Each 32-bit word carries the input selection in its top 4 bits, with the gain below
-            // it. Only the low 4 bits of the mux value are kept. The gain is added, not ORed, so a
-            // gain that already uses bits 28-31 carries into the selector field. For example, mux
-            // 2 and gain 0x00800000 pack to 0x20800000.
-            _mix0 = (((_mux0 & 0x0F) << 28) + _mix0);
+            // Each 32-bit word carries the input selection in its top 4 bits, with the gain in the
+            // 28 bits below it. Only the low 4 bits of the mux value are kept. For example, mux 2
+            // and gain 0x00800000 pack to 0x20800000.
+            _mix0 = (((_mux0 & 0x0F) << 28) | (_mix0 & 0x0FFFFFFF));
             // The bytes are written most significant first: 0x20800000 goes out as 20 80 00 00.
             writeBuffer[index++] = (byte)((_mix0 & 0xFF000000) >> 24);
             writeBuffer[index++] = (byte)((_mix0 & 0x00FF0000) >> 16);
             writeBuffer[index++] = (byte)((_mix0 & 0x0000FF00) >> 8);
             writeBuffer[index++] = (byte)(_mix0 & 0x000000FF);
 
-            _mix1 = (((_mux1 & 0x0F) << 28) + _mix1);
+            _mix1 = (((_mux1 & 0x0F) << 28) | (_mix1 & 0x0FFFFFFF));
             writeBuffer[index++] = (byte)((_mix1 & 0xFF000000) >> 24);
             writeBuffer[index++] = (byte)((_mix1 & 0x00FF0000) >> 16);
             writeBuffer[index++] = (byte)((_mix1 & 0x0000FF00) >> 8);
@@ -136,7 +135,7 @@ namespace ControleConsole
             // Only OutputMix7 and OutputMix8 can set sourceNumber to 3. If their Mix_R is absent,
             // no third word is written, even when Mix_C or Mux_R was read.
             if (sourceNumber > 2) {
-                _mix2 = (((_mux2 & 0x0F) << 28) + _mix2);
+                _mix2 = (((_mux2 & 0x0F) << 28) | (_mix2 & 0x0FFFFFFF));
                 writeBuffer[index++] = (byte)((_mix2 & 0xFF000000) >> 24);
                 writeBuffer[index++] = (byte)((_mix2 & 0x00FF0000) >> 16);
                 writeBuffer[index++] = (byte)((_mix2 & 0x0000FF00) >> 8);

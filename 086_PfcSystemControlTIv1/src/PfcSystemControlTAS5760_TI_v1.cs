@@ -18,12 +18,10 @@ namespace PfcSystemControl_TI_v1
         public PfcSystemControlTAS5760_TI_v1()
         {
             Assembly componentLib = Assembly.GetAssembly(typeof(PfcSystemControlTAS5760_TI_v1));
-            // CodeBase is a URI, so the file prefix is stripped to get a filesystem path before
-            // taking its directory.
-            string tempPath = Path.GetDirectoryName(Regex.Replace(componentLib.CodeBase, "file:///", string.Empty));
-            // Upper-casing lets the DLLS match succeed whatever the case of the install path.
-            componentDir = tempPath.ToUpper();
-            componentDir = componentDir.Replace("DLLS", "ComponentLibrary");
+            // CodeBase is a URI; its local path gives the folder the DLL was loaded from.
+            string tempPath = Path.GetDirectoryName(new Uri(componentLib.CodeBase).LocalPath);
+            // The match ignores case, so DLLS is found whatever the case of the install path.
+            componentDir = Regex.Replace(tempPath, "DLLS", "ComponentLibrary", RegexOptions.IgnoreCase);
         }
 
         #region IProcessFlowController2 Members
@@ -116,10 +114,9 @@ namespace PfcSystemControl_TI_v1
                     // The mode number comes from the component's Mode property, not from the
                     // changed value passed in.
                     int mode = ushort.Parse(pAccess.GetPropertyValue(component, "Mode"));
-                    // The name has no directory, so the script is opened relative to the process
-                    // working directory rather than componentDir.
+                    // The script is opened from the target's ComponentLibrary folder (componentDir).
                     string execFile = string.Format(@"tas5760mode{0}", mode);                     
-                    StreamReader cmdFileStream = File.OpenText(execFile);
+                    StreamReader cmdFileStream = File.OpenText(Path.Combine(componentDir, execFile));
                     cmdFile.CommandFile = cmdFileStream;
                     cmdFile.Execute();                                                      
                     break;

@@ -42,16 +42,13 @@ namespace ControlConsole
         private void ReadPfcI2CMap(string component)
         {
             string currdir1 = Assembly.GetAssembly(typeof(PfcTASCoeffGeneric_TI_v1)).CodeBase;
-            // CodeBase is a file URI. Removing the scheme prefix leaves a plain path for
-            // Path.GetDirectoryName.
-            string currDir = Path.GetDirectoryName(Regex.Replace(currdir1,"file:///", String.Empty));
+            // CodeBase is a file URI; its local path is the folder the DLL was loaded from.
+            string currDir = Path.GetDirectoryName(new Uri(currdir1).LocalPath);
             string modifiedName;
 
-            // string.Replace is case-sensitive, so upper-casing first lets any casing of "dlls" in
-            // the assembly path match. Windows paths ignore case, so the upper-cased rest still
-            // resolves.
-            currDir = currDir.ToUpper();
-            modifiedName = currDir.Replace("DLLS", "ComponentLibrary");
+            // The match ignores case, so any casing of "dlls" in the assembly path is replaced and
+            // the rest of the path keeps its own case.
+            modifiedName = Regex.Replace(currDir, "DLLS", "ComponentLibrary", RegexOptions.IgnoreCase);
 
             // directory for XML
             string path = Path.Combine(modifiedName, component, "pfc_coeff_map.xml");
@@ -173,6 +170,12 @@ namespace ControlConsole
                                     try
                                     {
                                         propValueStr = this.pAccess.GetPropertyValue(component, assocProperty);
+                                        // GetPropertyValue answers null for a property the
+                                        // component does not have.
+                                        if (propValueStr == null)
+                                        {
+                                            throw new ArgumentException(assocProperty);
+                                        }
                                         valueFound = true;
                                     }
                                     catch (ArgumentException)

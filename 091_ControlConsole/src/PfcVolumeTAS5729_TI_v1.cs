@@ -198,9 +198,8 @@ namespace ControlConsole
 
                     if (bool.Parse(tempStr))
                     {
-                        // When muted, the result is all zero bytes of DataLen length, unlike the
-                        // 0x03FF that OnPropertyChanged writes.
-                        buf[0] = 0x00; return BitConverter.ToString(buf);
+                        // When muted, the result is the 0x03FF that OnPropertyChanged writes.
+                        buf[0] = 0x03; buf[1] = 0xFF; return BitConverter.ToString(buf);
                     }
                     else
                     {
