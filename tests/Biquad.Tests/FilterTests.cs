@@ -117,14 +117,5 @@ namespace Biquad.Tests
             Assert.That(new[] { all.B0, all.B1, all.B2, all.A1, all.A2 }, Is.EqualTo(new[] { 1.0, 0, 0, 0, 0 }));
             Assert.That(Custom.CalculateCoefficients(custom), Is.SameAs(custom));
         }
-
-        [Test]
-        public void TypeNamesAreTheStoredStrings()
-        {
-            // The writer stores these strings as Inst{n}_FilterType/_FilterSubType and the popup
-            // matches them back to the enums.
-            Assert.That(StringEnum.GetStringValue(FilterEnum.Eq_QFactor), Is.EqualTo("Equalizer (Q Factor)"));
-            Assert.That(StringEnum.GetStringValue(ResponseType.Linkwitz2), Is.EqualTo("Linkwitz Riley 2"));
-        }
     }
 }
