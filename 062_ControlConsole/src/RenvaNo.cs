@@ -101,11 +101,11 @@ namespace ControlConsole
 
                     string instStr = "Inst" + i + "_";
 
-                    DapShortFixed B0 = new DapShortFixed(pAccess.GetPropertyValue(component, instStr + "B0"));
-                    DapShortFixed B1 = new DapShortFixed(pAccess.GetPropertyValue(component, instStr + "B1"));
-                    DapShortFixed B2 = new DapShortFixed(pAccess.GetPropertyValue(component, instStr + "B2"));
-                    DapShortFixed A1 = new DapShortFixed(pAccess.GetPropertyValue(component, instStr + "A1"));
-                    DapShortFixed A2 = new DapShortFixed(pAccess.GetPropertyValue(component, instStr + "A2"));
+                    uint v0 = CoeffWord(pAccess.GetPropertyValue(component, instStr + "B0"));
+                    uint v1 = CoeffWord(pAccess.GetPropertyValue(component, instStr + "B1"));
+                    uint v2 = CoeffWord(pAccess.GetPropertyValue(component, instStr + "B2"));
+                    uint a1 = CoeffWord(pAccess.GetPropertyValue(component, instStr + "A1"));
+                    uint a2 = CoeffWord(pAccess.GetPropertyValue(component, instStr + "A2"));
 
                     string I2CaddressStr = "I2CAddress" + i;
                     int I2Caddress = int.Parse(pAccess.GetPropertyValue(component, I2CaddressStr));
@@ -121,31 +121,26 @@ namespace ControlConsole
                     byte[] buffer = new byte[20];
 
                     //frame buffer
-                    uint v0 = B0.ToUInt();
                     buffer[0] = (byte)((v0 & 0xff000000) >> 24);
                     buffer[1] = (byte)((v0 & 0xff0000) >> 16);
                     buffer[2] = (byte)((v0 & 0xff00) >> 8);
                     buffer[3] = (byte)(v0 & 0xff);
 
-                    uint v1 = B1.ToUInt();
                     buffer[4] = (byte)((v1 & 0xff000000) >> 24);
                     buffer[5] = (byte)((v1 & 0xff0000) >> 16);
                     buffer[6] = (byte)((v1 & 0xff00) >> 8);
                     buffer[7] = (byte)(v1 & 0xff);
 
-                    uint v2 = B2.ToUInt();
                     buffer[8] = (byte)((v2 & 0xff000000) >> 24);
                     buffer[9] = (byte)((v2 & 0xff0000) >> 16);
                     buffer[10] = (byte)((v2 & 0xff00) >> 8);
                     buffer[11] = (byte)(v2 & 0xff);
 
-                    uint a1 = A1.ToUInt();
                     buffer[12] = (byte)((a1 & 0xff000000) >> 24);
                     buffer[13] = (byte)((a1 & 0xff0000) >> 16);
                     buffer[14] = (byte)((a1 & 0xff00) >> 8);
                     buffer[15] = (byte)(a1 & 0xff);
 
-                    uint a2 = A2.ToUInt();
                     buffer[16] = (byte)((a2 & 0xff000000) >> 24);
                     buffer[17] = (byte)((a2 & 0xff0000) >> 16);
                     buffer[18] = (byte)((a2 & 0xff00) >> 8);
@@ -179,6 +174,15 @@ namespace ControlConsole
                 // stages already written stay written.
                 throw ex;
             }
+        }
+
+        /// <summary>
+        /// A coefficient property holds a fixed-point number ("0.5") or, as the AutoEQ popup writes
+        /// it, the coefficient word in hex ("0x00800000").
+        /// </summary>
+        private static uint CoeffWord(string value)
+        {
+            return value.StartsWith("0x") ? Convert.ToUInt32(value, 16) : new DapShortFixed(value).ToUInt();
         }
 
         /// <summary>

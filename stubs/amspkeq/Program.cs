@@ -5,7 +5,8 @@
 // or FourBytes), designs one peaking biquad per address so the speaker response follows the target
 // curve, and writes the dump file AutoEQ.ParseRawData reads: per biquad one line "<address> <20 hex
 // bytes>" (B0 B1 B2 A1 A2, each a 32-bit word, most significant byte first), or with FourBytes five
-// lines "<address> <4 hex bytes>". Words are 3.23 fixed point (value * 2^23, two's complement) of
+// lines "<address> <4 hex bytes>". Words are x.23 fixed point (value * 2^23, two's complement,
+// saturated to the 28-bit coefficient width of the board's DSP) of
 // H(z) = (B0 + B1 z^-1 + B2 z^-2) / (1 + A1 z^-1 + A2 z^-2).
 using System;
 using System.Collections.Generic;
@@ -165,11 +166,11 @@ namespace AmpSpkEq
             return 10 * Math.Log10((nr * nr + ni * ni) / (dr * dr + di * di));
         }
 
-        /// <summary>3.23 fixed point word, saturated to the 26-bit range.</summary>
+        /// <summary>x.23 fixed point word, saturated to 28 bits.</summary>
         static uint ToWord(double value)
         {
             long v = (long)Math.Round(value * (1 << 23));
-            v = Math.Max(-(1L << 25), Math.Min((1L << 25) - 1, v));
+            v = Math.Max(-(1L << 27), Math.Min((1L << 27) - 1, v));
             return (uint)(int)v;
         }
 
