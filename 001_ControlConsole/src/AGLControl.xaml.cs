@@ -6,8 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using CalteZa.Gde;
 using System.Windows.Media;
-using ControlConsoleGUI;
-using PopUpGUIManager;
+using static ControlConsole.ControlConsoleGUI;
 using Microsoft.Win32;
 #endregion
 
@@ -24,7 +23,7 @@ namespace ControlConsole
             set;
         }
 
-        public PopUpGUIManager.PopUpGUIManager AglPopUpManager
+        public PopUpGUIManager AglPopUpManager
         {
             get;
             set;
@@ -46,7 +45,7 @@ namespace ControlConsole
             InitializeComponent();
         }
 
-        public void Init(string componentDir, string component, IPropertyAccess propAccess, string tab, PopUpGUIManager.PopUpGUIManager popUpGUIManger)
+        public void Init(string componentDir, string component, IPropertyAccess propAccess, string tab, PopUpGUIManager popUpGUIManger)
         {
             pAccess = propAccess;
             InstanceName = component;

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using ControlConsole;
-using Microsoft.Windows.Controls.Ribbon;
 using CalteZa.Gde;
 
 namespace ControlConsole
@@ -17,6 +16,7 @@ namespace ControlConsole
     public partial class EightChanMixerControl : UserControl
     {
         public string InstanceName;
+        private EightChannelMixerWindow mixWindow;
 
         public EightChanMixerControl()
         {

@@ -7,8 +7,7 @@ using System.Windows.Controls;
 using CalteZa.Gde;
 using System.Windows.Threading;
 using System.Globalization;
-using CalteZa.Gde.CIO;
-using ControlConsoleGUI;
+using static ControlConsole.ControlConsoleGUI;
 using CalteZa.Common;
 
 namespace ControlConsole
