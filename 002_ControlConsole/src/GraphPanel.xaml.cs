@@ -604,8 +604,8 @@ namespace ControlConsole
 
         private bool IsControlPoint(Point pt)
         {
-            // Plots[1] is read below, so a list holding only one plot throws here.
-            if (Plots.Count < 1) return false;
+            // Plots[1], the current threshold, is the only point that can be dragged.
+            if (Plots.Count < 2) return false;
             ControlPointPlot plot = Plots[1];
             if (plot.PlotControl.Visibility == System.Windows.Visibility.Collapsed) return false;
             Point point = ConvertToScreen(plot.Threshold, plot.Threshold + plot.Offset);

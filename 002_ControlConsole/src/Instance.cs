@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows;
-using IPropertyAccess;
-using IApplicationHelper;
 
 namespace ControlConsole
 {

@@ -20,9 +20,9 @@ namespace ControlConsole
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Returns the parameter whatever the checked state, so the parameter becomes the bound
-            // value.
-            return parameter;
+            // A checked button pushes its parameter; the button the group unchecks leaves the
+            // bound value as it is.
+            return true.Equals(value) ? parameter : Converters.Binding.DoNothing;
         }
     }
 }

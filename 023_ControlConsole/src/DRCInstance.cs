@@ -338,7 +338,7 @@ namespace ControlConsole
                 {
                     // The pinned first region keeps its ratio, and its start point is moved so
                     // that its line still meets this region's start point.
-                    Point start = CalculateStart(reg.Threshold, reg.Offset, reg.RType.ToUpper() == "COMPRESSION" ?
+                    Point start = CalculateStart(reg.Threshold, reg.Offset, prevRegion.RType.ToUpper() == "COMPRESSION" ?
                         (1 / prevRegion.Ratio) : prevRegion.Ratio);
                     isSettingProperty = true;
                     prevRegion.Offset = start.Y - start.X;

@@ -31,9 +31,9 @@ namespace ControlConsole
 
             public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
             {
-                // A checked button pushes its own parameter back to the source. An unchecked
-                // button pushes it too, so the binding should only propagate true.
-                return parameter;
+                // A checked button pushes its own parameter back to the source; the button the
+                // group unchecks leaves the source as it is.
+                return true.Equals(value) ? parameter : Binding.DoNothing;
             }
         }
 }

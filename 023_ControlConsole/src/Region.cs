@@ -1,4 +1,4 @@
-using DRCEnums;
+using static ControlConsole.DRCEnums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
