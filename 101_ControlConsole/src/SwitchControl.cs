@@ -222,9 +222,9 @@ namespace ControlConsole
         {
             Point p = e.GetPosition(this);
             // Each position owns an equal horizontal band of the control's height, one per value
-            // 0..maxVal. Example: Height 120, maxVal 3 gives slices of 30. A maxVal of -1 divides
+            // 0..maxVal. Example: ActualHeight 120, maxVal 3 gives slices of 30. A maxVal of -1 divides
             // by zero.
-            int imageSlice = Convert.ToInt32(Height) / (maxVal + 1);
+            int imageSlice = Convert.ToInt32(ActualHeight) / (maxVal + 1);
             // Always 1 for a positive slice; a zero slice throws DivideByZeroException here.
             int sliceSign = imageSlice / Math.Abs(imageSlice);
             // Adding slice minus one rounds the click up to the next band boundary, so a click at
