@@ -47,7 +47,7 @@ namespace ControlConsole
             // opens the pop-up.
             if (e.ClickCount == 2)
             {
-                lmPopupManager.OpenPopUpGui("Level Meter", "Level Meter", "TAS5745 Process Flow");
+                lmPopupManager.OpenPopUpGui("Level Meter", InstanceName, tabName);
             }
         }
     }
