@@ -165,8 +165,13 @@ namespace ControlConsole
             this.outputWindow.PrintOutputWindow(message, OutputType.Info);
         }
 
-        public void SplashScreenStatusUpdate(string message)
+        /// <summary>
+        /// Shows the message on the splash screen; false when no splash is up (the Direct I2C tab
+        /// then prints it to the output window).
+        /// </summary>
+        public bool SplashScreenStatusUpdate(string message)
         {
+            bool shown = false;
             this.OnUIThread(() =>
             {
                 if (this.splash != null)
@@ -174,8 +179,10 @@ namespace ControlConsole
                     this.splash.text.Text = message;
                     // Loading runs on this thread: let the splash draw the new line now.
                     this.Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate { }));
+                    shown = true;
                 }
             });
+            return shown;
         }
 
         public void StopSplash()

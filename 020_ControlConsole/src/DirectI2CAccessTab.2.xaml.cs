@@ -1,14 +1,6 @@
 using System.Windows;
 using System.Windows.Markup;
-using IPropertyAccess;
-using II2C;
-using PopUpGUIManager;
-using PopUpGUI;
 using System.Windows.Threading;
-using ConfigFactory;
-using CCInfo;
-using IPeeker;
-using IUserTabControl;
 using Syncfusion.Windows.Shared;
 
 namespace ControlConsole

@@ -4,11 +4,8 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using Syncfusion.Windows.Tools.Controls;
-using CalteZa.CCStudio.Detect.EnhancedEmulationInformation;
-using CalteZa.CCStudio.Detect.Tools;
 using CalteZa.Common;
 using CalteZa.Gde;
-using CalteZa.PureI2CWrapper;
 using System.Windows.Forms;
 
 namespace ControlConsole
@@ -133,9 +130,9 @@ namespace ControlConsole
             openFileDialog.DefaultExt = ".bin";
             openFileDialog.Filter = "Firmware Files |*.bin|All files|*.*";
             openFileDialog.AutoUpgradeEnabled = true;
-            DialogResult result = openFileDialog.ShowDialog();
+            System.Windows.Forms.DialogResult result = openFileDialog.ShowDialog();
 
-            if (result == DialogResult.OK)
+            if (result == System.Windows.Forms.DialogResult.OK)
             {
                 txtFirmwarePath.Text = openFileDialog.FileName;
             }

@@ -6,11 +6,8 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using Syncfusion.Windows.Tools.Controls;
-using CalteZa.CCStudio.Detect.EnhancedEmulationInformation;
-using CalteZa.CCStudio.Detect.Tools;
 using CalteZa.Common;
 using CalteZa.Gde;
-using CalteZa.PureI2CWrapper;
 
 namespace ControlConsole
 {

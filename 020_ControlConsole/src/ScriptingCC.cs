@@ -695,7 +695,7 @@ namespace ControlConsole
                 int addrSize = 1;
                 if(addrFound)
                 {
-                    if(SDS_NumUtils.TryParseIntOrHex(i2CAddressTable[i].ToString(System.Globalization.CultureInfo.InvariantCulture), out var size))
+                    if(SDS_NumUtils.TryParseIntOrHex(i2CAddressTable[i].ToString(System.Globalization.CultureInfo.InvariantCulture), out int size))
                     {
                         addrSize = size;
                     }
