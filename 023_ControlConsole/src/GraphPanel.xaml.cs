@@ -985,17 +985,16 @@ namespace ControlConsole
 
             end.Y = (int)Math.Round((dSlopeRight * end.X) + oxyint);
             // If the line leaves the plot through the bottom or the top before reaching MaxInput,
-            // the end point is moved to where the line crosses that edge. The line uses MinInput
-            // and MaxInput as the target levels. A zero slope is never adjusted here, because its
-            // end.Y stays at the intercept.
+            // the end point is moved to where the line crosses that edge (MinOutput or MaxOutput).
+            // A zero slope is never adjusted here, because its end.Y stays at the intercept.
             if (end.Y < MinOutput) // If y-point is out of bound in beginning
             {
-                end.X = (int)Math.Round((MinInput - oxyint) / dSlopeRight);
+                end.X = (int)Math.Round((MinOutput - oxyint) / dSlopeRight);
                 end.Y = MinOutput;
             }
             if (end.Y > MaxOutput) // If y-point is out of bound at the end
             {
-                end.X = (int)Math.Round((MaxInput - oxyint) / dSlopeRight);
+                end.X = (int)Math.Round((MaxOutput - oxyint) / dSlopeRight);
                 end.Y = MaxOutput;
             }
 

@@ -146,13 +146,13 @@ namespace ControlConsole
             if (newEnd.Y < MinOutput)
             {
                 // A zero dSlopeRight divides by zero and yields an infinite or NaN X.
-                newEnd.X = (int)Math.Round((MinInput - c) / (dSlopeRight));
+                newEnd.X = (int)Math.Round((MinOutput - c) / (dSlopeRight));
                 newEnd.Y = MinOutput;
             }
 
             if (newEnd.Y > MaxOutput)
             {
-                newEnd.X = (int)Math.Round((MaxInput - c) / (dSlopeRight));
+                newEnd.X = (int)Math.Round((MaxOutput - c) / (dSlopeRight));
                 newEnd.Y = MaxOutput;
             }
 
