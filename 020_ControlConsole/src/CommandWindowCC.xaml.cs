@@ -123,7 +123,10 @@ namespace ControlConsole
                 scope.SetVariable("cc", serverObj);                
 
                 Out.outString = "";
-                ProcessRecv(line);
+                // The cc commands reach the tabs and windows, so they run on the UI thread, as the
+                // command window's own lines do.
+                string received = line;
+                this.Dispatcher.Invoke(DispatcherPriority.Send, new Action(delegate { ProcessRecv(received); }));
 
                 try
                 {
@@ -579,23 +582,26 @@ namespace ControlConsole
         
         private void AppendCaret()
         {
-            var p = new Paragraph();
-
-            // Create run with the caret character.
-            var r = new Run(">")
-            {
-                Foreground = Brushes.Black,
-            };
-
-            // Add run to paragraph.
-            p.Inlines.Add(r);
-
+            // Off the UI thread the caret line is built and added on the UI thread (the paragraph
+            // belongs to the thread that creates it).
             if (!this.Dispatcher.CheckAccess()) this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new DispatcherOperationCallback(delegate
             {
+                AppendCaret();
                 return null;
             }), null);
             else
             {
+                var p = new Paragraph();
+
+                // Create run with the caret character.
+                var r = new Run(">")
+                {
+                    Foreground = Brushes.Black,
+                };
+
+                // Add run to paragraph.
+                p.Inlines.Add(r);
+
                 rtCommand.Document.Blocks.Add(p);
                 rtCommand.CaretPosition = rtCommand.Document.ContentEnd;
                 rtCommand.ScrollToEnd();

@@ -317,15 +317,15 @@ namespace ControlConsole
                     this.gbAICReadWrite.Visibility = Visibility.Hidden;
                     this.gbTASReadWrite.Visibility = Visibility.Visible;
                     this.gbAddrFile.Visibility = Visibility.Collapsed;
-                    // Default.addr is looked up two levels above the dll directory: a dll
-                    // directory of A\B\C gives A\<folderName>\Default.addr.
+                    // Default.addr is looked up in the target folder beside the dll directory
+                    // (targetDir): a dll directory of A\B\C gives A\B\<folderName>\Default.addr.
                     string target = System.IO.Path.GetDirectoryName(dllDirectory);
                     if (target != null)
                     {
                         string devel = System.IO.Path.GetDirectoryName(target);
                         if (devel != null)
                         {
-                            string addrFile = System.IO.Path.Combine(System.IO.Path.Combine(devel, folderName), "Default.addr");
+                            string addrFile = System.IO.Path.Combine(System.IO.Path.Combine(target, folderName), "Default.addr");
                             if (File.Exists(addrFile))
                             {
                                 LoadAddrHelper(addrFile);
@@ -1134,8 +1134,7 @@ namespace ControlConsole
 
         /// <summary>
         /// Reads regBegin through regEnd one byte at a time on the given book and page, and shows
-        /// the result as "AA-BB". The range check reads the register text boxes, not these
-        /// arguments, so the outcome depends on what the boxes hold.
+        /// the result as "AA-BB". At most 24 registers are read at once.
         /// </summary>
         public string I2CReadHelper(byte book, byte page, int regBegin, int regEnd)
         {
@@ -1146,7 +1145,7 @@ namespace ControlConsole
             }
 
             I2CStatus registerReadValue = I2CStatus.I2CNoError;
-            if (!IsRangeValid()) return "";
+            if (!IsRangeValid(regBegin, regEnd)) return "";
 
             string componentString = propAccess.GetFrameworkComponent();
             string usbString = propAccess.GetPropertyValue(componentString, "USBType");
@@ -1194,7 +1193,7 @@ namespace ControlConsole
             }
 
              I2CStatus registerReadValue = I2CStatus.I2CNoError;
-            if (!IsRangeValid()) return "";
+            if (!IsRangeValid(regBegin, regEnd)) return "";
             
             this.I2CHandler.I2C = ConfigFactory.GetII2C(Enums.USBTypeFromString(usbType), (byte)defaultI2C, deviceString);
             this.I2CHandler.SetAICMemoryBook(book);
@@ -1328,8 +1327,18 @@ namespace ControlConsole
         {
             try
             {
-                var min = (int)ParseDecimalOrHexValue(txtAICMinRegister.Text);
-                var max = (int)ParseDecimalOrHexValue(txtAICMaxRegister.Text);
+                return IsRangeValid((int)ParseDecimalOrHexValue(txtAICMinRegister.Text), (int)ParseDecimalOrHexValue(txtAICMaxRegister.Text));
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        private bool IsRangeValid(int min, int max)
+        {
+            try
+            {
                 var range = max - min + 1;
                 if (range < 1 || range > 24)
                 {
@@ -1401,8 +1410,7 @@ namespace ControlConsole
         private void TxtBurstTextChanged(object sender, TextChangedEventArgs e)
         {
             int i;
-            // Accepts 1-256, and anything else resets to 1. The dump reads this box with
-            // Convert.ToInt16, which takes decimal text only.
+            // Accepts 1-256, and anything else resets to 1.
             if (SDS_NumUtils.TryParseIntOrHex(txtBurst.Text, out i))
             {
                 if (i < 1 || i > 256)
@@ -1464,10 +1472,10 @@ namespace ControlConsole
 
             // firstTime makes the first output line replace an existing file.
             firstTime = true;
-            // Burst is read with Convert.ToInt16, so the box must hold plain decimal text at this
-            // point. A value above 1 turns on grouped output, and BurstCnt starts equal to Burst
-            // so the first register opens a group.
-            Burst =  Convert.ToInt16(txtBurst.Text);
+            fromScript = false;
+            // Burst is decimal or hex text, as the box accepts it. A value above 1 turns on
+            // grouped output, and BurstCnt starts equal to Burst so the first register opens a group.
+            Burst =  SDS_NumUtils.ParseIntOrHex32(txtBurst.Text);
             burstConst = Burst;
             if (Burst > 1)
             {
@@ -1683,14 +1691,15 @@ namespace ControlConsole
         }
         
         /// <summary>
-        /// In scripting mode the dump runs on the calling thread. Otherwise a new BackgroundWorker
-        /// runs it, and DumpReg must then reach the UI only through the Dispatcher.
+        /// In scripting mode, or for a dump a script asked for, the dump runs on the calling
+        /// thread. Otherwise a new BackgroundWorker runs it, and DumpReg must then reach the UI
+        /// only through the Dispatcher.
         /// </summary>
         private void StartBackgroundWorker(MemoryDumpInfo mdi)
         {
             // Running in the foreground lets the script continue only after the output is complete
             // and enable.cfg has run.
-            if (ControlConsoleGUI.MainForm.ScriptingMode)
+            if (ControlConsoleGUI.MainForm.ScriptingMode || fromScript)
             {
                 // Run the main function directly, in foreground
                 DumpReg(mdi);
