@@ -7,7 +7,7 @@ namespace ControlConsole
     /// <summary>
     /// Interaction logic for TAS5548EVMTab.xaml
     /// </summary>
-    public partial class TAS5548EVMTab : System.Windows.Controls.UserControl
+    public partial class TAS5548EVMTab : System.Windows.Controls.UserControl, IUserTabControl
     {
         /// <summary>
         /// Holds the cursor from before the hover. It is written only on mouse enter.

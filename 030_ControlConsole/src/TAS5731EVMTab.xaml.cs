@@ -11,7 +11,7 @@ namespace ControlConsole
     /// <summary>
     /// This class controls the Processor tab .... 
     /// </summary>
-    public partial class TAS5731EVMTab : System.Windows.Controls.UserControl
+    public partial class TAS5731EVMTab : System.Windows.Controls.UserControl, IUserTabControl
     {
         private Cursor saveCursor = null;
 

@@ -3,17 +3,13 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using CalteZa.Gde;
-using CalteZa.PurePath.Configuration;
-using CalteZa.Gde.Communication;
 
 using System;
 
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using System.Windows.Controls.DataVisualization.Charting;
 
 using ControlConsole;
-using CalteZa.TAS5548.Controls;
 
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
@@ -24,7 +20,7 @@ namespace ControlConsole
     /// <summary>
     /// Interaction logic for TAS5548BlockDiagramTab.xaml
     /// </summary>
-    public partial class TAS5548BlockDiagramTab : UserControl
+    public partial class TAS5548BlockDiagramTab : UserControl, IUserTabControl
     {
         public string InstanceName { get; set; }
         private Cursor saveCursor;

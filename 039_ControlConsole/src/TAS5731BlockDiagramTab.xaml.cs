@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CalteZa.Gde;
-using CalteZa.ChipCommANDoLib;
 
 namespace ControlConsole
 {
@@ -13,8 +12,8 @@ namespace ControlConsole
     public partial class TAS5731BlockDiagramTab : UserControl, IUserTabControl
     {
         private Cursor saveCursor;
-        private TAS5731MuxControlPopUp inputMuxControlPopUp;
-        private TAS5731OutputMuxControlPopUp outputMuxControlPopUp;
+        private TAS5721MuxControlPopUp inputMuxControlPopUp;
+        private TAS5721OutputMuxControlPopUp outputMuxControlPopUp;
         private IPropertyAccess propAccess;
 
         public TAS5731BlockDiagramTab()
@@ -102,7 +101,7 @@ namespace ControlConsole
             // reused after that. Owner ties it to the main window.
             if (inputMuxControlPopUp == null)
             {
-                inputMuxControlPopUp = new TAS5731MuxControlPopUp(this.propAccess)
+                inputMuxControlPopUp = new TAS5721MuxControlPopUp(this.propAccess)
                 {
                     Owner = ControlConsoleGUI.MainForm
                 };
@@ -114,7 +113,7 @@ namespace ControlConsole
         {
             if (outputMuxControlPopUp == null)
             {
-                outputMuxControlPopUp = new TAS5731OutputMuxControlPopUp(propAccess) { Owner = ControlConsoleGUI.MainForm };
+                outputMuxControlPopUp = new TAS5721OutputMuxControlPopUp(propAccess) { Owner = ControlConsoleGUI.MainForm };
             }
             outputMuxControlPopUp.ShowDialog();
         }

@@ -6,7 +6,7 @@ using CalteZa.Gde;
 
 namespace ControlConsole
 {
-    public partial class TAS5721EVMTab : UserControl
+    public partial class TAS5721EVMTab : UserControl, IUserTabControl
     {
         private Cursor saveCursor;
 

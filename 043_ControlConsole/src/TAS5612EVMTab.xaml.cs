@@ -2,16 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using SurroundConsoleGUI;
-using CalteZa.AudioSystemLibrary;
-using CalteZa.PurePath.Utility.Hardware;
-using CalteZa.Threads;
-using CalteZa.Windows;
-using CalteZa.Dialogs;
-using CalteZa.Configuration;
-using CalteZa.ModuleSystem;
-using CalteZa.InstructionIO;
-using CalteZa.CommandLine;
 
 using static ControlConsole.ControlConsoleGUI;
 using CalteZa.Gde;

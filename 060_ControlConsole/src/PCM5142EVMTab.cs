@@ -8,10 +8,9 @@ using System.Windows.Threading;
 
 using static ControlConsole.ControlConsoleGUI;
 using CalteZa.Gde;
-using IUserTabControl;
 namespace ControlConsole
 {
-    public partial class PCM5142EVMTab : UserControl, IUserTabControl.IUserTabControl
+    public partial class PCM5142EVMTab : UserControl, IUserTabControl
     {
         #region Private Constants
 

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Controls;
 using CalteZa.Gde;
-using CalteZa.TestAndMeasurementTool.IUserTabControl;
-using CalteZa.PurePath.Framework.IPopUpGUIManager;
 
 namespace ControlConsole
 {
