@@ -23,7 +23,7 @@ namespace Engine.Tests
 
             PropertyAccess pa = new PropertyAccess(Path.GetDirectoryName(file), setup.Components);
             string fw = pa.GetFrameworkComponent();
-            Assert.AreEqual(new[] { "TAS_TUSB3210", "TAS5721", "48000" },
+            Assert.AreEqual(new[] { "TAS_TUSB1020B", "TAS5721", "48000" },
                 new[] { pa.GetPropertyValue(fw, "USBType"), pa.GetPropertyValue(fw, "DeviceType"), pa.GetCurrentSampleRate() });
             // What the TAS5721 tabs and their controls read.
             foreach (string cp in new[] { "Framework.CoefWidth", "Framework.CoefDefaultQ", "SystemControl.Shutdown", "Master.Mute",
