@@ -16,7 +16,7 @@ namespace Popups.Tests
         [TestCase("TAS5721", "DRC2", "DRC", "ControlConsole.DRCAccess", "DRC", "Energy0", "Attack0", "Decay0")]
         [TestCase("TAS5733", "AGL2", "AGL", "ControlConsole.AGLAccess", "AGL", "Threshold", "Softening", "Attack", "Release")]
         [TestCase("TAS5745", "LevelMeter1", "Level Meter", "ControlConsole.LevelMeterAccess", null)]
-        [TestCase("TAS5548", "DRC2", "DRC", "ControlConsole.DRCAccess", null)]
+        [TestCase("TAS5548", "DRC2", "DRC", "ControlConsole.DRCAccess", "DRC")]
         [TestCase("TAS5548", "Loudness", "Loudness", "ControlConsole.LoudnessAccess", null, "LogOffset", "Offset", "LogGain", "Gain")]
         [TestCase("TAS5548", "Tone", "Tone", "ControlConsole.ToneAccess", null, "BassF", "TrebleF", "BassR", "TrebleR", "BassC", "TrebleC", "BassW", "TrebleW")]
         public void ShippedSetupOpensThePopup(string target, string component, string gui, string access, string type, params string[] limited)
