@@ -9,6 +9,8 @@ namespace ControlConsole {
     /// Interaction logic for ClockTreePCM5142GUI.xaml
     /// </summary>
     public partial class ClockTreePCM5142GUI : Window {
+        private IPropertyAccess prop;
+
         /// <summary>
         /// Window for the clock tree settings; the host passes in its property access so the window
         /// can reach the device.

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Syncfusion.Windows.Tools.Controls;
 using CalteZa.Common;
-using CalteZa.Common.Enums;
+using static CalteZa.Common.Enums;
 
 namespace ControlConsole
 {
