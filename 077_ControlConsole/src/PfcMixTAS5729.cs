@@ -162,7 +162,7 @@ namespace ControlConsole
             if (pAccess.HasProperty(component, "Ch1_Gain")) OnPropertyChanged(component, "Ch1_Gain", pAccess.GetPropertyValue(component, "Ch1_Gain"), runMode);
             if (pAccess.HasProperty(component, "Ch2_Gain")) OnPropertyChanged(component, "Ch2_Gain", pAccess.GetPropertyValue(component, "Ch2_Gain"), runMode);
             if (pAccess.HasProperty(component, "Ch3_Gain")) OnPropertyChanged(component, "Ch3_Gain", pAccess.GetPropertyValue(component, "Ch3_Gain"), runMode);
-            if (pAccess.HasProperty(component, "Ch4_Gain")) OnPropertyChanged(component, "Ch4_Gain", pAccess.GetPropertyValue(component, "Ch5_Gain"), runMode);
+            if (pAccess.HasProperty(component, "Ch4_Gain")) OnPropertyChanged(component, "Ch4_Gain", pAccess.GetPropertyValue(component, "Ch4_Gain"), runMode);
             if (pAccess.HasProperty(component, "Ch5_Gain")) OnPropertyChanged(component, "Ch5_Gain", pAccess.GetPropertyValue(component, "Ch5_Gain"), runMode);
             if (pAccess.HasProperty(component, "Ch6_Gain")) OnPropertyChanged(component, "Ch6_Gain", pAccess.GetPropertyValue(component, "Ch6_Gain"), runMode);
         }

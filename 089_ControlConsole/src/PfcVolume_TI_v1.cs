@@ -196,8 +196,9 @@ namespace ControlConsole
 							// first.
 							double tVal = double.Parse(value) * 2;
 
-							// set the lowest level to -104
-							uint intValue = uint.Parse((256 - (Math.Abs(-208) + tVal)).ToString());
+							// set the lowest level to -104: it takes the last code, 0xFF, instead of
+							// wrapping to 0x00 (+24 dB)
+							uint intValue = Math.Min(uint.Parse((256 - (Math.Abs(-208) + tVal)).ToString()), 0xFF);
 
 							data[0] = (byte)(intValue & 0x000000FF);
 						}
@@ -555,7 +556,7 @@ namespace ControlConsole
 				else
 				{
 					double tVal = double.Parse(valVolume) * 2;
-					intValue = uint.Parse((256 - (Math.Abs(-208) + tVal)).ToString());
+					intValue = Math.Min(uint.Parse((256 - (Math.Abs(-208) + tVal)).ToString()), 0xFF);
 					data[0] = (byte)(intValue & 0x000000FF);
 					return BitConverter.ToString(data);
 				}
