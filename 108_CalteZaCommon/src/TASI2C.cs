@@ -134,8 +134,8 @@ namespace CalteZa.Common
 
             if (key != null)
             {
-                // Nothing is written if neither key exists, and no error is reported; the next
-                // read of the property then falls back to the default again.
+                // Nothing is written if neither key exists, and no error is reported; the
+                // property then keeps the value in its field.
                 key.SetValue(keyname, value, RegistryValueKind.DWord);
             }
         }
@@ -259,9 +259,9 @@ namespace CalteZa.Common
         {
             get
             {
-                // Each get reloads from the registry and overwrites the cached field, so a value
-                // set while the key is missing is lost on the next read.
-                return slaveAddress = GetRegistryValueAsByte(SLAVE_ADDRESS_KEYNAME) ?? DEFAULT_SLAVE_ADDRESS;
+                // Each get reloads from the registry; while the key is missing the value last set
+                // stands.
+                return slaveAddress = GetRegistryValueAsByte(SLAVE_ADDRESS_KEYNAME) ?? slaveAddress;
             }
             set
             {
@@ -277,9 +277,8 @@ namespace CalteZa.Common
         {
             get
             {
-                // Same reload rule as I2CDeviceAddress: the registry or the default always wins
-                // over a value set earlier.
-                return masterAddress = GetRegistryValueAsByte(MASTER_ADDRESS_KEYNAME) ?? DEFAULT_MASTER_ADDRESS;
+                // Same reload rule as I2CDeviceAddress.
+                return masterAddress = GetRegistryValueAsByte(MASTER_ADDRESS_KEYNAME) ?? masterAddress;
             }
             set
             {

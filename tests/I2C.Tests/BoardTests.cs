@@ -57,12 +57,13 @@ namespace I2C.Tests
             Assert.IsFalse(i2c.VerifyConnection());
         }
 
-        [TestCase(DeviceType.AIC3254)]
-        [TestCase(DeviceType.TAS5754)]
-        [TestCase(DeviceType.TAS3108)]
-        public void WrittenRegistersReadBack(DeviceType dev)
+        [TestCase(USBType.TUSB1020B_AIC3xxx, 0x32, "AIC3254")]
+        [TestCase(USBType.TUSB1020B_TAS3xxx, 0x6A, "TAS5754")]
+        [TestCase(USBType.TAS3210, 0x6A, "TAS3108")]
+        public void WrittenRegistersReadBackAtTheDeviceAddress(USBType usb, byte address, string device)
         {
-            II2C i2c = Connected(dev);
+            II2C i2c = ConfigFactory.GetII2C(usb, address, device);
+            Assert.AreEqual(I2CStatus.success, i2c.Connect());
             Assert.AreEqual(I2CStatus.success, i2c.Write(0x10, 1, new byte[] { 0x5A }));
             Assert.AreEqual(I2CStatus.success, i2c.Write(0x11, 1, new byte[] { 0xA5 }));
 
@@ -71,6 +72,8 @@ namespace I2C.Tests
             Assert.AreEqual(0x5A, data[0]);
             Assert.AreEqual(I2CStatus.success, i2c.Read(0x11, 1, ref data));
             Assert.AreEqual(0xA5, data[0]);
+            Assert.AreEqual(address, i2c.I2CDeviceAddress);
+            Assert.AreEqual(0, EvmBoard.Subaddress(GetDefaultI2CSlaveAddress(DeviceTypeFromString(device)), 0x10).Length);
         }
 
         [TestCase(DeviceType.AIC3254)]
