@@ -54,8 +54,9 @@ namespace ControlConsole
                                         PopUpGUIManager guiManager,
                                         IPropertyAccess pAccess)
         {
-            // The name is fixed; deviceName and folderName are not used.
-            InstanceName = "TAS5721xx EVM";
+            // The name is fixed; deviceName and folderName are not used. It differs from the
+            // TAS5721EVMTab's "TAS5721xx EVM" of the same folder, as tabs are found by name.
+            InstanceName = "TAS5721xx PPCMB EVM";
 
             pathDir = Path.GetDirectoryName(tabDLLPath);
 
