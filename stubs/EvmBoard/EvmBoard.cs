@@ -1,6 +1,6 @@
 // Stand-in for the evaluation board (USB adapters and the devices on their I2C bus). It keeps a
-// register memory per slave address (8-bit address, as the plug-ins give it), so what the code
-// writes can be read back. The driver stand-ins UsbDriverWrapper (TUSB1020B adapters) and UsbHid
+// register memory per slave address (8-bit address, as the plug-ins give it), with the book and
+// page registers as the code drives them, so what the code writes can be read back. The driver stand-ins UsbDriverWrapper (TUSB1020B adapters) and UsbHid
 // (the HID adapter behind PMBus_Transport) read and write it; tests set it up and look into it.
 using System.Collections.Generic;
 
@@ -29,7 +29,7 @@ namespace StandIns
         {
             public int Book, Page;
             public Dictionary<int, byte[]> Pages = new Dictionary<int, byte[]>();
-            public Dictionary<byte, byte[]> Subaddresses = new Dictionary<byte, byte[]>();
+            public Dictionary<int, byte[]> Writes = new Dictionary<int, byte[]>();
             public byte[] Eeprom = new byte[0x10000];
 
             public byte[] Memory(int book, int page)
@@ -41,6 +41,11 @@ namespace StandIns
                     Pages[book << 8 | page] = mem;
                 }
                 return mem;
+            }
+
+            public int Key(int reg)
+            {
+                return Book << 16 | Page << 8 | (reg & 0xFF);
             }
         }
 
@@ -106,10 +111,11 @@ namespace StandIns
         }
 
         /// <summary>
-        /// Byte-register write as the TUSB1020B targets take it: the register address increments
-        /// per byte; register 0 selects the page, register 0x7F of page 0 the book. At 0x98-0x9E
-        /// (the devices that need it) bit 7 of the register address is the increment flag. Register 1
-        /// of a page other than 0 swaps the adaptive coefficient buffers as a miniDSP does.
+        /// A register write. The register address increments per byte; register 0 selects the page,
+        /// register 0x7F of page 0 the book; at 0x98-0x9E (the devices that need it) bit 7 of the
+        /// register address is the increment flag. Register 1 of a page other than 0 swaps the
+        /// adaptive coefficient buffers as a miniDSP does. The bytes of the write are also kept
+        /// whole under its first register, as a subaddress register of the TAS devices holds them.
         /// Returns false when no device acknowledges.
         /// </summary>
         public static bool Write(byte slave, int reg, byte[] data, int offset, int count)
@@ -125,6 +131,9 @@ namespace StandIns
                 {
                     reg &= 0x7F;
                 }
+                byte[] whole = new byte[count];
+                System.Array.Copy(data, offset, whole, 0, count);
+                dev.Writes[dev.Key(reg)] = whole;
                 for (int i = 0; i < count; i++, reg++)
                 {
                     byte value = data[offset + i];
@@ -149,7 +158,11 @@ namespace StandIns
             }
         }
 
-        /// <summary>Byte-register read at the current book and page; register 0 reads the page.</summary>
+        /// <summary>
+        /// A register read at the current book and page; register 0 reads the page. A read of
+        /// several bytes from a register last written with several bytes gets that write whole
+        /// (a subaddress register); otherwise the bytes of the following registers.
+        /// </summary>
         public static bool Read(byte slave, int reg, byte[] data, int offset, int count)
         {
             lock (devices)
@@ -163,49 +176,18 @@ namespace StandIns
                 {
                     reg &= 0x7F;
                 }
+                byte[] whole;
+                if (count > 1 && dev.Writes.TryGetValue(dev.Key(reg), out whole) && whole.Length > 1)
+                {
+                    for (int i = 0; i < count; i++)
+                    {
+                        data[offset + i] = (i < whole.Length) ? whole[i] : (byte)0;
+                    }
+                    return true;
+                }
                 for (int i = 0; i < count; i++, reg++)
                 {
                     data[offset + i] = ((reg & 0xFF) == 0) ? (byte)dev.Page : dev.Memory(dev.Book, dev.Page)[reg & 0xFF];
-                }
-                return true;
-            }
-        }
-
-        /// <summary>
-        /// Subaddress write as the TAS3xxx/UCD targets behind the HID adapter take it: each
-        /// subaddress holds the bytes of its last write.
-        /// </summary>
-        public static bool WriteSubaddress(byte slave, byte subaddress, byte[] data, int offset, int count)
-        {
-            lock (devices)
-            {
-                Device dev = Slave(slave);
-                if (dev == null)
-                {
-                    return false;
-                }
-                byte[] value = new byte[count];
-                System.Array.Copy(data, offset, value, 0, count);
-                dev.Subaddresses[subaddress] = value;
-                return true;
-            }
-        }
-
-        /// <summary>Reads the bytes of a subaddress; bytes never written read as zero.</summary>
-        public static bool ReadSubaddress(byte slave, byte subaddress, byte[] data, int offset, int count)
-        {
-            lock (devices)
-            {
-                Device dev = Slave(slave);
-                if (dev == null)
-                {
-                    return false;
-                }
-                byte[] value;
-                dev.Subaddresses.TryGetValue(subaddress, out value);
-                for (int i = 0; i < count; i++)
-                {
-                    data[offset + i] = (value != null && i < value.Length) ? value[i] : (byte)0;
                 }
                 return true;
             }
@@ -256,13 +238,14 @@ namespace StandIns
             }
         }
 
-        /// <summary>The bytes last written to a subaddress of a slave (empty if none).</summary>
+        /// <summary>The bytes of the last write to a register at the current book and page (empty if none).</summary>
         public static byte[] Subaddress(byte slave, byte subaddress)
         {
             lock (devices)
             {
+                Device dev = Slave(slave);
                 byte[] value;
-                return Slave(slave).Subaddresses.TryGetValue(subaddress, out value) ? (byte[])value.Clone() : new byte[0];
+                return dev.Writes.TryGetValue(dev.Key(subaddress), out value) ? (byte[])value.Clone() : new byte[0];
             }
         }
 

@@ -3,7 +3,7 @@
 // (the device-change message). Only the members those files call. WriteReport hands a report to
 // the adapter; the adapter answers at once, as the HID read callback would: the response frame
 // goes to Globals.rxBuffer and Globals.dataRxDone is set. The adapter works on the I2C bus of
-// StandIns.EvmBoard (subaddress registers for 0x14/0x15, 16-bit addressed EEPROM for 0x34/0x35).
+// StandIns.EvmBoard (registers for 0x14/0x15, 16-bit addressed EEPROM for 0x34/0x35).
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
@@ -68,10 +68,10 @@ namespace CalteZa.Common
             switch (report[0])
             {
                 case 0x14: // i2cWrite: address, subaddress, count, data
-                    rx[1] = EvmBoard.WriteSubaddress(slave, report[2], report, 4, report[3]) ? Success : GeneralFailure;
+                    rx[1] = EvmBoard.Write(slave, report[2], report, 4, report[3]) ? Success : GeneralFailure;
                     break;
                 case 0x15: // i2cRead: address, subaddress, read address, count
-                    rx[1] = EvmBoard.ReadSubaddress(slave, report[2], rx, 2, report[4]) ? Success : GeneralFailure;
+                    rx[1] = EvmBoard.Read(slave, report[2], rx, 2, report[4]) ? Success : GeneralFailure;
                     break;
                 case 0x34: // i2cEEPROMWrite: address, address MSB, LSB, count, data
                     rx[1] = EvmBoard.WriteEeprom(slave, report[2] << 8 | report[3], report, 5, report[4]) ? Success : GeneralFailure;

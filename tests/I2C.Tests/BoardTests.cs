@@ -72,8 +72,8 @@ namespace I2C.Tests
             Assert.AreEqual(0x5A, data[0]);
             Assert.AreEqual(I2CStatus.success, i2c.Read(0x11, 1, ref data));
             Assert.AreEqual(0xA5, data[0]);
-            Assert.AreEqual(address, i2c.I2CDeviceAddress);
-            Assert.AreEqual(0, EvmBoard.Subaddress(GetDefaultI2CSlaveAddress(DeviceTypeFromString(device)), 0x10).Length);
+            Assert.AreEqual(0x5A, EvmBoard.Register(address, 0, 0, 0x10));
+            Assert.AreEqual(0, EvmBoard.Register(GetDefaultI2CSlaveAddress(DeviceTypeFromString(device)), 0, 0, 0x10));
         }
 
         [TestCase(DeviceType.AIC3254)]
