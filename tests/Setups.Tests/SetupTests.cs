@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -56,6 +57,9 @@ namespace Setups.Tests
                 FileAssert.Exists(dll, tab.TabName);
                 Assert.AreEqual(targetDir, Path.GetDirectoryName(dll), tab.TabName);
                 Assert.IsTrue(HasUserTabType(dll), "{0} has no type implementing IUserTabControl", tab.TabDLLPath);
+                // LoadSetupXml stops the whole load at a tab of another version than the console's.
+                FileVersionInfo v = FileVersionInfo.GetVersionInfo(dll);
+                Assert.AreEqual(ControlConsoleStaticHelper.Version, v.FileMajorPart + "." + v.FileMinorPart, tab.TabName);
                 named.Add(dll);
             }
 
