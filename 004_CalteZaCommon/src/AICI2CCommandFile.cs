@@ -231,6 +231,7 @@ namespace CalteZa.Common
                                     // this command; later commands that name a device switch away
                                     // from it themselves.
                                     controller.I2CDeviceAddress = tmpSlaveAddress;
+                                    controller.SetSlaveAddress();
                                     if (controller.VerifyConnection() == true)
                                     {// AIC2 is present on the target hardware
                                         byte[] tmpReadData = new byte[1];

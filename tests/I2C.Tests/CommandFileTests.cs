@@ -49,7 +49,10 @@ namespace I2C.Tests
         public void AicScriptWritesTheDevice()
         {
             ConfigFactory.GetII2C(DeviceType.AIC3254).Connect();
-            Run("# page 1\n" +
+            EvmBoard.Absent.Add(0x32);
+            Run("t 32 1\n" +
+                "w 30 10 55\n" +
+                "# page 1\n" +
                 "i i2cfast\n" +
                 "w 30 00 01\n" +
                 "w 30 05 AA BB\n" +
@@ -62,6 +65,7 @@ namespace I2C.Tests
             Assert.AreEqual(0xBB, EvmBoard.Register(0x30, 0, 1, 0x06));
             Assert.AreEqual(0xCC, EvmBoard.Register(0x30, 0, 1, 0x07));
             StringAssert.DoesNotContain("invalid", trace.ToString());
+            Assert.AreEqual(0, EvmBoard.Register(0x30, 0, 0, 0x10));
         }
 
         [TestCase("w 30 00 01\nq 30 05\n", "Line 2 is invalid: q 30 05")]
