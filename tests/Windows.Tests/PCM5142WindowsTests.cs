@@ -5,20 +5,23 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using CalteZa.Common;
+using CalteZa.Gde;
 using ControlConsole;
 using NUnit.Framework;
 using StandIns;
 
 namespace Windows.Tests
 {
-    /// <summary>
-    /// A window's combo box selects the stored value when it loads and writes the picked item as
-    /// the SystemControl property; the PCM5142 controller must turn each item into its own
-    /// register content (an item it doesn't know is dropped without a write).
-    /// </summary>
-    public class ComboBoxTests
+    /// <summary>The PCM5142 windows of PCM5142BlockDiagramTab on the PCM5142 setup and its controller (083).</summary>
+    public class PCM5142WindowsTests
     {
-        static readonly string Bin = Path.GetDirectoryName(new Uri(typeof(ComboBoxTests).Assembly.CodeBase).LocalPath);
+        static readonly string Bin = Path.GetDirectoryName(new Uri(typeof(PCM5142WindowsTests).Assembly.CodeBase).LocalPath);
+
+        /// <summary>
+        /// A window's combo box selects the stored value when it loads and writes the picked item as
+        /// the SystemControl property; the controller must turn each item into its own register
+        /// content (an item it doesn't know is dropped without a write).
+        /// </summary>
 
         [TestCase("006_ControlConsole/src/AudioInterfaceGUI.xaml", "cbFormat=AudioI2SFormat", "cbLength=AudioI2SLength",
             "cbLeftDAC=AudioLeftDACData", "cbRightDAC=AudioRightDACData", "cbSDIO=AudioSDIOSelect")]
@@ -54,6 +57,22 @@ namespace Windows.Tests
                     Assert.IsTrue(registers.Add(Page0()), comboBox + ": \"" + item + "\" wrote nothing new");
                 }
             }
+        }
+
+        /// <summary>
+        /// Audio Interface and DSP Control ask each other to read the status again through the
+        /// SystemControl property %%Refresh%% (tagged "Audio", "DSP"); the controller writes nothing for it.
+        /// </summary>
+        [Test]
+        public void RefreshReachesTheOtherWindows()
+        {
+            PropertyAccess access = LoadPCM5142();
+            string tag = null;
+            access.PropertyChange += (sender, e) => { if (e.ComponentName == "SystemControl" && e.PropertyName == "%%Refresh%%") tag = e.Value; };
+            string registers = Page0();
+            access.SetPropertyValue("SystemControl", "%%Refresh%%", "Audio");
+            Assert.AreEqual("Audio", tag);
+            Assert.AreEqual(registers, Page0());
         }
 
         static PropertyAccess LoadPCM5142()
