@@ -18,8 +18,9 @@ namespace I2C.Tests
             ConfigFactory.Reset();
         }
 
-        [Test]
-        public void AicPokeIsPeekedBackAndSwappedIntoTheAdaptiveBuffer()
+        [TestCase(false)]
+        [TestCase(true)]
+        public void AicPokeIsPeekedBackAndSwappedIntoTheAdaptiveBuffer(bool byWriteStateTimer)
         {
             II2C i2c = ConfigFactory.GetII2C(DeviceType.AIC3254);
             i2c.Connect();
@@ -35,15 +36,23 @@ namespace I2C.Tests
             Assert.AreEqual(AICCoefBuffer.Secondary, i2c.targetState.DacBufferSelection);
 
             byte[] coef = { 0x00, 0x12, 0x34, 0x56 };
+            i2c.AutoWriteState = byWriteStateTimer;
+            i2c.AutoWriteStateDelay = 50;
             peeker.Poke(true, 0x10, coef, (byte)AICMemorySelect.DAC_COEFF);
-            peeker.Swap();
+            if (!byWriteStateTimer)
+            {
+                peeker.Swap();
+            }
+            for (int wait = 0; wait < 50 && i2c.targetState.DacBufferSelection != AICCoefBuffer.Primary; wait++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
 
             Assert.AreEqual(AICCoefBuffer.Primary, i2c.targetState.DacBufferSelection);
             Assert.AreEqual(0x06, EvmBoard.Register(0x30, 0, 44, 0x01));
             Assert.IsTrue(peeker.Peek(0x10, (byte)AICMemorySelect.DAC_COEFF));
             CollectionAssert.AreEqual(coef, peeker.Data);
         }
-    
 
         [TestCase((byte)TASMemorySelect.DspData, new byte[] { 0, 0, 0, 0, 0x20, 0, 0, 0 }, "1.0")]
         [TestCase((byte)TASMemorySelect.DspData, new byte[] { 0, 0, 0xFF, 0xFF, 0xF0, 0, 0, 0 }, "-0.5")]
