@@ -354,7 +354,8 @@ namespace CalteZa.Common
         }
 
         /// <summary>
-        /// TAS devices have no adaptive coefficient buffers: there is never a swap pending.
+        /// A pending buffer swap; TAS devices have no adaptive coefficient buffers, so Swap only
+        /// clears it.
         /// </summary>
         public bool DoSwap
         {
