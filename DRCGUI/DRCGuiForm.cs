@@ -231,7 +231,7 @@ namespace DRCGUI
             if (!double.TryParse(txtThreshold.Text, out threshold) || threshold < -124 || threshold > 12)
                 error = string.Format("Threshold 1: {0} not in range: -124 to 12.", txtThreshold.Text);
             else if (!double.TryParse(txtOffset.Text, out offset) || threshold + offset < -124 || threshold + offset > 12)
-                error = string.Format("Threshold 1 + Offset 1 is out of range: -124 to 12.");
+                error = "Threshold 1 + Offset 1 is out of range: -124 to 12.";
             else if (!double.TryParse(txtRatio0.Text, out ratio0) || ratio0 < 0 || (c0 == 1 && ratio0 == 0))
                 error = string.Format("Ratio below threshold: {0} is not a valid ratio.", txtRatio0.Text);
             else if (!double.TryParse(txtRatio2.Text, out ratio2) || ratio2 < 0 || (c2 == 1 && ratio2 == 0))
