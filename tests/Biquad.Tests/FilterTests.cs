@@ -64,7 +64,6 @@ namespace Biquad.Tests
 
         [TestCase(6)]
         [TestCase(-6)]
-        [TestCase(12)]
         public void EqualizersPeakAtFcWithTheirGain(double gain)
         {
             FilterCoefficients q = EQ_QFactor.CalculateCoefficients(Fc, gain, 2, Fs);

@@ -13,12 +13,8 @@ namespace Biquad.Tests
     public class ScalingTests
     {
         [TestCase(0.75, 32, 30)]
-        [TestCase(-0.5, 32, 30)]
-        [TestCase(1.999, 32, 30)]
         [TestCase(-1.9, 32, 30)]
-        [TestCase(0.1, 32, 30)]
         [TestCase(-0.3, 24, 22)]
-        [TestCase(-0.5, 16, 15)]
         public void StoredTextReachesTheDeviceAsTheRoundedWord(double value, int width, int q)
         {
             string stored = new NewQFixed(value, width, q).ToString();

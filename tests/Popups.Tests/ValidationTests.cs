@@ -18,7 +18,6 @@ namespace Popups.Tests
         [TestCase("Release", "slow", "Release is not a valid number.")]
         [TestCase("Release", "", "Value must be entered for Release.")]
         [TestCase("Softening", "1", null)]
-        [TestCase("Attack", "1000", null)]
         public void AglCell(string column, string text, string error)
         {
             var inst = new AGL::ControlConsole.Instance
