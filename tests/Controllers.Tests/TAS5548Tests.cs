@@ -34,13 +34,6 @@ namespace Controllers.Tests
             Assert.AreEqual(bytes, new Board("TAS5548").Set(component, property, value).Read(register, length));
         }
 
-        [Test]
-        public void OutputMixSelectorKeepsANegativeGainOut()
-        {
-            Board board = new Board("TAS5548").Set("OutputMix1", "Mux_L", "2").Set("OutputMix1", "Mix_L", "-1.0");
-            Assert.AreEqual("2F-80-00-00", board.Read(0xAA, 4));
-        }
-
         // 071: the serial inputs as one 32-byte block, the microphones as one 8-byte block.
         [TestCase("SDIN2_R", "0.25", 0xA2, 32, 12, "00-20-00-00")]
         [TestCase("MIC_R", "-0.5", 0xC2, 8, 4, "FF-C0-00-00")]

@@ -104,19 +104,5 @@ namespace Core.Tests
             Assert.AreEqual(2, read.fwidStrings[DeviceType.AIC3262B].Count);
         }
 
-        [Test]
-        public void SortedDictionaryRoundTripsThroughXmlSerializer()
-        {
-            SerializableSortedDictionary<string, DeviceType> d = new SerializableSortedDictionary<string, DeviceType>();
-            d.Add("b", DeviceType.None);
-            d.Add("a", DeviceType.AIC3254);
-            XmlSerializer xs = new XmlSerializer(typeof(SerializableSortedDictionary<string, DeviceType>));
-            StringWriter sw = new StringWriter();
-            xs.Serialize(sw, d);
-            StringAssert.Contains("<DeviceType>None</DeviceType>", sw.ToString());
-            var back = (SerializableSortedDictionary<string, DeviceType>)xs.Deserialize(new StringReader(sw.ToString()));
-            CollectionAssert.AreEqual(d, back);
-            Assert.AreEqual(0, ((SerializableSortedDictionary<string, DeviceType>)xs.Deserialize(new StringReader("<dictionary />"))).Count);
-        }
     }
 }

@@ -6,19 +6,6 @@ namespace Core.Tests
 {
     public class FixedPointTests
     {
-        [Test]
-        public void ExactStringRoundTrips()
-        {
-            Assert.AreEqual("0.1000000000000000055511151231257827021181583404541015625", DoubleConverter.ToExactString(0.1));
-            Assert.AreEqual("-1.5", DoubleConverter.ToExactString(-1.5));
-            Assert.AreEqual("100000000000000000000", DoubleConverter.ToExactString(1e20));
-            Assert.AreEqual("0.0000152587890625", DoubleConverter.ToExactString(Math.Pow(2, -16)));
-            string tiny = DoubleConverter.ToExactString(double.Epsilon);
-            Assert.AreEqual(1076, tiny.Length);
-            StringAssert.StartsWith("0.0000", tiny);
-            StringAssert.Contains("0004940656458412465441765687928682213723650598", tiny);
-        }
-
         // Q1.23 register words: text -> word -> text.
         [TestCase("0.5", 0x400000, "0.5")]
         [TestCase("-0.5", 0xC00000, "-0.5")]

@@ -71,4 +71,9 @@ namespace Core.Tests
     public class ArgumentsTests : Arguments.ArgumentsTestFixture
     {
     }
+
+    /// <summary>The code's own fixture of the firmware image picker (033 USBFirmwarePicker.cs).</summary>
+    public class USBFirmwarePickerTests : USBFirmwarePicker.USBFirmwarePickerTestFixture
+    {
+    }
 }
