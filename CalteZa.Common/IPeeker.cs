@@ -8,13 +8,12 @@ namespace CalteZa.Common
     {
         Enums.DeviceType DeviceType { get; set; }
         II2C I2C { get; set; }
-        byte[] Data { get; set; }
-        string Result { get; set; }
+        byte[] Data { get; }
+        string Result { get; }
         bool DoSwap { get; set; }
-        bool UseDoSwapFlag { get; set; }
+        bool UseDoSwapFlag { get; }
 
         bool Peek(uint address, byte memorySelect);
-        void Poke(uint address, byte[] pokeData, byte memorySelect);
         void Poke(bool autoWriteState, uint address, byte[] pokeData, byte memorySelect);
         void Swap();
         void SetState();
@@ -32,7 +31,7 @@ namespace CalteZa.Common
 
     /// <summary>
     /// One transfer on the bus, as II2C.LoggingChange reports it: the register address, the
-    /// bytes, their count and 'r', 'w' or 'S' (slave address set).
+    /// bytes and 'r', 'w' or 'S' (slave address set).
     /// </summary>
     public class LoggingChangeEventArgs : System.EventArgs
     {
@@ -40,13 +39,11 @@ namespace CalteZa.Common
         {
             Address = address;
             Data = data;
-            Length = length;
             ReadWrite = readWrite;
         }
 
         public byte Address { get; private set; }
         public byte[] Data { get; private set; }
-        public int Length { get; private set; }
         public char ReadWrite { get; private set; }
     }
 }

@@ -62,7 +62,7 @@ namespace I2C.Tests
             ConfigFactory.GetII2C(DeviceType.TAS3108).Connect();
             IPeeker peeker = ConfigFactory.GetIPeeker(DeviceType.TAS3108);
 
-            peeker.Poke(0x1234, value, memorySelect);
+            peeker.Poke(false, 0x1234, value, memorySelect);
             CollectionAssert.AreEqual(new byte[] { 0, memorySelect, 0x12, 0x34 }, EvmBoard.Subaddress(0x68, 0x06));
 
             Assert.IsTrue(peeker.Peek(0x1234, memorySelect));
