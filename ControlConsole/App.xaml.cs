@@ -3,8 +3,8 @@ using System.Windows;
 namespace ControlConsole
 {
     /// <summary>
-    /// Starts the console: the main window loads its target and setup behind the splash screen,
-    /// then shows itself; closing it ends the program.
+    /// Starts the console: the main window shows itself, then loads its target and setup behind
+    /// the splash screen; closing it ends the program.
     /// </summary>
     public partial class App : Application
     {
@@ -13,9 +13,10 @@ namespace ControlConsole
             base.OnStartup(e);
             var window = new ControlConsoleGUI();
             this.MainWindow = window;
-            window.Start(e.Args);
             this.ShutdownMode = ShutdownMode.OnMainWindowClose;
+            // Shown before its setup's tabs are created: a tab may make it the owner of its windows.
             window.Show();
+            window.Start(e.Args);
         }
     }
 }

@@ -311,14 +311,24 @@ namespace ControlConsole
         }
 
         /// <summary>
-        /// Connects in the given mode ("USB" or "Simulation"). The tabs hear the result through
-        /// OnConnectionChanged and OnConnectionCompleted once the check has run.
+        /// Connects in the given mode ("USB" or "Simulation") for a script (cc.Connect): the check
+        /// has run when it returns, so the script's next call finds the connection.
         /// </summary>
         public void Connect(string mode)
         {
+            this.Connect(mode, true);
+        }
+
+        /// <summary>
+        /// Connects in the given mode. The tabs hear the result through OnConnectionChanged and
+        /// OnConnectionCompleted once the check has run: before returning when sync, else in the
+        /// background (the Connect button).
+        /// </summary>
+        private void Connect(string mode, bool sync)
+        {
             if (!this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.Invoke(new Action(() => this.Connect(mode)));
+                this.Dispatcher.Invoke(new Action(() => this.Connect(mode, sync)));
                 return;
             }
 
@@ -355,7 +365,7 @@ namespace ControlConsole
             }
 
             this.connecting = true;
-            this.ConnectionHelper.Connect(false);
+            this.ConnectionHelper.Connect(sync);
         }
 
         public void Disconnect()
@@ -456,8 +466,11 @@ namespace ControlConsole
             this.StopSplash();
             if (script != null && this.PrimarySetup != null)
             {
+                // As for evminit.py: dialogs stay quiet while the script runs.
+                this.ScriptingMode = true;
                 object value = script;
                 this.PrimarySetup.SendCallToTab("Direct I²C Access", "RunScriptSync", ref value);
+                this.ScriptingMode = false;
             }
         }
 
@@ -545,7 +558,7 @@ namespace ControlConsole
             this.PrimarySetup.Modified = false;
             if (this.PrimarySetup.AutoConnect)
             {
-                this.Connect(this.GetConnectOptions()[0]);
+                this.Connect(this.GetConnectOptions()[0], false);
             }
 
             return true;
@@ -720,7 +733,7 @@ namespace ControlConsole
             string mode = this.cbConnectMode.SelectedItem as string;
             if (mode != null)
             {
-                this.Connect(mode);
+                this.Connect(mode, false);
             }
         }
 

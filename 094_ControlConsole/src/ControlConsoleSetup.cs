@@ -208,7 +208,7 @@ namespace ControlConsole
             // Scans the Common library first, then the target folder. A DLL is skipped if it is
             // already loaded or if the setup file listed it and it failed to load. Paths are
             // compared as exact strings: loaded tabs hold full paths, and failed entries are
-            // resolved against the setup file's folder.
+            // resolved against the folder their setup paths are relative to.
             try
             {
                 string directory = Path.Combine(this.DemoGUISetupDir, "Common");
@@ -230,7 +230,7 @@ namespace ControlConsole
 
                         foreach (ControlConsoleTabInfoStructure info in failedLoads)
                         {
-                            string connectDir = Path.Combine(Path.GetDirectoryName(maindir), info.TabDLLPath);
+                            string connectDir = Path.GetFullPath(Path.Combine(ControlConsoleStaticHelper.GetAppDataProject(), info.TabDLLPath));
                             if (file == connectDir)
                             {
                                 found = true;
@@ -262,7 +262,7 @@ namespace ControlConsole
 
                         foreach (ControlConsoleTabInfoStructure info in failedLoads)
                         {
-                            string connectDir = Path.Combine(Path.GetDirectoryName(maindir), info.TabDLLPath);
+                            string connectDir = Path.GetFullPath(Path.Combine(ControlConsoleStaticHelper.GetAppDataProject(), info.TabDLLPath));
                             if (file == connectDir)
                             {
                                 found = true;

@@ -122,6 +122,8 @@ namespace ControlConsole
                 {
                     diagram.PropAccess = new PropertyAccess(Path.Combine(Path.Combine(ControlConsoleStaticHelper.GetAppDataProject(), "TargetLibrary"), diagram.FolderName));
                 }
+                // The console runs its setup: the controllers write only in run mode.
+                diagram.PropAccess.RunMode = true;
                 // Set up the popup GUI manager again, as this loaded file has new devices and components potentially
                 diagram.SetupPopupGUIManager();
 
