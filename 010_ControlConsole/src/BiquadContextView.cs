@@ -37,8 +37,8 @@ namespace ControlConsole
                     // Scale is forced to 1 here, as in RunSilent, whatever value was read.
                     bqInst.Scale = 1; // Scale always = 1
                     Filters.Add(bqInst);
-                    bqInst.Memory_size = GetCoefficientSize(component, pAccess);
-                    bqInst.Q_size = GetCoefficientQValue(component, pAccess);
+                    bqInst.Memory_size = GetCoefficientSize(bqInst.ComponentName, pAccess);
+                    bqInst.Q_size = GetCoefficientQValue(bqInst.ComponentName, pAccess);
 
                     // Custom coefficients have to be in place before UpdateCalculations(false),
                     // which does not rederive them.
