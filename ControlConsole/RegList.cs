@@ -18,11 +18,14 @@ namespace ControlConsole
     }
 
     /// <summary>
-    /// One register of a .CCREG file: its address and its bytes, written as one block from regAddr.
+    /// One register of a .CCREG file: its address, its name (shown by the Registers tab) and its
+    /// bytes, written as one block from regAddr.
     /// </summary>
     public class RegisterDes
     {
         public int regAddr;
+
+        public string Name;
 
         public List<RegisterByte> Bytes = new List<RegisterByte>();
     }

@@ -1,6 +1,8 @@
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Xml;
+using System.Xml.Serialization;
 using CalteZa.Common;
 using ControlConsole;
 using NUnit.Framework;
@@ -58,6 +60,31 @@ namespace Host.Tests
         {
             string file = text == null ? Path.Combine(dir, name) : Write(name, text);
             Assert.That(RegList.Load(file), Is.Null);
+        }
+
+        [Test]
+        public void ShippedTas5760RegisterListIsOfTheSetupDeviceAndTheRegistersItsControllersWrite()
+        {
+            // The list the Registers tab shows for TAS5760, laid out as the build lays it out.
+            string targetDir = Path.Combine(Path.GetDirectoryName(typeof(HostTests).Assembly.Location), "TargetLibrary", "TAS5760");
+            RegList list = RegList.Load(Path.Combine(targetDir, "TAS5760.CCREG"));
+            CCDEFStructure setup;
+            using (XmlTextReader reader = new XmlTextReader(Path.Combine(targetDir, "DefaultSetup.ccdef")) { XmlResolver = null })
+            {
+                setup = (CCDEFStructure)new XmlSerializer(typeof(CCDEFStructure)).Deserialize(reader);
+            }
+
+            var framework = setup.Components["Framework"].PropertyList;
+            Assert.That(list.USBType, Is.EqualTo(framework["USBType"].Value));
+            Assert.That(list.DefaultI2C.ToString(), Is.EqualTo(framework["DefaultI2C"].Value));
+            Assert.That(list.DeviceType, Is.EqualTo(framework["DeviceType"].Value));
+            // SystemControl (086) writes its I2CAddress1/2, the digital clipper (067) 0x01, 0x10, 0x11.
+            var system = setup.Components["SystemControl"].PropertyList;
+            foreach (int reg in new[] { int.Parse(system["I2CAddress1"].Value), int.Parse(system["I2CAddress2"].Value), 0x01, 0x10, 0x11 })
+            {
+                Assert.That(list.Regs[reg].regAddr, Is.EqualTo(reg));
+                Assert.That(list.Regs[reg].Name, Is.Not.Empty);
+            }
         }
 
         [TestCase(@"C:\Program Files\folder1\folder2", @"C:\Program Files\file.txt", @"..\..\file.txt")]
