@@ -430,6 +430,9 @@ namespace ControlConsole
                     // value is a ref parameter, so the caller receives the control list.
                     value = controls;
                     break;
+                case "ControlEnabled":
+                    value = FindName(value as string) as UIElement;
+                    break;
                 case "SetGanging":
                     InitializeComponentGang(value as string);
                     break;

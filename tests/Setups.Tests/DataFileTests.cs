@@ -19,5 +19,17 @@ namespace Setups.Tests
                 Assert.AreEqual(8, fwid.fwidStrings.Count, setup);
             }
         }
+
+        [Test]
+        public void TheShippedAddressFileSizesTheDumpOfEachBiquadByItsSetupLength()
+        {
+            // DirectI2CAccessTab loads <target>/Default.addr through this reader; a register it
+            // doesn't name reads as four bytes.
+            string addr = Path.Combine(Path.GetDirectoryName(typeof(DataFileTests).Assembly.Location), "TargetLibrary", "TAS5721", "Default.addr");
+            I2CAddressTable table = new I2CAddressFileReader(new StreamReader(addr)).GetI2CAddressTable();
+            Assert.AreEqual(20, table[0x29]);
+            Assert.AreEqual(1, table[0x07]);
+            Assert.AreEqual(4, table[0x00]);
+        }
     }
 }
