@@ -111,8 +111,9 @@ namespace StandIns
         }
 
         /// <summary>
-        /// A register write. The register address increments per byte; register 0 selects the page,
-        /// register 0x7F of page 0 the book; at 0x98-0x9E (the devices that need it) bit 7 of the
+        /// A register write. The register address increments per byte; a write starting at register 0
+        /// selects the page, one at register 0x7F of page 0 the book (a longer write passing them
+        /// fills a subaddress register, below); at 0x98-0x9E (the devices that need it) bit 7 of the
         /// register address is the increment flag. Register 1 of a page other than 0 swaps the
         /// adaptive coefficient buffers as a miniDSP does. The bytes of the write are also kept
         /// whole under its first register, as a subaddress register of the TAS devices holds them.
@@ -137,11 +138,11 @@ namespace StandIns
                 for (int i = 0; i < count; i++, reg++)
                 {
                     byte value = data[offset + i];
-                    if ((reg & 0xFF) == 0)
+                    if (i == 0 && (reg & 0xFF) == 0)
                     {
                         dev.Page = value;
                     }
-                    else if ((reg & 0xFF) == 0x7F && dev.Page == 0)
+                    else if (i == 0 && (reg & 0xFF) == 0x7F && dev.Page == 0)
                     {
                         dev.Book = value;
                     }

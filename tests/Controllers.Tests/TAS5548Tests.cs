@@ -71,7 +71,7 @@ namespace Controllers.Tests
         public void DrcChannel8RoutingAndBypass()
         {
             Board board = new Board("TAS5548").Set("DRC2", "CH8Control", "Post-Volume").Set("DRC2", "CH8Enable", "True");
-            Assert.AreEqual("00-00-00-02", board.Read(0x52, 4));
+            Assert.AreEqual("00-00-00-02", board.Read(0x4C, 4));
             Assert.AreEqual("00-00-00-00-00-80-00-00", board.Read(0x8A, 8));
         }
 
@@ -83,6 +83,19 @@ namespace Controllers.Tests
             board.Set("DRC1", "Threshold1", "-6.0206").Set("DRC1", "Threshold2", "0");
             board.Access.EndUpdate();
             Assert.AreEqual("00-80-00-00-00-00-00-00", board.Read(0x18, 8));
+        }
+
+        // 062 and 068 write registers apart: a DRC enable or update leaves the AutoEq biquads whole.
+        [Test]
+        public void AutoEqBiquadsKeptByDrcWrites()
+        {
+            Board board = new Board("TAS5548").Set("AutoEq", "Inst2_I2C_Write", "On").Set("AutoEq", "Inst6_I2C_Write", "On");
+            board.Set("AutoEq", "Inst2_B0", "0.25").Set("AutoEq", "Inst6_B0", "0.25").Set("DRC1", "CH7Enable", "True");
+            board.Access.BeginUpdate("DRC2");
+            board.Access.EndUpdate();
+            string biquad = "00-20-00-00" + new string('-', 16).Replace("-", "-00");
+            Assert.AreEqual(biquad, board.Read(0x52, 20));
+            Assert.AreEqual(biquad, board.Read(0x56, 20));
         }
 
         // 062: the biquad stages whose write flag is on, B0 B1 B2 A1 A2 in 1.23.
