@@ -558,6 +558,13 @@ namespace CalteZa.Common
                             ++deviceSelected;
                         }
 
+                        if (deviceSelected == sampleGUIs.Count)
+                        {
+                            usb = null;
+                            hasUSB = false;
+                            return I2CStatus.I2C_DEVICE_NOT_FOUND;
+                        }
+
                     }
                     finally
                     {
