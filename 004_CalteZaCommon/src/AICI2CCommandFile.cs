@@ -121,8 +121,9 @@ namespace CalteZa.Common
                     }
                     catch (AbandonedMutexException)
                     {
-                        // An abandoned mutex is still acquired by this thread, but aquiredMutex
-                        // stays false, so it is not released in the finally block.
+                        // An abandoned mutex is still acquired by this thread, so it is marked
+                        // as acquired and released in the finally block.
+                        aquiredMutex = true;
                         SDS_Debug.Print("Mutex was abandoned by another process");
                     }
                     try
@@ -171,8 +172,8 @@ namespace CalteZa.Common
                                 }
                                 // The '>' continuation buffer holds 64 bytes; flushing once it
                                 // passes 47 leaves room for one more '>' line before the next
-                                // flush, so a single line carrying more than 16 bytes on top of a
-                                // near-full buffer overflows it and fails that line.
+                                // flush, and a line that fills the buffer has it flushed while
+                                // its bytes are appended.
                                 if (tmpWriteDataSize > 47)
                                 {
                                     controller.Write(false, writeRegAddr, tmpWriteDataSize, tmpWriteData);
@@ -195,6 +196,12 @@ namespace CalteZa.Common
                                     for (int counter = 0; counter < DataArray.Length; counter++)
                                     {
                                         tmpByte[0] = byte.Parse(DataArray[counter], System.Globalization.NumberStyles.HexNumber);
+                                        if (tmpWriteDataSize == tmpWriteData.Length)
+                                        {
+                                            controller.Write(false, writeRegAddr, tmpWriteDataSize, tmpWriteData);
+                                            writeRegAddr += tmpWriteDataSize;
+                                            tmpWriteDataSize = 0;
+                                        }
                                         tmpWriteData[tmpWriteDataSize++] = tmpByte[0];
                                     }
                                     continue;
