@@ -23,6 +23,7 @@ namespace CalteZa.Common
         private static List<PokeDataItem> dac2PokesPending = new List<PokeDataItem>();
 
         private static bool synchronizing = false;
+        private bool swapCompleted = false;
         private II2C i2c;
         private II2CCommandFile I2CCommandFile;
         private byte[] data;
@@ -213,6 +214,7 @@ namespace CalteZa.Common
                     catch (AbandonedMutexException)
                     {
                         SDS_Debug.Print("Mutex was abandoned by another process");
+                        weAquired = true;
                     }
                     memorySelect = FixupMemorySelect(memorySelect);
 
@@ -340,6 +342,7 @@ namespace CalteZa.Common
                     catch (AbandonedMutexException)
                     {
                         SDS_Debug.Print("Mutex was abandoned by another process");
+                        weAquired = true;
                     }
                     this.PrivatePoke(autoWriteState, address, pokeData, memorySelect);
                 }
@@ -582,6 +585,7 @@ namespace CalteZa.Common
                     catch (AbandonedMutexException)
                     {
                         SDS_Debug.Print("Mutex was abandoned by another process");
+                        weAquired = true;
                     }
                     try
                     {
@@ -641,31 +645,36 @@ namespace CalteZa.Common
                     catch (AbandonedMutexException)
                     {
                         SDS_Debug.Print("Mutex was abandoned by another process");
+                        weAquired = true;
                     }
                     // Each area is swapped and then synchronized only when it is adaptive and has
                     // queued writes, so a swap with nothing changed never touches the device.
                     if (this.i2c.targetState.AdcAdaptive && AICPeeker.adcPokesPending.Count > 0)
                     {
                         this.SwapCoeffBuffers(Enums.AICTargetProcessor.ADC, Enums.AICCoefArea.Dual);
-                        this.SynchronizeCoeffData(Enums.AICTargetProcessor.ADC);
+                        if (this.swapCompleted)
+                            this.SynchronizeCoeffData(Enums.AICTargetProcessor.ADC);
                     }
 
                     if (this.i2c.targetState.DacAdaptive && AICPeeker.dacPokesPending.Count > 0)
                     {
                         this.SwapCoeffBuffers(Enums.AICTargetProcessor.DAC, Enums.AICCoefArea.Dual);
-                        this.SynchronizeCoeffData(Enums.AICTargetProcessor.DAC);
+                        if (this.swapCompleted)
+                            this.SynchronizeCoeffData(Enums.AICTargetProcessor.DAC);
                     }
 
                     if (this.i2c.targetState.DacCoef1Adaptive && Enums.IsMiniDSPTypeC(this.i2c.targetState.Device) && AICPeeker.dac1PokesPending.Count > 0)
                     {
                         this.SwapCoeffBuffers(Enums.AICTargetProcessor.DAC, Enums.AICCoefArea.CoefA);
-                        this.SynchronizeCoeffData(Enums.AICTargetProcessor.DAC);
+                        if (this.swapCompleted && !(this.i2c.targetState.DacCoef2Adaptive && AICPeeker.dac2PokesPending.Count > 0))
+                            this.SynchronizeCoeffData(Enums.AICTargetProcessor.DAC);
                     }
 
                     if (this.i2c.targetState.DacCoef2Adaptive && Enums.IsMiniDSPTypeC(this.i2c.targetState.Device) && AICPeeker.dac2PokesPending.Count > 0)
                     {
                         this.SwapCoeffBuffers(Enums.AICTargetProcessor.DAC, Enums.AICCoefArea.CoefB);
-                        this.SynchronizeCoeffData(Enums.AICTargetProcessor.DAC);
+                        if (this.swapCompleted)
+                            this.SynchronizeCoeffData(Enums.AICTargetProcessor.DAC);
                     }
                 }
                 finally
@@ -701,6 +710,7 @@ namespace CalteZa.Common
                     catch (AbandonedMutexException)
                     {
                         SDS_Debug.Print("Mutex was abandoned by another process");
+                        weAquired = true;
                     }
                     // Set before the replay so PrivatePoke does not add the replayed writes back
                     // to the pending lists. The finally block clears it even when a write throws.
@@ -723,8 +733,8 @@ namespace CalteZa.Common
                     else
                     {
                         // Type C devices keep separate pending lists and buffer selections for the
-                        // two DAC areas. Both areas are replayed even when only one of them was
-                        // swapped.
+                        // two DAC areas. Both areas are replayed, so Swap calls this only after
+                        // every area with queued writes has been swapped.
                         if (Enums.IsMiniDSPTypeC(this.I2C.targetState.Device))
                         {
                             foreach (PokeDataItem temp in AICPeeker.dac1PokesPending)
@@ -776,6 +786,7 @@ namespace CalteZa.Common
         /// <returns></returns>
         public void SwapCoeffBuffers(Enums.AICTargetProcessor tp, Enums.AICCoefArea coefArea)
         {
+            this.swapCompleted = false;
             using (Mutex hw = new Mutex(false, MutexId))
             {
                 bool weAquired = false;
@@ -792,6 +803,7 @@ namespace CalteZa.Common
                     catch (AbandonedMutexException)
                     {
                         SDS_Debug.Print("Mutex was abandoned by another process");
+                        weAquired = true;
                     }
                     try
                     {
@@ -890,6 +902,7 @@ namespace CalteZa.Common
                         // The last register value read carries the new buffer-select and adaptive
                         // bits, and it is stored in the target state.
                         this.CheckForAdaptiveState(tp, coefArea, deviceData);
+                        this.swapCompleted = true;
                     }
                     catch (ArgumentException aex)
                     {
@@ -1042,6 +1055,7 @@ namespace CalteZa.Common
                     catch (AbandonedMutexException)
                     {
                         SDS_Debug.Print("Mutex was abandoned by another process");
+                        weAquired = true;
                     }
                     bool retVal = false;
                     byte book = 0;
@@ -1111,6 +1125,7 @@ namespace CalteZa.Common
                     catch (AbandonedMutexException)
                     {
                         SDS_Debug.Print("Mutex was abandoned by another process");
+                        weAquired = true;
                     }
                     bool retVal = false;
                     byte book = 0;
@@ -1259,6 +1274,7 @@ namespace CalteZa.Common
                     catch (AbandonedMutexException)
                     {
                         SDS_Debug.Print("Mutex was abandoned by another process");
+                        weAquired = true;
                     }
 
                     /*The book/page/register will be different depending on the device family:
@@ -1312,6 +1328,7 @@ namespace CalteZa.Common
                     catch (AbandonedMutexException)
                     {
                         SDS_Debug.Print("Mutex was abandoned by another process");
+                        weAquired = true;
                     }
                     try
                     {
@@ -1500,6 +1517,7 @@ public int SetTargetIP(bool enableTCPCommunication, bool enableSPICommunication,
                     catch (AbandonedMutexException)
                     {
                         SDS_Debug.Print("Mutex was abandoned by another process");
+                        weAquired = true;
                     }
 
                     try
@@ -1541,6 +1559,7 @@ public int SetTargetIP(bool enableTCPCommunication, bool enableSPICommunication,
                     catch (AbandonedMutexException)
                     {
                         SDS_Debug.Print("Mutex was abandoned by another process");
+                        weAquired = true;
                     }
 
                     try
