@@ -400,27 +400,33 @@ namespace AutoEq_ns
                     autoEQ.ParseRawData(extendedProperties.NumberOfSelectedFilters);
 
                     propAccess.BeginUpdate();
-                    // Write to I2C properties
-                    for (int i=1; i<=extendedProperties.NumberOfSelectedFilters; i++)         
+                    try
                     {
-                        // Addresses go back to the decimal strings the properties hold. Property
-                        // names are 1-based, so box i-1 belongs to filter i.
-                        propAccess.SetPropertyValue(componentName, "I2CAddress"+i, Util.ConvertHexToDecString(filterAddr[i-1].Text));
-                        propAccess.SetPropertyValue(componentName, "Inst" + i + "_I2C_Write", "On");
-                        // GetData columns 0 to 4 map in order to B0, B1, B2, A1, A2.
-                        propAccess.SetPropertyValue(componentName, "Inst" + i + "_B0", autoEQ.GetData(i-1, 0));
-                        propAccess.SetPropertyValue(componentName, "Inst" + i + "_B1", autoEQ.GetData(i-1, 1));
-                        propAccess.SetPropertyValue(componentName, "Inst" + i + "_B2", autoEQ.GetData(i-1, 2));
-                        propAccess.SetPropertyValue(componentName, "Inst" + i + "_A1", autoEQ.GetData(i-1, 3));
-                        propAccess.SetPropertyValue(componentName, "Inst" + i + "_A2", autoEQ.GetData(i-1, 4));
+                        // Write to I2C properties
+                        for (int i=1; i<=extendedProperties.NumberOfSelectedFilters; i++)         
+                        {
+                            // Addresses go back to the decimal strings the properties hold. Property
+                            // names are 1-based, so box i-1 belongs to filter i.
+                            propAccess.SetPropertyValue(componentName, "I2CAddress"+i, Util.ConvertHexToDecString(filterAddr[i-1].Text));
+                            propAccess.SetPropertyValue(componentName, "Inst" + i + "_I2C_Write", "On");
+                            // GetData columns 0 to 4 map in order to B0, B1, B2, A1, A2.
+                            propAccess.SetPropertyValue(componentName, "Inst" + i + "_B0", autoEQ.GetData(i-1, 0));
+                            propAccess.SetPropertyValue(componentName, "Inst" + i + "_B1", autoEQ.GetData(i-1, 1));
+                            propAccess.SetPropertyValue(componentName, "Inst" + i + "_B2", autoEQ.GetData(i-1, 2));
+                            propAccess.SetPropertyValue(componentName, "Inst" + i + "_A1", autoEQ.GetData(i-1, 3));
+                            propAccess.SetPropertyValue(componentName, "Inst" + i + "_A2", autoEQ.GetData(i-1, 4));
+                        }
+                        // Writing is turned off for unselected filters, but their stored address and
+                        // coefficients are not touched.
+                        for (int i = extendedProperties.NumberOfSelectedFilters + 1; i <= numberOfFilters; i++)
+                        {
+                            propAccess.SetPropertyValue(componentName, "Inst" + i + "_I2C_Write", "Off");
+                        }
                     }
-                    // Writing is turned off for unselected filters, but their stored address and
-                    // coefficients are not touched.
-                    for (int i = extendedProperties.NumberOfSelectedFilters + 1; i <= numberOfFilters; i++)
+                    finally
                     {
-                        propAccess.SetPropertyValue(componentName, "Inst" + i + "_I2C_Write", "Off");
+                        propAccess.EndUpdate();
                     }
-                    propAccess.EndUpdate();
 
                     MessageBox.Show(this, "Filters have been written to the property successfully.", this.Text, MessageBoxButtons.OK);
                 }
