@@ -287,8 +287,7 @@ namespace ControlConsole
         public static class SamplingRateConverter
         {
             /// <summary>
-            /// This table only covers names up to "Rate48". The enum overload also handles the
-            /// higher rates.
+            /// This table covers names from "Rate8" up to "Rate192", as the enum overload does.
             /// </summary>
             static readonly Dictionary<string, int> enumsSamplingRateList = new Dictionary<string, int>()
                 {
@@ -301,6 +300,10 @@ namespace ControlConsole
                     {"Rate32", 32000},
                     {"Rate44", 44100},
                     {"Rate48", 48000},
+                    {"Rate88", 88200},
+                    {"Rate96", 96000},
+                    {"Rate176", 176400},
+                    {"Rate192", 192000},
                 };
 
             public static int ToInt32(string enumSamplingRate)
