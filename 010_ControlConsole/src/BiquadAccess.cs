@@ -54,22 +54,24 @@ namespace ControlConsole
 
 		/// <summary>
 		/// If the first ApplyHelper throws, this waits up to 30 one-second polls for the window to
-		/// load. It then retries once, and only if the window is loaded. A second failure
-		/// propagates to the caller.
+		/// load. It then retries once if the window is loaded, and otherwise rethrows the first
+		/// error. A second failure propagates to the caller.
 		/// </summary>
 		public void Apply()
 		{
 			if (FormMain != null)
 			{
                 bool success = true;
+                Exception firstError = null;
                 
                 try
                 {
                     FormMain.ApplyHelper(false);
                 }
-                catch
+                catch (Exception ex)
                 {
                     SDS_Debug.Print("Did not apply Biquad GUI on first try...");
+                    firstError = ex;
                     success = false;
                 }
                 if((!success) )
@@ -82,6 +84,10 @@ namespace ControlConsole
 					if (FormMain.IsLoaded)
 					{
                         FormMain.ApplyHelper(false);
+					}
+					else
+					{
+						throw firstError;
 					}
 				}
                 
