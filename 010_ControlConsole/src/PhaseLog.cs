@@ -750,8 +750,8 @@ namespace ControlConsole
             // having run, and on the ticks being sorted from top to bottom.
             YTickInfo previousYTick = YTicks[0];
 
-            // The edges are matched exactly because the interpolation loop below uses strict
-            // comparisons and would skip them.
+            // The edges are matched exactly because the interpolation loop below needs a tick
+            // strictly above y and would skip the top edge.
             if (y == YTicks[0].TickLocation)
             {
                 coords.Gain = MaxPhase;
@@ -764,7 +764,7 @@ namespace ControlConsole
             {
                 foreach (var tick in YTicks)
                 {
-                    if (previousYTick.TickLocation < y && tick.TickLocation > y)
+                    if (previousYTick.TickLocation < y && tick.TickLocation >= y)
                     {
                         double totalTickLength = tick.TickLocation - previousYTick.TickLocation;
                         double pixelsAdjusted = tick.TickLocation - y;
