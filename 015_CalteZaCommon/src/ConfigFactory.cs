@@ -161,6 +161,23 @@ namespace CalteZa.Common
             return false;
         }
 
+        /// <summary>
+        /// Locate the single instance of a singleton-typed IPeeker based on a given address.
+        /// </summary>
+        private static bool TryGetIPeeker(Enums.USBType usb, string deviceString, byte i2Caddr, out IPeeker ipeeker)
+        {
+            ipeeker = null;
+            foreach (var item in singletonIPeeker)
+            {
+                if (item.Key.DeviceType == deviceString && item.Key.Usb == usb && item.Value.I2C != null && item.Value.I2C.I2CDeviceAddress == i2Caddr)
+                {
+                    ipeeker = item.Value;
+                    return true;
+                }
+            }
+            return false;
+        }
+
         #region II2C
         /// <summary>
         /// Returns the last singleton instance of II2C.
@@ -328,6 +345,10 @@ namespace CalteZa.Common
                                     // created here, so the peeker and bus object are shared per
                                     // device.
                                     obj.I2C = GetII2C(dev);
+                                    if (TryGetIPeeker(usb, Enums.DeviceTypeToString(dev), out lastSingletonIPeeker))
+                                    {
+                                        return lastSingletonIPeeker;
+                                    }
                                     singletonIPeeker.Add(new SingletonType(usb, Enums.DeviceTypeToString(dev)), obj);
                                     lastSingletonIPeeker = obj;
                                     return lastSingletonIPeeker;
@@ -347,9 +368,8 @@ namespace CalteZa.Common
         }
 		public static IPeeker GetIPeeker(Enums.USBType usb, byte i2Caddr, string deviceString)
 		{
-			// This lookup ignores the address, so a peeker cached for one address is returned for
-			// any address with the same USB type and device string.
-			if (TryGetIPeeker(usb, deviceString, out lastSingletonIPeeker))
+			// This lookup also requires a matching I2C address on the peeker's bus object.
+			if (TryGetIPeeker(usb, deviceString, i2Caddr, out lastSingletonIPeeker))
 			{
 				return lastSingletonIPeeker; // return if we found one of the same type
 			}
@@ -373,6 +393,10 @@ namespace CalteZa.Common
 									// before the peeker is cached. Its own nested GetIPeeker call
 									// can add a peeker entry first.
 									obj.I2C = GetII2C(usb, i2Caddr, deviceString);
+									if (TryGetIPeeker(usb, deviceString, i2Caddr, out lastSingletonIPeeker))
+									{
+										return lastSingletonIPeeker;
+									}
 									try
 									{
 										obj.DeviceType = Enums.DeviceTypeFromString(deviceString);
