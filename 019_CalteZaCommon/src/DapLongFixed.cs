@@ -151,14 +151,14 @@ namespace CalteZa.Common
         /// <returns>A <c>long</c> value which represents this fixed point number.</returns>
         public long ToLong()
         {
-            // A negative whole part sign-extends. The final mask keeps 48 bits, so the result is
-            // the raw pattern in the low bits with zeros above.
+            // A negative whole part sign-extends. The final mask keeps the layout's total bits, so
+            // the result is the raw pattern in the low bits with zeros above.
             long val = this.Whole;
             val <<= DapLongFixed.numLongFractionBits;
             // The fraction is cast to uint before the OR, so only its low 32 bits can be set. That
             // is enough for the 23- and 29-bit fraction widths.
             val |= (uint)this.Fraction;
-            return val & 0xffffffffffffL;
+            return val & ((1L << (numLongWholeBits + numLongFractionBits)) - 1);
         }
         #endregion
 
@@ -329,7 +329,7 @@ namespace CalteZa.Common
                 // through text.
                 if (negative && r1 != new DapLongFixed(2147483648L))
                 {
-                    r1 = new DapLongFixed("-" + r1);
+                    r1 = new DapLongFixed(r1 < new DapLongFixed(0) ? r1.ToString().Replace("-", string.Empty) : "-" + r1);
                 }
 
                 return r1;
