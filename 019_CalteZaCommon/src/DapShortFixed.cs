@@ -157,12 +157,12 @@ namespace CalteZa.Common
         /// <param name="val">The <c>uint</c> representation of the fixed point number to assign to this fixed point number..</param>
         public void FromUInt(uint val)
         {
-            // Fraction is set before the shift consumes its bits. The whole part is taken unsigned
-            // from the next numShortWholeBits bits, so a pattern with the sign bit set gives a
-            // whole part above MaxWhole, which the setter's validation rejects.
+            // Fraction is set before the shift consumes its bits. The whole part is taken from the
+            // next numShortWholeBits bits and sign-extended, so a pattern with the sign bit set
+            // gives a negative whole part.
             this.Fraction = (int)(val & ((1 << DapShortFixed.numShortFractionBits) - 1));
             val >>= DapShortFixed.numShortFractionBits;
-            this.Whole = (int)(val & ((1 << DapShortFixed.numShortWholeBits) - 1));
+            this.Whole = ((int)(val & ((1 << DapShortFixed.numShortWholeBits) - 1)) << (32 - DapShortFixed.numShortWholeBits)) >> (32 - DapShortFixed.numShortWholeBits);
         }
         #endregion
 
@@ -302,7 +302,7 @@ namespace CalteZa.Common
                 // that of -1.0 in 1.23. Both are left as is because their negation does not fit.
                 if (negative && r1 != new DapShortFixed(0x8000000))
                 {
-                    r1 = new DapShortFixed("-" + r1.ToString());
+                    r1 = new DapShortFixed(r1 < new DapShortFixed(0) ? r1.ToString().Replace("-", string.Empty) : "-" + r1.ToString());
                 }
 
                 return r1;
@@ -324,7 +324,7 @@ namespace CalteZa.Common
 
                 if (negative && r1 != new DapShortFixed(0x800000))
                 {
-                    r1 = new DapShortFixed("-" + r1.ToString());
+                    r1 = new DapShortFixed(r1 < new DapShortFixed(0) ? r1.ToString().Replace("-", string.Empty) : "-" + r1.ToString());
                 }
 
                 return r1;
