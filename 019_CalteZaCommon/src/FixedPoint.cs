@@ -524,9 +524,10 @@ namespace CalteZa.Common
         public override bool Equals(object obj)
         {
             // obj is cast with "as", so anything that is not a FixedPoint becomes null, and
-            // Comparison then dereferences it. Values of different subclasses or widths compare by
+            // such an object is never equal. Values of different subclasses or widths compare by
             // whole and fraction alone.
-            return (this == (obj as FixedPoint));
+            FixedPoint other = obj as FixedPoint;
+            return !ReferenceEquals(other, null) && (this == other);
         }
 
         /// <summary>
