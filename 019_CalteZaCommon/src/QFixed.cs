@@ -449,9 +449,8 @@ namespace CalteZa.Common
         /// <returns>A <c>long</c> value which represents this fixed point number.</returns>
         public long ToLong()
         {
-            // The whole part is shifted as an int, so this is only correct while size is at most
-            // 32. Shift counts are taken mod 32.
-            return (this.whole << this.qValue) + this.fraction;
+            // The whole part is widened to a long before it is shifted.
+            return ((long)this.whole << this.qValue) + this.fraction;
         }
 
         /// <summary>
@@ -552,11 +551,10 @@ namespace CalteZa.Common
             // The product is first read in a format one bit wider, so that the minimum's magnitude
             // fits before it is negated.
             QFixed r1 = new QFixed(result, d1.Size + 1, d1.QValue);
-            // The shift is done in int, so for a size of 33 or more it wraps modulo 32.
-            long hugeNeg = 1 << (d1.Size - 1);
+            long hugeNeg = 1L << (d1.Size - 1);
             if (negative && r1 != new QFixed(hugeNeg, d1.Size, d1.qValue))
             {
-                r1 = new QFixed("-" + r1.ToString(), r1.Size, r1.QValue);
+                r1 = new QFixed(r1 < new QFixed(0, r1.Size, r1.QValue) ? r1.ToString().Replace("-", string.Empty) : "-" + r1.ToString(), r1.Size, r1.QValue);
             }
 
             // The result is returned in d1's own size through its raw long pattern, which is
