@@ -120,35 +120,39 @@ namespace ControlConsole
                 recvData = listen.Receive(ref anyIP);
                 line = Encoding.ASCII.GetString(recvData, 0, recvData.Length);
 
-                scope.SetVariable("cc", serverObj);                
-
-                Out.outString = "";
-                // The cc commands reach the tabs and windows, so they run on the UI thread, as the
-                // command window's own lines do.
-                string received = line;
-                this.Dispatcher.Invoke(DispatcherPriority.Send, new Action(delegate { ProcessRecv(received); }));
-
-                try
+                // Run on the UI thread so server commands do not overlap with window commands
+                this.Dispatcher.Invoke(new Action(delegate
                 {
-                    // Rewind the stream and create a reader on it to look for a trailing
-                    // newline, which will indicate that we need to process a line
-                    engineOutStream.Seek(0, SeekOrigin.Begin);
-                    this.engineOutReader = new StreamReader(engineOutStream);
-                    engineOutStream.Flush();
-                    string strStream = this.engineOutReader.ReadToEnd();
-                    engineOutStream.SetLength(0);
+                    scope.SetVariable("cc", serverObj);                
 
-                    if (!string.IsNullOrEmpty(strStream))
+                    Out.outString = "";
+                    // The cc commands reach the tabs and windows, so they run on the UI thread, as the
+                    // command window's own lines do.
+                    string received = line;
+                    this.Dispatcher.Invoke(DispatcherPriority.Send, new Action(delegate { ProcessRecv(received); }));
+
+                    try
                     {
-                        Out.outString += strStream;
-                    }
-                }
-                catch (Exception exc)
-                {
-                    Out.outString += exc.Message + (exc.InnerException != null ? (" : " + exc.InnerException.Message) : "");
-                }
+                        // Rewind the stream and create a reader on it to look for a trailing
+                        // newline, which will indicate that we need to process a line
+                        engineOutStream.Seek(0, SeekOrigin.Begin);
+                        this.engineOutReader = new StreamReader(engineOutStream);
+                        engineOutStream.Flush();
+                        string strStream = this.engineOutReader.ReadToEnd();
+                        engineOutStream.SetLength(0);
 
-                scope.SetVariable("cc", ccScriptObj);
+                        if (!string.IsNullOrEmpty(strStream))
+                        {
+                            Out.outString += strStream;
+                        }
+                    }
+                    catch (Exception exc)
+                    {
+                        Out.outString += exc.Message + (exc.InnerException != null ? (" : " + exc.InnerException.Message) : "");
+                    }
+
+                    scope.SetVariable("cc", ccScriptObj);
+                }));
                 byte[] bytes = Encoding.ASCII.GetBytes(Out.outString);
                 while(true)
                 {
@@ -559,7 +563,7 @@ namespace ControlConsole
 
                     // If the line starts with an else, elif clause
                     // Append this line to the previous line
-                    else if (line.StartsWith("elif") || line.StartsWith("else"))
+                    else if (line.StartsWith("elif") || line.StartsWith("else") || line.StartsWith("except") || line.StartsWith("finally"))
                     {
                         int Index = int.MaxValue;
                         Index = (lineBuffer.Count - 1);
