@@ -2310,7 +2310,7 @@ namespace ControlConsole
                                 // with 0x00. Then it restarts the countdown.
                                 if (BurstCnt == 1 || finish)
                                 {
-                                    BurstCnt = Burst;
+                                    BurstCnt = burstConst;
                                     if (String.IsNullOrEmpty(hData))
                                         str = string.Format("        {{ 0x{0}, 0x00 }},", data[0].ToString("X").PadLeft(2, '0'));
                                     else
