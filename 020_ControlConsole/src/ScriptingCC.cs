@@ -382,13 +382,17 @@ namespace ControlConsole
         }
 
         /// <summary>
-        /// A string address may be decimal or hex. The parse result is not checked before the call
-        /// below.
+        /// A string address may be decimal or hex. An address that parses as neither is reported
+        /// and nothing is written.
         /// </summary>
         public void Poke(string processor, string memory, string addr, string value)
         {
             int address;
-            SDS_NumUtils.TryParseIntOrHex(addr, out address);
+            if(!SDS_NumUtils.TryParseIntOrHex(addr, out address))
+            {
+                cmd.PrintCommandWindowStdErr("Poke failed");
+                return;
+            }
             Poke(processor, memory, address, value);
         }
 
