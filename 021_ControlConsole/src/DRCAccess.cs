@@ -38,18 +38,21 @@ namespace ControlConsole
         {
             if (FormMain != null)
             {
-                // Waits up to 30 seconds, checking once a second, for the window to finish
-                // loading. After it loads, the remaining passes return without sleeping. If it
-                // never loads, nothing is applied.
-                for (int i = 0; i < 30; i++)
-                {
-                    if(!FormMain.IsLoaded)
-                    {
-                        System.Threading.Thread.Sleep(1000);
-                    }
-                }
+                // Applies at once when the window is loaded; otherwise applies when it finishes
+                // loading. If it never loads, nothing is applied.
                 if(FormMain.IsLoaded)
                     FormMain.ApplyHelper();
+                else
+                {
+                    DRCConfigurationTAS5548GUI form = FormMain;
+                    RoutedEventHandler onLoaded = null;
+                    onLoaded = (s, e) =>
+                    {
+                        form.Loaded -= onLoaded;
+                        form.ApplyHelper();
+                    };
+                    form.Loaded += onLoaded;
+                }
             }
         }
 
