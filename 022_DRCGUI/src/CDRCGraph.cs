@@ -254,6 +254,8 @@ public class CDRCGraph
 			nStartOrEnd = 2;
 
 			ptBone = Pt[i];
+			ptBone.X += xOffset;
+			ptBone.Y += yOffset;
 			PtBoneIndex = i;
 			return 1;
 		}
@@ -377,7 +379,7 @@ public class CDRCGraph
 				DrawArcAt(ref DCMem, ref pointTmp, 1);
 
 				//// rest of point arcs
-				DrawArcs(Pt[i]);
+				DrawArcs(Pt[PtBoneIndex]);
 
 				dcTmp.DrawImage(MapMem, xOffset, yOffset);
 				
@@ -434,9 +436,8 @@ public class CDRCGraph
 
 	void DrawExtremeBox(Graphics dc, Point p)
 	{
-		// The box adds the offsets, while arcs and hit boxes use local coordinates, so end boxes
-		// appear shifted by xOffset/yOffset.
-		System.Drawing.Rectangle rc = new Rectangle(p.X - 7 + xOffset, p.Y - 7 + yOffset, 14, 14);
+		// The box uses local coordinates, like the arcs and hit boxes.
+		System.Drawing.Rectangle rc = new Rectangle(p.X - 7, p.Y - 7, 14, 14);
 		Pen pen = new Pen(Color.FromArgb(140, 40, 100), 1);
 		dc.DrawRectangle(pen, rc);
 	}
@@ -628,7 +629,7 @@ public class CDRCGraph
 				DrawArcAt(ref DCMem, ref pointTmp,  1);
 
 				//// rest of point arcs
-				DrawArcs(Pt[i]);
+				DrawArcs(Pt[PtBoneIndex]);
 				
 				// Pt is updated only on release; during moves the stored threshold stays at its
 				// old position.
