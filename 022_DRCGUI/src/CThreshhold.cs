@@ -141,6 +141,7 @@ namespace DRCGUI
                 // ignored and return 0.
                 Point ptVeryStart = new Point(20, 0);
                 pCanvas.TexasToIndiaWithZoom(ref ptVeryStart);
+                ptVeryStart.X += nLeft;
                 Rectangle rectStart = pGraph.RcContainer;
                 rectStart.X = ptWiStart.X + nLeft;
                 rectStart.Width = ptVeryStart.X - rectStart.X;
