@@ -126,14 +126,14 @@ namespace DRCGUI
             else
             {
                 if ( rightPanel.SatLevel <= -2)
-                    savedSaturation = rightPanel.SatLevel;
+                    savedSaturation = -rightPanel.SatLevel;
             }
             y = rightPanel.NegSatLevel;
 
             int current;
 
-            // A negative SatLevel of -2 or less gives a negative step here, so the loop only runs
-            // while NegSatLevel is at most SatLevel.
+            // A negative SatLevel of -2 or less uses its magnitude, so the step is always
+            // positive.
             for (current = y; current <= rightPanel.SatLevel; current += savedSaturation/2)
             {
                 start = new Point(-124, current);
