@@ -403,9 +403,9 @@ namespace DRCGUI
                 // prefixed with the band number, e.g. num 2 gives "B2_Threshold1".
                 fullName = (sharedCoeffs) ? "Threshold1" : string.Format("B{0}_Threshold1", num);
                 propValue = propAccess.GetPropertyValue(componentName, fullName);
-                // Parsed with the current culture, unlike the timing values below, so a decimal
-                // comma or point must match the machine's regional settings.
-                Threshold1 = double.Parse(propValue);
+                // Parsed with the invariant culture, like the timing values below, so the decimal
+                // separator is always a point whatever the regional settings are.
+                Threshold1 = double.Parse(propValue, System.Globalization.NumberFormatInfo.InvariantInfo);
                 //AE12 Enable/Disable Functionality
                 propValue = propAccess.GetPropertyValue(componentName, "DRCEnable");
                 // Compared case-insensitively; any other value, including an empty string, counts
@@ -426,7 +426,7 @@ namespace DRCGUI
                 // Offset2 is not read on its own and always mirrors Offset1.
                 fullName = (sharedCoeffs) ? "OFF1" : string.Format("B{0}_OFF1", num);
                 propValue = propAccess.GetPropertyValue(componentName, fullName);
-                Offset1 = double.Parse(propValue);
+                Offset1 = double.Parse(propValue, System.Globalization.NumberFormatInfo.InvariantInfo);
 
                 // Current versions of DRC do not have independent offsets
 
@@ -443,7 +443,7 @@ namespace DRCGUI
 
                 // The raw value is kept twice, in the editable field and in the GDE copy, so both
                 // start equal.
-                Region0 = region0GDE = double.Parse(propValue);
+                Region0 = region0GDE = double.Parse(propValue, System.Globalization.NumberFormatInfo.InvariantInfo);
                 // Ratio shown to the user from k. With k = 1, c = 1 gives "0.5" and other c give
                 // "2". A k of -1 yields Infinity when c is 1 and "0" otherwise.
                 Region0Txt = (expansionCompression0 == 1) ? (1 / (region0 + 1)).ToString() : (region0 + 1).ToString();
@@ -454,7 +454,7 @@ namespace DRCGUI
 
                 fullName = (sharedCoeffs) ? "k1" : string.Format("B{0}_k1", num);
                 propValue = propAccess.GetPropertyValue(componentName, fullName);
-                Region1 = region1GDE = double.Parse(propValue);
+                Region1 = region1GDE = double.Parse(propValue, System.Globalization.NumberFormatInfo.InvariantInfo);
                 Region1Txt = (expansionCompression1 == 1) ? (1 / (region1 + 1)).ToString() : (region1 + 1).ToString();
                 
                 fullName = (sharedCoeffs) ? "c2" : string.Format("B{0}_c2", num);
@@ -463,7 +463,7 @@ namespace DRCGUI
 
                 fullName = (sharedCoeffs) ? "k2" : string.Format("B{0}_k2", num);
                 propValue = propAccess.GetPropertyValue(componentName, fullName);
-                Region2 = region2GDE = double.Parse(propValue);
+                Region2 = region2GDE = double.Parse(propValue, System.Globalization.NumberFormatInfo.InvariantInfo);
                 Region2Txt = (expansionCompression2 == 1) ? (1 / (region2 + 1)).ToString() : (region2 + 1).ToString();
 
                 // OffsetType still follows the shared-coefficient naming, while the fields from
