@@ -115,7 +115,7 @@ namespace DRCGUI
             memDC.Clear(Color.White);
 
             memDC.DrawImage(CnvDown.Map, 0,0);
-            strFile = "c:\\DRC";
+            strFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "DRC");
             // Alternates between two file names on each click, DRC0.jpg then DRC1.jpg. This keeps
             // a new save from colliding with the file an earlier print or preview may still have
             // open.
