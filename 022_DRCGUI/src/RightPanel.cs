@@ -1043,7 +1043,7 @@ namespace DRCGUI
 			MThreshholds.DrawOffsetArrowAndText( dcMerged );
 			Cnv.LabelBottomAxis( dcMerged );
 
-			strFile = @"c:\DRC";
+			strFile = Path.Combine( Path.GetTempPath( ), "DRC" );
             // The file name alternates between two names on each click. A save then does not
             // target the file that Image.FromFile may still hold open from the previous print.
             nOddsAndEvens = (nOddsAndEvens == 1) ? 0 : 1;
@@ -1141,6 +1141,7 @@ namespace DRCGUI
 
 			g.DrawImage( image, rcPage.X + ( rcPage.Width - sizePrint.Width ) / 2,
 				rcPage.Y + ( rcPage.Height - sizePrint.Height ) / 2, sizePrint.Width, sizePrint.Height );
+			image.Dispose( );
 		}
 		#endregion
 		#region OnPrintPreviewPage
@@ -1164,6 +1165,7 @@ namespace DRCGUI
 
 			g.DrawImage( image, rcPage.X + ( rcPage.Width - sizePrint.Width ) / 2,
 				rcPage.Y + ( rcPage.Height - sizePrint.Height ) / 2, sizePrint.Width, sizePrint.Height );
+			image.Dispose( );
 		}
 		#endregion
 		#region DisplayWarnings
