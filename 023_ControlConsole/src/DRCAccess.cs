@@ -43,20 +43,24 @@ namespace ControlConsole
         {
             if (FormMain != null)
             {
-                // Waits up to 30 one-second sleeps for the window to report loaded. The apply only
-                // runs if it is loaded by then.
-                for (int i = 0; i < 30; i++)
-                {
-                    if (FormMain.IsLoaded == false)
-                    {
-                        System.Threading.Thread.Sleep(1000);
-                    }
-                }
+                // Applies at once when the window is loaded; otherwise applies when it finishes
+                // loading. If it never loads, nothing is applied.
                 if (FormMain.IsLoaded == true)
                 {
                     // Passing false to ApplyHelper is the only call made here; its meaning lies in
                     // DRCGUIv2.
                     FormMain.ApplyHelper(false);
+                }
+                else
+                {
+                    DRCGUIv2 form = FormMain;
+                    System.Windows.RoutedEventHandler onLoaded = null;
+                    onLoaded = (s, e) =>
+                    {
+                        form.Loaded -= onLoaded;
+                        form.ApplyHelper(false);
+                    };
+                    form.Loaded += onLoaded;
                 }
             }
         }
