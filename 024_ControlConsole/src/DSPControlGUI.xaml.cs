@@ -64,7 +64,7 @@ namespace ControlConsole
         private void RibbonWindowLoaded(object sender, RoutedEventArgs e)
         {
             // These Parse calls throw if the store holds a missing or non-boolean value; the
-            // volume entries must be numbers Double.Parse can read in the current culture.
+            // volume entries must be numbers Double.Parse can read in the invariant culture.
             this.LeftMute = Boolean.Parse(this.prop.GetPropertyValue("SystemControl", "DSPLeftMute"));
             this.RightMute = Boolean.Parse(this.prop.GetPropertyValue("SystemControl", "DSPRightMute"));
             this.cbProg.SelectedItem = this.prop.GetPropertyValue("SystemControl", "DSPProgram");
@@ -72,9 +72,9 @@ namespace ControlConsole
             // Setting the slider here raises VolLeftValueChanged, which writes the rounded value
             // straight back to the store. txtLeft is already created but not yet set up, and the
             // timers do not exist yet, so no delayed write is queued.
-            this.volLeft.Value = Double.Parse(this.PropLeftValue);
+            this.volLeft.Value = Double.Parse(this.PropLeftValue, System.Globalization.CultureInfo.InvariantCulture);
             this.PropRightValue = this.prop.GetPropertyValue("SystemControl", "DSPRightVol");
-            this.volRight.Value = Double.Parse(this.PropRightValue);
+            this.volRight.Value = Double.Parse(this.PropRightValue, System.Globalization.CultureInfo.InvariantCulture);
             // Text boxes use the same range as the sliders, -103 to 24, with a 0.5 step.
             this.txtLeft.Setup(this.volLeft.Value, -103, 24, .5, "0.#");
             this.txtRight.Setup(this.volRight.Value, -103, 24, .5, "0.#");
@@ -114,12 +114,12 @@ namespace ControlConsole
             }
             if(e.PropertyName == "DSPLeftVol")
             {
-                this.volLeft.Value = Double.Parse(e.Value);
+                this.volLeft.Value = Double.Parse(e.Value, System.Globalization.CultureInfo.InvariantCulture);
                 return;
             }
             if (e.PropertyName == "DSPRightVol")
             {
-                this.volRight.Value = Double.Parse(e.Value);
+                this.volRight.Value = Double.Parse(e.Value, System.Globalization.CultureInfo.InvariantCulture);
                 return;
             }
             if(e.PropertyName == "DSPFilter")
