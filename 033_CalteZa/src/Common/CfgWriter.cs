@@ -323,8 +323,9 @@ namespace CalteZa.Common
     private void WritePageByte(System.IO.StringWriter sw, int page)
     {
       // This matches the book-select shortcut. Right after a book write under auto-increment, no
-      // page line is emitted and the cached page is simply set to the requested value.
-      if ((FirstPass == false) && (AutoIncOn) && (lastRegWritten == 127) && lastBookWritten != 0)
+      // page line is emitted and the cached page is simply set to the requested value, unless page
+      // 0 is the cached page.
+      if ((FirstPass == false) && (AutoIncOn) && (lastRegWritten == 127) && lastBookWritten != 0 && lastPageWritten != 0)
       {
           lastPageWritten = page;
           lastRegWritten = 0x7;
