@@ -146,7 +146,7 @@ namespace CalteZa.Common
 
                                 // Add the line without its trailing CRLF
                                 contents.Add(plainString.Substring(0, splitAt - 2));
-                                plainString = plainString.Substring(splitAt);
+                                plainString = plainString.Substring(Math.Min(splitAt, plainString.Length));
 
                                 // Increment the counter and repeat at the end
                                 separateLines++;
