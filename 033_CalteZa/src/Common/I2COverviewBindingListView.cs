@@ -49,6 +49,13 @@ namespace CalteZa.Common
                 return true;
             }
         }
+        /// <summary>
+        /// Sorts the list on a single property.
+        /// </summary>
+        protected override void ApplySortCore(PropertyDescriptor prop, ListSortDirection direction)
+        {
+            this.ApplySort(new ListSortDescriptionCollection(new ListSortDescription[] { new ListSortDescription(prop, direction) }));
+        }
         #endregion
         #region Sorting support
         /// <summary>
@@ -96,6 +103,7 @@ namespace CalteZa.Common
 
                 // Do the sorting
                 items.Sort(CompareValuesByProperties);
+                this.ResetBindings();
             }
         }
 
