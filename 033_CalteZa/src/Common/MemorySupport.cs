@@ -730,11 +730,11 @@ namespace CalteZa.Common
                 tempstrwidth = new Dictionary<Enums.AICMemorySelect, int>();
                 tempstrwidth.Add(Enums.AICMemorySelect.miniDSP_A_Instr, 32);
                 // For AIC3265A, the stored widths of the coefficient memories differ from the 32
-                // bits used elsewhere in the family: A_Coef is stored in 24 bits and D_Coef in 14.
+                // bits used elsewhere in the family: A_Coef and D_Coef are both stored in 24 bits.
                 tempstrwidth.Add(Enums.AICMemorySelect.miniDSP_A_Coef, 24);
                 tempstrwidth.Add(Enums.AICMemorySelect.miniDSP_A_Data, 32);
                 tempstrwidth.Add(Enums.AICMemorySelect.miniDSP_D_Instr, 32);
-                tempstrwidth.Add(Enums.AICMemorySelect.miniDSP_D_Coef, 14);
+                tempstrwidth.Add(Enums.AICMemorySelect.miniDSP_D_Coef, 24);
                 tempstrwidth.Add(Enums.AICMemorySelect.miniDSP_D_Data, 32);
                 AICMemoryStoreWidth.Add(Enums.DeviceType.AIC3265A, tempstrwidth);
 
@@ -1690,12 +1690,12 @@ namespace CalteZa.Common
                     switch (area)
                     {
                         case Enums.TASArea.Hi:
-                            // TAS5754 DspCoef and DspData report a Hi area of size 1535 starting
-                            // at 1024 (from GetMemoryAreaMinAddress) and a Low area of size 1023
-                            // starting at 0.
-                            return 1535;
+                            // TAS5754 DspCoef and DspData report a Hi area running from 1024
+                            // (from GetMemoryAreaMinAddress) up to the inclusive maximum, and a
+                            // Low area of size 1024 starting at 0.
+                            return TASMemoryMaxAddress[device][memtype] + 1 - 1024;
                         case Enums.TASArea.Low:
-                            return 1023;
+                            return 1024;
                         default:
                             throw new System.ArgumentException(String.Format("GetMemoryAreaSize: Invalid choice for device {0} : {1}", device, area));
                     }
@@ -1703,9 +1703,9 @@ namespace CalteZa.Common
                     switch (area)
                     {
                         case Enums.TASArea.Hi:
-                            return 1535;
+                            return TASMemoryMaxAddress[device][memtype] + 1 - 1024;
                         case Enums.TASArea.Low:
-                            return 1023;
+                            return 1024;
                         default:
                             throw new System.ArgumentException(String.Format("GetMemoryAreaSize: Invalid choice for device {0} : {1}", device, area));
                     }
@@ -2730,8 +2730,8 @@ namespace CalteZa.Common
             return retval;
         }
         /// <summary>
-        /// This reads the default Q table and returns the stored value as it stands. For example,
-        /// uDSP01 Coefficient gives 31, and Instruction gives -1.
+        /// This reads the default Q table and returns the width minus the default Q. For example,
+        /// uDSP01 Coefficient gives 1, and Instruction gives -1.
         /// </summary>
         public int GetMemoryDefaultM(Enums.DeviceType device, Enums.uDSPMemorySelect memtype)
         {
@@ -2745,7 +2745,7 @@ namespace CalteZa.Common
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not have a default Q value on device {1}", memtype, device));
             }
-            return retval;
+            return (retval == -1) ? -1 : GetMemoryWidth(device, memtype) - retval;
         }
         public int GetMemoryStoreWidth(Enums.DeviceType device, Enums.uDSPMemorySelect memtype)
         {
