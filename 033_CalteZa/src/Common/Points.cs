@@ -241,6 +241,14 @@ namespace CalteZa.Common
             internalStreamWriter.Close();
         }
 
+        // Dispose the underlying writer object
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                internalStreamWriter.Dispose();
+            base.Dispose(disposing);
+        }
+
         // Flush the contents of the underlying object
         public override void Flush()
         {
