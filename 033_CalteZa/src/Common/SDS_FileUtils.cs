@@ -444,9 +444,8 @@ namespace CalteZa.Common
             }
             else
             {
-                // FileMode.Open with default access opens for read and write, so a read-only file
-                // fails here; the caller owns and must dispose the stream.
-                return new System.IO.FileStream(pfwFile, System.IO.FileMode.Open);
+                // The file is opened for reading only; the caller owns and must dispose the stream.
+                return new System.IO.FileStream(pfwFile, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             }
         }
 
