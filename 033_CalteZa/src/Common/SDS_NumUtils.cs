@@ -204,7 +204,7 @@ namespace CalteZa.Common
         public static bool TryParseHex(string s, out long result)
         {
             // remove "0x" if there
-            string temp = s.Replace("0x", String.Empty);
+            string temp = s.ToLower().Replace("0x", String.Empty);
             result = 0;
             long returnValue; // out param not valid for lambda expression
             if (Int64.TryParse(temp, NumberStyles.HexNumber,
@@ -230,7 +230,7 @@ namespace CalteZa.Common
         public static bool TryParseHex(string s, out uint result)
         {
             // remove "0x" if there
-            string temp = s.Replace("0x", String.Empty);
+            string temp = s.ToLower().Replace("0x", String.Empty);
             result = 0;
             uint returnValue; // out param not valid for lambda expression
             if (UInt32.TryParse(temp, NumberStyles.HexNumber,
@@ -255,7 +255,7 @@ namespace CalteZa.Common
         public static bool TryParseHex(string s, out short result)
         {
             // remove "0x" if there
-            string temp = s.Replace("0x", String.Empty);
+            string temp = s.ToLower().Replace("0x", String.Empty);
             result = 0;
             // Hex digits fill all 16 bits, so "FFFF" gives -1 and "8000" gives -32768.
             short returnValue; // out param not valid for lambda expression
@@ -282,7 +282,7 @@ namespace CalteZa.Common
         public static bool TryParseHex(string s, out sbyte result)
         {
             // remove "0x" if there
-            string temp = s.Replace("0x", String.Empty);
+            string temp = s.ToLower().Replace("0x", String.Empty);
             result = 0;
             sbyte returnValue; // out param not valid for lambda expression
             // Hex digits fill all 8 bits, so "80" gives -128 and "FF" gives -1.
@@ -477,7 +477,8 @@ namespace CalteZa.Common
         /// </returns>
         public static bool TryParseIntOrHex(string s, out short result)
         {
-            if (s.TrimStart().IndexOf("0x") == 0)
+            if (s.TrimStart().IndexOf("0x") == 0 ||
+                s.TrimStart().IndexOf("0X") == 0)
             {
                 return TryParseHex(s, out result);
             }
@@ -498,7 +499,8 @@ namespace CalteZa.Common
         [CLSCompliant(false)]
         public static bool TryParseIntOrHex(string s, out sbyte result)
         {
-            if (s.TrimStart().IndexOf("0x") == 0)
+            if (s.TrimStart().IndexOf("0x") == 0 ||
+                s.TrimStart().IndexOf("0X") == 0)
             {
                 return TryParseHex(s, out result);
             }
