@@ -1426,13 +1426,12 @@ namespace CalteZa.Ide
 										dportAddr = SDS_NumUtils.BitExtract(argument, 13, 7);
 										insType = AICInstructionType.ACC;
 										break;
-									// Sub-selector 0x0C maps to ACC_INIT here and in the 0x17
-									// group, while the 0x18 group and plain opcode 0x0C map it to
-									// ACC_INIT_ABS.
+									// Sub-selector 0x0C maps to ACC_INIT_ABS here, as in the 0x17
+									// and 0x18 groups and plain opcode 0x0C.
 									case 0x0C:
 										coefAddr = SDS_NumUtils.BitExtract(argument, 0, 13);
 										dportAddr = SDS_NumUtils.BitExtract(argument, 13, 7);
-										insType = AICInstructionType.ACC_INIT;
+										insType = AICInstructionType.ACC_INIT_ABS;
 										break;
 									case 0x0D:
 										coefAddr = SDS_NumUtils.BitExtract(argument, 0, 13);
@@ -1566,7 +1565,7 @@ namespace CalteZa.Ide
 									case 0x0C:
 										dataAddr = SDS_NumUtils.BitExtract(argument, 0, 13);
 										cportAddr = SDS_NumUtils.BitExtract(argument, 13, 7);
-										insType = AICInstructionType.ACC_INIT;
+										insType = AICInstructionType.ACC_INIT_ABS;
 										break;
 									case 0x0D:
 										dataAddr = SDS_NumUtils.BitExtract(argument, 0, 13);
