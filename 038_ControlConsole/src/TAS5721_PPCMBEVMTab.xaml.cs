@@ -76,10 +76,10 @@ namespace ControlConsole
             // Setting Value raises ValueChanged while propTimer is still null and delta is still
             // zero, so no write is scheduled and the tooltip gets a NaN; the assignment then
             // overwrites that content with the raw value.
-            tip.Content = sVolume.Value = double.Parse(propAccess.GetPropertyValue("EVMIO", "Volume"));
-            sVolume.Maximum = double.Parse(propAccess.GetPropertyMax("EVMIO", "Volume"));
-            sVolume.Minimum = double.Parse(propAccess.GetPropertyMin("EVMIO", "Volume"));
-            sVolume.SmallChange = delta = double.Parse(propAccess.GetPropertyDelta("EVMIO", "Volume"));
+            tip.Content = sVolume.Value = double.Parse(propAccess.GetPropertyValue("EVMIO", "Volume"), CultureInfo.InvariantCulture);
+            sVolume.Maximum = double.Parse(propAccess.GetPropertyMax("EVMIO", "Volume"), CultureInfo.InvariantCulture);
+            sVolume.Minimum = double.Parse(propAccess.GetPropertyMin("EVMIO", "Volume"), CultureInfo.InvariantCulture);
+            sVolume.SmallChange = delta = double.Parse(propAccess.GetPropertyDelta("EVMIO", "Volume"), CultureInfo.InvariantCulture);
             // The ValueChanged raised by the assignments above opened the tooltip, so it is closed
             // here before the user touches the slider.
             tip.IsOpen = false;
@@ -167,9 +167,9 @@ namespace ControlConsole
             {
                 // Set or clear Mute colors/visibility
                 if (data.PropertyName == "USBMute")
-                    SetupUSBMute(data.Value == "true");
+                    Dispatcher.Invoke(DispatcherPriority.Send, new Action(() => SetupUSBMute(data.Value == "true")));
                 if (data.PropertyName == "HPMute")
-                    SetupHpMute(data.Value == "true");
+                    Dispatcher.Invoke(DispatcherPriority.Send, new Action(() => SetupHpMute(data.Value == "true")));
 
                 // Pipe up for path
                 var inProperty = propAccess.GetPropertyValue("EVMIO", "Input");
