@@ -439,9 +439,9 @@ namespace CalteZa.Common
 						}
 
 						else {
-							// The loop runs from 0 to len inclusive, so it copies len + 1 bytes.
-							// The data array must have room for that many.
-							for (Int32 i = 0; i <= len; i++) {
+							// The loop copies len bytes, so the data array must have room for
+							// that many.
+							for (Int32 i = 0; i < len; i++) {
 								data[i] = Globals.rxBuffer[i + 3];
 							}
 							mUsbHidInUse = false;
@@ -749,9 +749,8 @@ namespace CalteZa.Common
 				buffer[1] = (byte)(devAddr * 2);
 				buffer[2] = regAddr;
 				buffer[3] = (byte)len;
-				// The loop is inclusive of len, so it reads data[len]. The data array must hold at
-				// least len + 1 bytes.
-				for (int i = 0; i <= len; i++) {
+				// The loop copies len bytes, so the data array must hold at least len bytes.
+				for (int i = 0; i < len; i++) {
 					buffer[i + 4] = data[i];
 				}
 				// Send it to the USB HID device & get a response
@@ -905,7 +904,7 @@ namespace CalteZa.Common
 							// The last segment carries 50 bytes, not 48. Its last byte goes to
 							// buffer[53], which is within the 65-byte report.
 							for (int i = 0; i <= 49; i++) {
-								buffer[i + 4] = data[i + 144];
+								buffer[i + 4] = (i + 144 < len) ? data[i + 144] : (byte)0;
 							}
 							// Send it to the USB HID device & get a response
 							if (!sendAndReceive(buffer)) {
@@ -1077,8 +1076,8 @@ namespace CalteZa.Common
 			buffer[3] = (byte)byteCount;
 			buffer[4] = (byte)(devAddr * 2 + 1);
 			// Write data starts at buffer[5] because the read address occupies buffer[4]. The loop
-			// is inclusive, so byteCount + 1 bytes are copied.
-			for (int i = 0; i <= byteCount; i++) {
+			// copies byteCount bytes.
+			for (int i = 0; i < byteCount; i++) {
 				buffer[i + 5] = data[i];
 			}
 			// Send it to the USB HID device & get a response
@@ -1089,10 +1088,14 @@ namespace CalteZa.Common
 			// Process the response
 			if (Globals.rxBuffer[0] == (byte)UsbCommand.blockReadProcessCallResponse) {
 				if (Globals.rxBuffer[1] == (byte)Status.success) {
-					// The count reported by the device is not range-checked. inData must hold n +
-					// 1 bytes for any count the device returns.
+					// Counts above 32 are rejected before any data is copied. inData must hold n
+					// bytes.
 					Int32 n = Globals.rxBuffer[2];
-					for (int i = 0; i <= n; i++) {
+					if (n > 32) {
+						mUsbHidInUse = false;
+						return Status.invalidLength;
+					}
+					for (int i = 0; i < n; i++) {
 						inData[i] = Globals.rxBuffer[i + 3];
 					}
 					mUsbHidInUse = false;
@@ -1198,8 +1201,8 @@ namespace CalteZa.Common
 			else {
 				buffer[4] = 0x00;
 			}
-			// The loop is inclusive of byteCount, so the data array must hold byteCount + 1 bytes.
-			for (int i = 0; i <= byteCount; i++) {
+			// The loop copies byteCount bytes, so the data array must hold byteCount bytes.
+			for (int i = 0; i < byteCount; i++) {
 				buffer[i + 5] = data[i];
 			}
 			// Send it to the USB HID device & get a response
@@ -1310,9 +1313,9 @@ namespace CalteZa.Common
 			}
 			// Process the response
 			if (Globals.rxBuffer[0] == (byte)UsbCommand.pollPmbusSignalLinesResponse) {
-				// The mask used here is lineNum squared. For CONTROL_1 (0) it is 0, so that line
-				// always reads low. For CONTROL_3 (2) it is 4.
-				if ((Globals.rxBuffer[1] & (long)Math.Round(Math.Pow((int)lineNum, 2))) != 0) {
+				// The mask used here is bit lineNum. For CONTROL_1 (0) it is 1. For CONTROL_3 (2)
+				// it is 4.
+				if ((Globals.rxBuffer[1] & (1 << (int)lineNum)) != 0) {
 					level = LogicLevel.high;
 				}
 				else {
@@ -1401,11 +1404,10 @@ namespace CalteZa.Common
 			buffer[0] = (byte)UsbCommand.setControl;
             buffer[1] = 0;
 			for (n = 0; n <= 5; n++) {
-				// -(x != 0 ? 1 : 0) is either 0 or -1, so each test is either false or the whole
-				// mask. A bit is OR'd into buffer[1] only when both masks are non-zero, and
-				// squares of n are used as the bit values.
-				if ((lineMask & (short)(-(Math.Pow(n, 2) != 0 ? 1 : 0))) != 0 && (levelMask & (short)(-(Math.Pow(n, 2) != 0 ? 1 : 0))) != 0) {
-					buffer[1] = (byte)((ulong)buffer[1] | (ulong)Math.Round(Math.Pow(n, 2)));
+				// Bit n is OR'd into buffer[1] only when bit n is set in both lineMask and
+				// levelMask.
+				if ((lineMask & (1 << n)) != 0 && (levelMask & (1 << n)) != 0) {
+					buffer[1] = (byte)(buffer[1] | (1 << n));
 				}
 			}
 			// Send it to the USB HID device & get a response
@@ -1416,11 +1418,11 @@ namespace CalteZa.Common
 			// Process the response
 			if (Globals.rxBuffer[0] != (byte)UsbCommand.setControlResponse) {
 				mUsbHidInUse = false;
-				return Status.invalidResponse;
+				return Status.driverError;
 			}
 			else {
 				mUsbHidInUse = false;
-				return Status.driverError;
+				return Status.success;
 			}
 		}
 
@@ -1840,7 +1842,7 @@ namespace CalteZa.Common
 				Thread.Sleep(0);
 			}
 			mUsbHidInUse = true;
-			// This report is 43 bytes, not the 65 used elsewhere. A dataLen above 38 would index
+			// This report is 43 bytes, not the 65 used elsewhere. A dataLen above 39 would index
 			// past its end at buffer[i + 4].
 			buffer = new byte[42 + 1];
 			// This method uses raw command and response codes (0x11 sent, 0x31 expected) rather
@@ -1850,7 +1852,7 @@ namespace CalteZa.Common
 			buffer[1] = (byte)(devAddr * 2);
 			buffer[2] = (byte)(dataLen);
 			buffer[3] = RegAddr;
-			for (int i = 0; i <= dataLen; i++) {
+			for (int i = 0; i < dataLen; i++) {
 				buffer[i + 4] = data[i];
 			}
 			// Send it to the USB HID device & get a response
