@@ -163,14 +163,14 @@ namespace ControlConsole
             // Converts the maximum to knob steps by multiplying by 64 and dropping the fraction.
             // 1.0 gives 64, and 0.99999 gives 63. The round trip through an invariant-culture
             // string keeps the decimal point readable whatever the current culture.
-            this.maxPropVal = (int)(decimal.Parse(this.maxFixed.ToString(CultureInfo.InvariantCulture)) * (64));
+            this.maxPropVal = (int)(decimal.Parse(this.maxFixed.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture) * (64));
             this.maxPropVal = this.maxPropVal < this.maxVal ? this.maxPropVal : this.maxVal;
 
             var propValue = pAccess.GetPropertyValue(instanceName, PropName);
             // Property values are stored as fractions and the knob works in 1/64 steps. For
             // example "0.5" becomes 32. The cast truncates, so values between steps round toward
             // zero.
-            this.PropValue = (int)(decimal.Parse(propValue) * (64));
+            this.PropValue = (int)(decimal.Parse(propValue, CultureInfo.InvariantCulture) * (64));
             // The image index is offset by |minVal|. Since minVal is 0 here, index = PropValue,
             // and imageFile needs a {0} placeholder for the frame number.
             int valueMin = Math.Abs(this.minVal) + this.PropValue;
@@ -179,7 +179,7 @@ namespace ControlConsole
             this.txtValue.MaxValue = maxFixed;
             this.txtValue.MinValue = 0;
             this.txtValue.Step = (double)(1 / new decimal(64));
-            this.txtValue.Value = double.Parse(propValue);
+            this.txtValue.Value = double.Parse(propValue, CultureInfo.InvariantCulture);
             this.txtValue.NumberDecimalDigits = 3;
 
 
@@ -205,7 +205,7 @@ namespace ControlConsole
         {
             // Fires the event when the knob setting has changed and the time has passed, so as not to generate an
             // overhead while the mouse is still moving.
-            string value = (maxPropVal < this.PropValue) ? this.maxFixed.ToString(CultureInfo.InvariantCulture) : String.Format("{0:0.0000}", (decimal)(1 / new decimal(64)) * this.PropValue);
+            string value = (maxPropVal < this.PropValue) ? this.maxFixed.ToString(CultureInfo.InvariantCulture) : String.Format(CultureInfo.InvariantCulture, "{0:0.0000}", (decimal)(1 / new decimal(64)) * this.PropValue);
             // settingProperty makes PAccessPropertyChange ignore the echo of this write, so the
             // knob does not re-read its own value.
             settingProperty = true;
@@ -229,7 +229,7 @@ namespace ControlConsole
             {
                 // An outside change only redraws the knob. It does not restart the timer or raise
                 // PropertyChange, so it is not written back again.
-                PropValue = (int)(decimal.Parse(data.Value) * (64));
+                PropValue = (int)(decimal.Parse(data.Value, CultureInfo.InvariantCulture) * (64));
                 int valueMin = Math.Abs(minVal) + PropValue;
 
                 pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(imageFile, valueMin)));
@@ -412,13 +412,13 @@ namespace ControlConsole
             string strMax = pAccess.GetPropertyMax(instanceName, PropName);
             string strDelta = pAccess.GetPropertyDelta(instanceName, PropName);
 
-            minValCustom = double.Parse(strMin);
-            maxValCustom = double.Parse(strMax);
-            deltaCustom = double.Parse(strDelta); 
+            minValCustom = double.Parse(strMin, CultureInfo.InvariantCulture);
+            maxValCustom = double.Parse(strMax, CultureInfo.InvariantCulture);
+            deltaCustom = double.Parse(strDelta, CultureInfo.InvariantCulture); 
 
             // The stored value is snapped to the nearest multiple of deltaCustom. For example 0.37
             // with delta 0.125 gives 0.375. A delta of 0 would produce NaN.
-            this.PropValueCustom = Math.Round(double.Parse(pAccess.GetPropertyValue(instanceName, PropName)) / deltaCustom) * deltaCustom;
+            this.PropValueCustom = Math.Round(double.Parse(pAccess.GetPropertyValue(instanceName, PropName), CultureInfo.InvariantCulture) / deltaCustom) * deltaCustom;
             
             //Obtains the number of decimals of the delta
             if (strDelta != null)
@@ -499,7 +499,7 @@ namespace ControlConsole
             if (settingProperty || data.ComponentName != instanceName || data.PropertyName != PropName)
                 return;
 
-            this.PropValueCustom = (Math.Round(double.Parse(data.Value) / deltaCustom)) * deltaCustom;
+            this.PropValueCustom = (Math.Round(double.Parse(data.Value, CultureInfo.InvariantCulture) / deltaCustom)) * deltaCustom;
             // Outside values are snapped to delta and then clamped to the min..max range. The
             // image is redrawn, but the value is not written back.
             PropValueCustom = PropValueCustom < maxValCustom ? PropValueCustom : maxValCustom;
