@@ -40,19 +40,22 @@ namespace ControlConsole
         {
             if (FormMain != null)
             {
-                // Waits for the window to finish loading, checking once per second for up to 30
-                // checks, before values are written back.
-                for (int count = 0; count < 30; count++)
-                {
-                    if (!FormMain.IsLoaded)
-                    {
-                        System.Threading.Thread.Sleep(1000);
-                    }
-                }
-
+                // Applies at once when the window is loaded; otherwise applies when it finishes
+                // loading. If it never loads, nothing is applied.
                 if (FormMain.IsLoaded)
                 {
                     FormMain.ApplyHelper();
+                }
+                else
+                {
+                    LoudnessGUI form = FormMain;
+                    RoutedEventHandler onLoaded = null;
+                    onLoaded = (s, e) =>
+                    {
+                        form.Loaded -= onLoaded;
+                        form.ApplyHelper();
+                    };
+                    form.Loaded += onLoaded;
                 }
             }
         }
