@@ -612,6 +612,14 @@ namespace ControlConsole
 				coefItemList.WriteXml(writer);
 				writer.WriteEndElement();
 			}
+
+			// Write out each I2C address item.
+			foreach (PfcI2CItem i2cItem in this.I2CMap)
+			{
+				writer.WriteStartElement(PfcI2CItem.XMLI2CItem);
+				i2cItem.WriteXml(writer);
+				writer.WriteEndElement();
+			}
 		}
 	}
 
