@@ -119,7 +119,7 @@ namespace PfcSystemControlTAS5729
         public void UpdateComponent(string component, bool runMode)
         {
                 OnPropertyChanged(component, "Shutdown", pAccess.GetPropertyValue(component, "Shutdown"), runMode);
-                OnPropertyChanged(component, "AGL2Vol", pAccess.GetPropertyValue(component, "AGL2Vol"), runMode);
+                OnPropertyChanged(component, "VolConfig", pAccess.GetPropertyValue(component, "VolConfig"), runMode);
                 OnPropertyChanged(component, "Ch1Mute", pAccess.GetPropertyValue(component, "Ch1Mute"), runMode);
                 OnPropertyChanged(component, "Ch2Mute", pAccess.GetPropertyValue(component, "Ch2Mute"), runMode);
                 OnPropertyChanged(component, "Ch3Mute", pAccess.GetPropertyValue(component, "Ch3Mute"), runMode);
