@@ -185,9 +185,11 @@ namespace ControlConsole
 							}
 							else
 							{
-								// Clearing mute writes nothing. The volume byte is only sent again
-								// when a volume change arrives.
-								return;
+								// Clearing mute sends the stored volume byte again.
+								if (!pAccess.TryGetPropertyValue(component, "Volume", out string muteVol)) { return; }
+								double mVal = double.Parse(muteVol) * 2;
+								uint mInt = Math.Min(uint.Parse((256 - (Math.Abs(-208) + mVal)).ToString()), 0xFF);
+								data[0] = (byte)(mInt & 0x000000FF);
 							}
 						}
 						else   // This is a volume
