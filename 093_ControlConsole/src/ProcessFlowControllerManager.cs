@@ -136,7 +136,7 @@ namespace ControlConsole
             }
             // ContainsKey is true even for a stored null entry, so a cached null is returned
             // without reloading the assembly.
-            if (pfc2Table.ContainsKey(c.ComponentName))
+            if (pfc2Table.ContainsKey(c.ComponentName) || pfcTable.ContainsKey(c.ComponentName))
             {
                 return pfc2Table[c.ComponentName] as IProcessFlowController2;
             }
