@@ -399,9 +399,11 @@ namespace ControlConsole
                             case 27:
                                 return p.Value;
                             case 26:
-                            case 28:
-                                // Both 26 and 28 are masked to 26 bits and padded to 7 digits.
+                                // Sizes 26 and 28 are masked to their own widths and padded to 7 digits.
                                 u = u & 0x3FFFFFF;
+                                return String.Format("0x{0,7:X7}", u);
+                            case 28:
+                                u = u & 0xFFFFFFF;
                                 return String.Format("0x{0,7:X7}", u);
                             case 32:
                                 u = u & 0xFFFFFFFF;
@@ -506,21 +508,26 @@ namespace ControlConsole
             // Process ganged components
             if (HasAliases(c.InstanceId))
             {
-                // The flag is not reset if an alias write throws, which would leave later writes
-                // suppressing alias handling.
+                // The flag is reset even if an alias write throws.
                 settingAliasComponents = true;
-                string aliasOf;
-                foreach (CCComponent alias in library.Components.Values)
+                try
                 {
-                    if (TryGetPropertyValue(alias.InstanceId, "AliasOf", out aliasOf))
+                    string aliasOf;
+                    foreach (CCComponent alias in library.Components.Values)
                     {
-                        if (aliasOf == c.InstanceId)
+                        if (TryGetPropertyValue(alias.InstanceId, "AliasOf", out aliasOf))
                         {
-                            SetPropertyValue(alias.InstanceId, property, value);
+                            if (aliasOf == c.InstanceId)
+                            {
+                                SetPropertyValue(alias.InstanceId, property, value);
+                            }
                         }
                     }
                 }
-                settingAliasComponents = false;
+                finally
+                {
+                    settingAliasComponents = false;
+                }
             }
 
             // Now Fire the PFCs
@@ -1103,14 +1110,20 @@ namespace ControlConsole
             // With the flag set, these writes neither redirect to the old master nor propagate to
             // other aliases.
             settingAliasComponents = true;    // Suppress alias side effects
-            foreach (string g in gangList)
+            try
             {
-                SetPropertyValue(g, "HasAlias", false.ToString());
-                SetPropertyValue(g, "AliasOf", "None");
-                SetPropertyValue(g, "IsGanged", false.ToString());
-                SetPropertyValue(g, "ActiveGangList", "");
+                foreach (string g in gangList)
+                {
+                    SetPropertyValue(g, "HasAlias", false.ToString());
+                    SetPropertyValue(g, "AliasOf", "None");
+                    SetPropertyValue(g, "IsGanged", false.ToString());
+                    SetPropertyValue(g, "ActiveGangList", "");
+                }
             }
-            settingAliasComponents = false;
+            finally
+            {
+                settingAliasComponents = false;
+            }
         }
 
 
