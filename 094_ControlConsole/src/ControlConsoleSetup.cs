@@ -275,24 +275,24 @@ namespace ControlConsole
                             toBeAdded.Add(new ControlConsoleTabInfo(file, this.GUIManager, this.PropAccess));
                         }
                     }
+                }
 
-                    foreach (ControlConsoleTabInfo info in toBeAdded)
+                foreach (ControlConsoleTabInfo info in toBeAdded)
+                {
+                    try
                     {
-                        try
+                        if (info.Setup(this.FolderName, this.DeviceName))
                         {
-                            if (info.Setup(this.FolderName, this.DeviceName))
-                            {
-                                // Each extra tab is appended after the current ones. With 5 tabs
-                                // loaded the first gets Position 5 and the next 6. Tabs that fail
-                                // to set up do not use up a position.
-                                info.Position = this.DemoGUITabInfoList.Count();
-                                this.DemoGUITabInfoList.Add(info);
-                            }
+                            // Each extra tab is appended after the current ones. With 5 tabs
+                            // loaded the first gets Position 5 and the next 6. Tabs that fail
+                            // to set up do not use up a position.
+                            info.Position = this.DemoGUITabInfoList.Count();
+                            this.DemoGUITabInfoList.Add(info);
                         }
-                        catch (Exception e)
-                        {
-                            ControlConsoleGUI.MainForm.PrintOutputError(string.Format("Loading Failed for {0} - {1}", info.TabName, e.Message));
-                        }
+                    }
+                    catch (Exception e)
+                    {
+                        ControlConsoleGUI.MainForm.PrintOutputError(string.Format("Loading Failed for {0} - {1}", info.TabName, e.Message));
                     }
                 }
             }
@@ -587,6 +587,11 @@ namespace ControlConsole
                 }
 
                 ControlConsoleGUI.MainForm.PrintOutputError(error);
+                return false;
+            }
+            catch (XmlException exp)
+            {
+                ControlConsoleGUI.MainForm.PrintOutputError(string.Format("There was an error reading {0} : {1}", fName, exp.Message));
                 return false;
             }
             finally
