@@ -254,10 +254,11 @@ namespace ControlConsole
                         }
                     }
 
-                    if (info.TabName == this.TabName)
+                    if (info == this && !ControlConsoleGUI.MainForm.tabControlExt.Items.Contains(info.TabControlContainer))
                     {
                         ControlConsoleGUI.MainForm.tabControlExt.Items.Insert(index, info.TabControlContainer);
                         ControlConsoleGUI.MainForm.tabControlExt.SelectedItem = info.TabControlContainer;
+                        break;
                     }
                 }
             }
