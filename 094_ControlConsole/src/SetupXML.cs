@@ -141,9 +141,9 @@ namespace ControlConsole
                 {
                     try
                     {
-                        if (File.Exists(Path.GetFullPath(sxmlTabInfo.TabDLLPath)))
+                        if (File.Exists(Path.GetFullPath(Path.Combine(ControlConsoleStaticHelper.GetAppDataProject(), sxmlTabInfo.TabDLLPath))))
                         {
-                            System.Diagnostics.FileVersionInfo objFi = System.Diagnostics.FileVersionInfo.GetVersionInfo(Path.GetFullPath(sxmlTabInfo.TabDLLPath));
+                            System.Diagnostics.FileVersionInfo objFi = System.Diagnostics.FileVersionInfo.GetVersionInfo(Path.GetFullPath(Path.Combine(ControlConsoleStaticHelper.GetAppDataProject(), sxmlTabInfo.TabDLLPath)));
                             String loadedTabDllVersion = objFi.FileMajorPart + "." + objFi.FileMinorPart;
 
                             if (ControlConsoleStaticHelper.Version != loadedTabDllVersion)
