@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -46,7 +47,7 @@ namespace ControlConsole
             string pDelta = pAccess.GetPropertyDelta(InstanceName, PropName);
             // delta must be set before Volume's range and value are assigned, because the slider's
             // ValueChanged handler divides by it.
-            delta = Convert.ToDouble(pDelta);
+            delta = Convert.ToDouble(pDelta, CultureInfo.InvariantCulture);
             // Builds the display format from the digits after the point, e.g. "0.05" gives "0.##".
             // Four or more digits are capped at "0.###", and a delta of 1 or more gives "0".
             int decIndex = pDelta.IndexOf(".") + 1;
@@ -68,8 +69,8 @@ namespace ControlConsole
             string pmin = pAccess.GetPropertyMin(InstanceName, PropName);
             string pmax = pAccess.GetPropertyMax(InstanceName, PropName);
             PropValue = pAccess.GetPropertyValue(InstanceName, PropName);
-            minVal = Double.Parse(pmin);
-            maxVal = Double.Parse(pmax);
+            minVal = Double.Parse(pmin, CultureInfo.InvariantCulture);
+            maxVal = Double.Parse(pmax, CultureInfo.InvariantCulture);
             Volume.Minimum = minVal;
             Volume.Maximum = maxVal;
             Volume.SmallChange = delta;
