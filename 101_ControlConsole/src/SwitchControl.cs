@@ -225,11 +225,9 @@ namespace ControlConsole
             // 0..maxVal. Example: ActualHeight 120, maxVal 3 gives slices of 30. A maxVal of -1 divides
             // by zero.
             int imageSlice = Convert.ToInt32(ActualHeight) / (maxVal + 1);
-            // Always 1 for a positive slice; a zero slice throws DivideByZeroException here.
-            int sliceSign = imageSlice / Math.Abs(imageSlice);
-            // Adding slice minus one rounds the click up to the next band boundary, so a click at
-            // y=0..29 maps to 30 and y=30..59 to 60 when the slice is 30.
-            int yAdjust = Convert.ToInt32(p.Y) + imageSlice - sliceSign;
+            // Adding one slice to the truncated click and flooring to a band boundary maps a click
+            // at y=0..29 to 30 and y=30..59 to 60 when the slice is 30.
+            int yAdjust = (int)p.Y + imageSlice;
             int adjustedY = (yAdjust / imageSlice) * imageSlice;
 
             if (reverse)
