@@ -145,6 +145,7 @@ namespace ControlConsole
             // Update UI components accordingly.
             // This activity typically can cause events, and so, you should handle that accordingly.
             this.tsc1.IsChecked = this.pAccess.GetPropertyValue(this.InstanceName, "Shutdown") == "Enter";
+            this.tsc3.IsChecked = this.pAccess.GetPropertyValue(this.InstanceName, "VolConfig") == "Vol1/2";
             // Assigning through the property rather than the field also loads the icon and writes
             // the value just read back to the instance.
             this.Ch1Mute = Convert.ToBoolean(this.pAccess.GetPropertyValue(this.InstanceName, "Ch1Mute"));
