@@ -265,14 +265,15 @@ namespace CalteZa.Common
                     try
                     {
                         // An abandoned mutex throws, but ownership still passes to this thread.
-                        // For that reason mutexSucceeded stays false in that case, and the mutex
-                        // is not released in the finally block.
+                        // For that reason mutexSucceeded is set in that case too, so the mutex
+                        // is released in the finally block.
                         mutexSucceeded = m_mutex.WaitOne();
                         if (!mutexSucceeded)
                             return I2CStatus.driverError;
                     }
                     catch (AbandonedMutexException)
                     {
+                        mutexSucceeded = true;
                         SDS_Debug.Print("Mutex was abandoned by another process");
                         //this is fine, we own it now
                     }
@@ -300,7 +301,7 @@ namespace CalteZa.Common
                 }
                 finally
                 {
-                    // The mutex is released only when WaitOne returned true. Releasing a mutex
+                    // The mutex is released only when this thread owns it. Releasing a mutex
                     // that is not owned would throw.
                     if (mutexSucceeded)
                         m_mutex.ReleaseMutex();
@@ -561,6 +562,7 @@ namespace CalteZa.Common
                             }
                             catch (AbandonedMutexException)
                             {
+                                mutexSucceeded = true;
                                 SDS_Debug.Print("Mutex was abandoned by another process");
                                 //this is fine, we own it now
                             }
@@ -694,6 +696,7 @@ namespace CalteZa.Common
                             }
                             catch (AbandonedMutexException)
                             {
+                                mutexSucceeded = true;
                                 SDS_Debug.Print("Mutex was abandoned by another process");
                                 //this is fine, we own it now
                             }
@@ -862,6 +865,7 @@ namespace CalteZa.Common
                         }
                         catch(AbandonedMutexException)
                         {
+                            mutexSucceeded = true;
                             SDS_Debug.Print("Mutex was abandoned by another process");
                             //this is fine, we own it now
                         }
