@@ -97,9 +97,9 @@ namespace CalteZa.Common
                     byte address = byte.Parse(xMatch.Groups["address"].ToString(), NumberStyles.HexNumber);
                     string dataFields = xMatch.Groups["data"].ToString();
 
-                    // The data group is split on spaces only, so each entry is a two-digit hex
-                    // pair from the regex. An X line carries at least one data byte.
-                    string[] byteStr = dataFields.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    // The data group is split into its two-digit hex pairs from the regex, with
+                    // or without whitespace between them. An X line carries at least one data byte.
+                    string[] byteStr = Regex.Replace(dataFields, @"([a-fA-F0-9]{2})\s*", "$1 ").Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     byte[] fieldValues = new byte[byteStr.Length];
                     for (int i = 0; i < byteStr.Length; i++)
                     {
