@@ -223,44 +223,47 @@ namespace ControlConsole
         {
             settingProperty = true;
             propAccess.BeginUpdate(componentName);
+            try
+            {
+                // SelectedValue is null when no slew rate is selected, and ToString would then throw.
+                propAccess.SetPropertyValue(componentName, "SlewRate", cbSlewRate.SelectedValue.ToString());
 
-            // SelectedValue is null when no slew rate is selected, and ToString would then throw.
-            propAccess.SetPropertyValue(componentName, "SlewRate", cbSlewRate.SelectedValue.ToString());
+                propAccess.SetPropertyValue(componentName, "EnableF", EnableF.IsChecked.ToString());
+                // The text box values are written, not the sliders; a typed value reaches the slider
+                // only on lost focus, but here the text box is the source either way.
+                propAccess.SetPropertyValue(componentName, "BassF", txtBassF.Value.ToString());
+                // Adds 1 to turn the 0-based index into the stored 1-based position; an empty combo
+                // box writes 0.
+                propAccess.SetPropertyValue(componentName, "BassCFF", (cbBassCFF.SelectedIndex + 1).ToString());
+                propAccess.SetPropertyValue(componentName, "TrebleF", txtTrebleF.Value.ToString());
+                propAccess.SetPropertyValue(componentName, "TrebleCFF", (cbTrebleCFF.SelectedIndex + 1).ToString());
 
-            propAccess.SetPropertyValue(componentName, "EnableF", EnableF.IsChecked.ToString());
-            // The text box values are written, not the sliders; a typed value reaches the slider
-            // only on lost focus, but here the text box is the source either way.
-            propAccess.SetPropertyValue(componentName, "BassF", txtBassF.Value.ToString());
-            // Adds 1 to turn the 0-based index into the stored 1-based position; an empty combo
-            // box writes 0.
-            propAccess.SetPropertyValue(componentName, "BassCFF", (cbBassCFF.SelectedIndex + 1).ToString());
-            propAccess.SetPropertyValue(componentName, "TrebleF", txtTrebleF.Value.ToString());
-            propAccess.SetPropertyValue(componentName, "TrebleCFF", (cbTrebleCFF.SelectedIndex + 1).ToString());
+                propAccess.SetPropertyValue(componentName, "EnableR", EnableR.IsChecked.ToString());
+                propAccess.SetPropertyValue(componentName, "BassR", txtBassR.Value.ToString());
+                propAccess.SetPropertyValue(componentName, "BassCFR", (cbBassCFR.SelectedIndex + 1).ToString());
+                propAccess.SetPropertyValue(componentName, "TrebleR", txtTrebleR.Value.ToString());
+                propAccess.SetPropertyValue(componentName, "TrebleCFR", (cbTrebleCFR.SelectedIndex + 1).ToString());
 
-            propAccess.SetPropertyValue(componentName, "EnableR", EnableR.IsChecked.ToString());
-            propAccess.SetPropertyValue(componentName, "BassR", txtBassR.Value.ToString());
-            propAccess.SetPropertyValue(componentName, "BassCFR", (cbBassCFR.SelectedIndex + 1).ToString());
-            propAccess.SetPropertyValue(componentName, "TrebleR", txtTrebleR.Value.ToString());
-            propAccess.SetPropertyValue(componentName, "TrebleCFR", (cbTrebleCFR.SelectedIndex + 1).ToString());
+                propAccess.SetPropertyValue(componentName, "EnableC", EnableC.IsChecked.ToString());
+                propAccess.SetPropertyValue(componentName, "BassC", txtBassC.Value.ToString());
+                propAccess.SetPropertyValue(componentName, "BassCFC", (cbBassCFC.SelectedIndex + 1).ToString());
+                propAccess.SetPropertyValue(componentName, "TrebleC", txtTrebleC.Value.ToString());
+                propAccess.SetPropertyValue(componentName, "TrebleCFC", (cbTrebleCFC.SelectedIndex + 1).ToString());
 
-            propAccess.SetPropertyValue(componentName, "EnableC", EnableC.IsChecked.ToString());
-            propAccess.SetPropertyValue(componentName, "BassC", txtBassC.Value.ToString());
-            propAccess.SetPropertyValue(componentName, "BassCFC", (cbBassCFC.SelectedIndex + 1).ToString());
-            propAccess.SetPropertyValue(componentName, "TrebleC", txtTrebleC.Value.ToString());
-            propAccess.SetPropertyValue(componentName, "TrebleCFC", (cbTrebleCFC.SelectedIndex + 1).ToString());
-
-            propAccess.SetPropertyValue(componentName, "EnableW", EnableW.IsChecked.ToString());
-            propAccess.SetPropertyValue(componentName, "BassW", txtBassW.Value.ToString());
-            propAccess.SetPropertyValue(componentName, "BassCFW", (cbBassCFW.SelectedIndex + 1).ToString());
-            propAccess.SetPropertyValue(componentName, "TrebleW", txtTrebleW.Value.ToString());
-            propAccess.SetPropertyValue(componentName, "TrebleCFW", (cbTrebleCFW.SelectedIndex + 1).ToString());
-
-            // Make sure all properties are set.  Note that this writes stuff even if nothing changed.
-            propAccess.EndUpdate();
-            // Cleared only after EndUpdate so notices raised while the batch is committed are
-            // still ignored. An exception between here and the start leaves it set, and later
-            // notices would then be ignored.
-            settingProperty = false;
+                propAccess.SetPropertyValue(componentName, "EnableW", EnableW.IsChecked.ToString());
+                propAccess.SetPropertyValue(componentName, "BassW", txtBassW.Value.ToString());
+                propAccess.SetPropertyValue(componentName, "BassCFW", (cbBassCFW.SelectedIndex + 1).ToString());
+                propAccess.SetPropertyValue(componentName, "TrebleW", txtTrebleW.Value.ToString());
+                propAccess.SetPropertyValue(componentName, "TrebleCFW", (cbTrebleCFW.SelectedIndex + 1).ToString());
+            }
+            finally
+            {
+                // Make sure all properties are set.  Note that this writes stuff even if nothing changed.
+                propAccess.EndUpdate();
+                // Cleared only after EndUpdate so notices raised while the batch is committed are
+                // still ignored. Both run even if a write throws, so later notices are handled.
+                settingProperty = false;
+            }
             // The apply callback is optional and runs after the flag is cleared.
             if (ChangesApplied != null) ChangesApplied(tonePopup, componentName);
         }
