@@ -1185,7 +1185,7 @@ namespace ControlConsole
                                 // Address
                                 byte address = byte.Parse(xCmdTAS_Match.Groups["address"].ToString(), System.Globalization.NumberStyles.HexNumber);
                                 // Array data
-                                String data = xCmdTAS_Match.Groups["data"].ToString();
+                                String data = Regex.Replace(xCmdTAS_Match.Groups["data"].ToString(), @"([a-fA-F0-9]{2})\s*", "$1 ");
                                 byte[] datas = new byte[data.Trim().Split(new Char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Length];
                                 for (int i = 0; i < data.Trim().Split(new Char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Length; i++)
                                 {
