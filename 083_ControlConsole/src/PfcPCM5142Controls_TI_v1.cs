@@ -416,9 +416,7 @@ namespace ControlConsole
                     break;
                 case "DSPLeftVol":
                     regAddress = 61;
-                    // Double.Parse follows the current culture. On a machine that uses a comma as
-                    // the decimal separator, "-0.5" may not parse as intended.
-                    Double value_1 = Double.Parse(value);
+                    Double value_1 = Double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
                     // Maps dB to a register code in 0.5 dB steps: code = 255 - (round((103 + dB) /
                     // 0.5) + 1). Examples: 0 dB gives 255 - 207 = 48, -103 dB gives 254, and 24 dB
                     // gives 0. Convert.ToInt32 rounds halves to even, so a value between steps
@@ -500,7 +498,7 @@ namespace ControlConsole
                     break;
                 case "DSPRightVol":
                     regAddress = 62;
-                    Double value_3 = Double.Parse(value);
+                    Double value_3 = Double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
                     // Same mapping as DSPLeftVol, but written to register 62. Example: -10 dB
                     // gives 255 - (186 + 1) = 68.
                     int value_4 = 255 - (Convert.ToInt32((Math.Abs(-103) + value_3) / 0.5) + 1);
