@@ -266,7 +266,7 @@ namespace ControlConsole
                     // First write the register values via I2C.
                     ipeek.SetState();
 
-                    float fltVolume = Single.Parse(value);
+                    float fltVolume = Single.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
                     // Example: a volume of -3.5 gives -7; -7 - 12 is -19, so index 19. A volume of
                     // 6 gives 12 and index 0, and anything above 6 folds back to a positive index
                     // because of Math.Abs.
