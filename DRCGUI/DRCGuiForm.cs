@@ -394,14 +394,14 @@ namespace DRCGUI
         {
             bool plain = InstanceInfo.SingleControl;
             int n = inst.InstanceNumber;
-            propAccess.SetPropertyValue(componentName, PropName("Threshold1", n, plain), inst.Threshold1.ToString());
-            propAccess.SetPropertyValue(componentName, PropName("OFF1", n, plain), inst.Offset1.ToString());
+            propAccess.SetPropertyValue(componentName, PropName("Threshold1", n, plain), inst.Threshold1.ToString(NumberFormatInfo.InvariantInfo));
+            propAccess.SetPropertyValue(componentName, PropName("OFF1", n, plain), inst.Offset1.ToString(NumberFormatInfo.InvariantInfo));
             propAccess.SetPropertyValue(componentName, PropName("c0", n, plain), inst.ExpansionCompression0.ToString());
-            propAccess.SetPropertyValue(componentName, PropName("k0", n, plain), inst.Region0.ToString());
+            propAccess.SetPropertyValue(componentName, PropName("k0", n, plain), inst.Region0.ToString(NumberFormatInfo.InvariantInfo));
             propAccess.SetPropertyValue(componentName, PropName("c1", n, plain), inst.ExpansionCompression1.ToString());
-            propAccess.SetPropertyValue(componentName, PropName("k1", n, plain), inst.Region1.ToString());
+            propAccess.SetPropertyValue(componentName, PropName("k1", n, plain), inst.Region1.ToString(NumberFormatInfo.InvariantInfo));
             propAccess.SetPropertyValue(componentName, PropName("c2", n, plain), inst.ExpansionCompression2.ToString());
-            propAccess.SetPropertyValue(componentName, PropName("k2", n, plain), inst.Region2.ToString());
+            propAccess.SetPropertyValue(componentName, PropName("k2", n, plain), inst.Region2.ToString(NumberFormatInfo.InvariantInfo));
         }
 
         /// <summary>
