@@ -86,22 +86,22 @@ namespace ControlConsole
         {
             if (FormMain != null)
             {
-                // Waits up to 30 seconds in one second steps for the form to load; the loop always
-                // runs all 30 passes but sleeps only while the form is unloaded, and this blocks
-                // the calling thread.
-                for (int T = 0; T < 30; T++ )
-                {
-                    if (!FormMain.IsLoaded)
-                    {
-                        Thread.Sleep(1000);
-                    }
-                }
-
-                // If the form still has not loaded after the wait, nothing is applied and no error
-                // is raised.
+                // Applies at once when the window is loaded; otherwise applies when it finishes
+                // loading. If it never loads, nothing is applied.
                 if (FormMain.IsLoaded)
                 {
                     FormMain.ApplyHelper(false);
+                }
+                else
+                {
+                    AGLGUIv2 form = FormMain;
+                    RoutedEventHandler onLoaded = null;
+                    onLoaded = (s, e) =>
+                    {
+                        form.Loaded -= onLoaded;
+                        form.ApplyHelper(false);
+                    };
+                    form.Loaded += onLoaded;
                 }
             }
         }
