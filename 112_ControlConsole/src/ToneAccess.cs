@@ -47,16 +47,22 @@ namespace ControlConsole
         {
             if (FormMain != null)
             {
-                // Blocks the calling thread up to 30 seconds (30 polls of 1000 ms) waiting for
-                // load; if it never loads, apply is silently skipped.
-                for (int i = 0; i < 30 && !FormMain.IsLoaded; i++)
-                {
-                    System.Threading.Thread.Sleep(1000);
-                }
-
+                // Applies at once when the window is loaded; otherwise applies when it finishes
+                // loading. If it never loads, nothing is applied.
                 if (FormMain.IsLoaded)
                 {
                     FormMain.ApplyHelper();
+                }
+                else
+                {
+                    ToneTAS5548GUI form = FormMain;
+                    RoutedEventHandler onLoaded = null;
+                    onLoaded = (s, e) =>
+                    {
+                        form.Loaded -= onLoaded;
+                        form.ApplyHelper();
+                    };
+                    form.Loaded += onLoaded;
                 }
             }
         }
