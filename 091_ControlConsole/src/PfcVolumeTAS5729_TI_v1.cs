@@ -75,9 +75,10 @@ namespace ControlConsole
                             }
                             else
                             {
-                                // Mute off sends nothing, so the device keeps whatever volume it
-                                // last held.
-                                return;
+                                // Mute off sends the stored volume again.
+                                volValue = Convert.ToUInt32(1024 - Convert.ToInt32((Math.Abs(-104.0) + double.Parse(pAccess.GetPropertyValue(component, "Volume"))) / 0.125));
+                                buf[0] = (byte)((volValue & 0xFF00) >> 8);
+                                buf[1] = (byte)(volValue & 0x00FF);
                             }
                         }
                         else
