@@ -21,6 +21,12 @@ namespace AutoEqns.Tests
             Assert.AreEqual(gainAt100Hz, SpeakerCurvePoint.Parse(lines[2]).Gain, 1e-9);
         }
 
+        [Test]
+        public void RateNamesAboveFortyEightKilohertzConvert()
+        {
+            Assert.AreEqual(96000, SamplingRateConverter.ToInt32("Rate96"));
+        }
+
         [TestCase(995.0, true, 3.0)]
         [TestCase(990.0, false, 0.0)]
         public void NormalizationTakesTheGainWithin5HzOf1kHz(double frequency, bool found, double value)

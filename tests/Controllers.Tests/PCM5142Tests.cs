@@ -22,6 +22,12 @@ namespace Controllers.Tests
             Assert.AreEqual(after.ToString("X2"), board.Read(register, 1));
         }
 
+        [Test, SetCulture("de-DE")]
+        public void DspVolumeIsReadInTheInvariantCulture()
+        {
+            Assert.AreEqual("31", new Board("PCM5142").Set("SystemControl", "DSPLeftVol", "-0.5").Read(61, 1));
+        }
+
         // A GPIO output is written only while its direction is output.
         [TestCase("False", "01")]
         [TestCase("True", "00")]

@@ -28,6 +28,7 @@ namespace Controllers.Tests
         public void MasterMute()
         {
             Assert.AreEqual("FF", new Board("TAS5721").Set("Master", "Mute", "True").Read(7, 1));
+            Assert.AreEqual("44", new Board("TAS5721").Set("Master", "Volume", "-10").Set("Master", "Mute", "True").Set("Master", "Mute", "False").Read(7, 1));
         }
 
         // 089: the layout decides which channel register a stage writes and which stage mirrors it.

@@ -26,6 +26,8 @@ namespace Controllers.Tests
             Board board = new Board("TAS5729").Set("Vol2", "Mute", "True");
             Assert.AreEqual("03-FF", board.Read(9, 2));
             Assert.AreEqual("03-FF", board.Access.GetPropertyHexValue("Vol2", "Mute", "True"));
+            board.Set("Vol2", "Volume", "-6").Set("Vol2", "Mute", "True").Set("Vol2", "Mute", "False");
+            Assert.AreEqual("00-F0", board.Read(9, 2));
         }
 
         // 085: one bit field per property, the other bits of the register kept.
@@ -41,6 +43,15 @@ namespace Controllers.Tests
             board.Write(register, (byte)before);
             board.Set("SystemControl", property, value);
             Assert.AreEqual(after.ToString("X2"), board.Read(register, 1));
+        }
+
+        [Test]
+        public void FiringAllControllersSendsTheStoredVolumeConfiguration()
+        {
+            Board board = new Board("TAS5729").Set("SystemControl", "VolConfig", "Vol3");
+            board.Write(14, 0x91);
+            board.Access.FireAllPFCs();
+            Assert.AreEqual("F1", board.Read(14, 1));
         }
 
         [Test]

@@ -56,6 +56,24 @@ namespace Core.Tests
         }
 
         [Test]
+        public void LastEncryptedLineWithoutLineBreakReadsBack()
+        {
+            MemoryStream ms = new MemoryStream();
+            Points points = new Points(ms);
+            points.Write(".encrypt(" + Key + ")\r\ncoef_a = 1");
+            points.WriteLine(".endencrypt");
+            points.Flush();
+            Coordinates reader = new Coordinates(new MemoryStream(ms.ToArray()));
+            Assert.AreEqual(new[] { ".encrypt(" + Key + ")", "coef_a = 1", ".endencrypt" }, new[] { reader.ReadLine(), reader.ReadLine(), reader.ReadLine() });
+            string file = Path.Combine(dir, "points.txt");
+            using (Points disposed = new Points(file))
+            {
+                disposed.WriteLine("hello");
+            }
+            Assert.AreEqual("hello\r\n", File.ReadAllText(file));
+        }
+
+        [Test]
         public void MalformedEncryptLineThrowsTargetManager()
         {
             TargetManager e = Assert.Throws<TargetManager>(() => new Points(new MemoryStream()).WriteLine(".encrypt(not base64!)"));

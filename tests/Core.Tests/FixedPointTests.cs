@@ -27,6 +27,18 @@ namespace Core.Tests
             Assert.AreEqual("-3.25", new DapLongFixed((long)0x98000000).ToString());
         }
 
+        [Test]
+        public void NegativeWordsKeepTheirSignAndWidth()
+        {
+            Assert.AreEqual(0xF0000000L, new DapLongFixed("-0.5").ToLong());
+            DapShortFixed word = new DapShortFixed();
+            word.FromUInt(0xC00000);
+            Assert.AreEqual("-0.5", word.ToString());
+            Assert.AreEqual("0.5", (new DapShortFixed("-0.5") * -1).ToString());
+            Assert.AreEqual(-0x80000000L, new QFixed("-0.5", 33, 32).ToLong());
+            Assert.IsFalse(new QFixed("0.5", 24, 23).Equals(null));
+        }
+
         [TestCase("1.0")]
         [TestCase("-1.5")]
         [TestCase("abc")]

@@ -47,6 +47,19 @@ namespace Core.Tests
             Assert.AreEqual(25, ms.GetMemoryDefaultM(DeviceType.TAS3108, TASMemorySelect.DspCoef));
             Assert.AreEqual(771, ms.GetMemoryAreaSize(DeviceType.TAS3204, TASMemorySelect.DspCoef, TASArea.Low));
             Assert.IsFalse(ms.HasMemory(DeviceType.AIC3254, TASMemorySelect.DspCoef));
+            Assert.AreEqual(24, ms.GetMemoryStoreWidth(DeviceType.AIC3265A, AICMemorySelect.miniDSP_D_Coef));
+            Assert.AreEqual(new[] { 476, 1024 }, new[] { TASArea.Hi, TASArea.Low }.Select(a => ms.GetMemoryAreaSize(DeviceType.TAS5754, TASMemorySelect.DspCoef, a)).ToArray());
+            Assert.AreEqual(1, ms.GetMemoryDefaultM(DeviceType.uDSP01, uDSPMemorySelect.Coefficient));
+        }
+
+        [Test]
+        public void CfgWriterWithAutoIncrementSelectsPageAfterBook()
+        {
+            CfgWriter cw = new CfgWriter();
+            cw.SetAutoIncFlag(true);
+            StringWriter sw = new StringWriter();
+            cw.WriteWord(sw, DeviceType.AIC3262B, AICMemorySelect.miniDSP_A_Coef, 2048, 0x010203, null);
+            CollectionAssert.IsSubsetOf(new[] { "w 30 7f 14", "w 30 00 01" }, Script(sw));
         }
 
         private static string[] Script(StringWriter sw)

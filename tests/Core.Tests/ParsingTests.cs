@@ -31,6 +31,11 @@ namespace Core.Tests
             Assert.IsTrue(SDS_NumUtils.TryParseIntOrHex(" 0x100000000", out big));
             Assert.AreEqual(0x100000000L, big);
             Assert.AreEqual(16, SDS_NumUtils.ParseIntOrHex32("0x10"));
+            short word;
+            Assert.IsTrue(SDS_NumUtils.TryParseIntOrHex("0X1F", out word));
+            Assert.AreEqual(31, word);
+            Assert.IsTrue(SDS_NumUtils.TryParseHex("0XFF", out big));
+            Assert.AreEqual(255, big);
             Assert.Throws<FormatException>(() => SDS_NumUtils.ParseIntOrHex32("zz"));
             Assert.AreEqual(0xBCu, SDS_NumUtils.BitExtract(0xABCD, 4, 8));
             Assert.AreEqual(0xFFFFFFFFu, SDS_NumUtils.BitExtract(0xFFFFFFFF, 0, 32));
@@ -64,6 +69,8 @@ namespace Core.Tests
             Assert.AreEqual(new[] { "", "0x2", "9", "0x10" }, rows.Select(r => r.I2CAddress).ToArray());
             rows.ApplyDefaultSort(CalteZa.Common.Enums.TargetType.AIC3xxx);
             Assert.AreEqual(new[] { "", "9", "0x2", "0x10" }, rows.Select(r => r.I2CAddress).ToArray());
+            ((System.ComponentModel.IBindingList)rows).ApplySort(System.ComponentModel.TypeDescriptor.GetProperties(typeof(I2CRow))["I2CAddress"], System.ComponentModel.ListSortDirection.Descending);
+            Assert.AreEqual(new[] { "0x10", "9", "0x2", "" }, rows.Select(r => r.I2CAddress).ToArray());
         }
     }
 

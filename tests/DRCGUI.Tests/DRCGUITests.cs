@@ -55,6 +55,13 @@ namespace DRCGUI.Tests
             Assert.AreEqual(ratioAbove, last.Region2Txt);
         }
 
+        [Test, SetCulture("de-DE")]
+        public void InstancesAreReadInTheInvariantCulture()
+        {
+            DRCInstance first = new DRCGuiForm("DRC1", pa, null, null, null).InstanceList.GetInstance(0);
+            Assert.AreEqual(-0.5, first.Region2);
+        }
+
         // Graph dB <-> panel pixels at zoom 3 with a 25 px margin: the plot's corners and back.
         [TestCase(-124, 12, 103, 64)]
         [TestCase(12, -124, 511, 472)]

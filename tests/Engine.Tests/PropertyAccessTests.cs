@@ -87,6 +87,7 @@ namespace Engine.Tests
         [TestCase(PT.Int, 62, 31, "42", "0x2A")]
         [TestCase(PT.QFixed, 24, 23, "-1", "0x800000")]
         [TestCase(PT.QFixed, 26, 23, "-1", "0x3800000")]
+        [TestCase(PT.QFixed, 28, 23, "-1", "0xF800000")]
         [TestCase(PT.QFixed, 32, 31, "0.5", "0x40000000")]
         [TestCase(PT.Float, 62, 31, "1.5", "1.5")]
         public void HexFormOfAValueFollowsItsType(PT type, int qSize, int qValue, string value, string hex)

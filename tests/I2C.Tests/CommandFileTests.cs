@@ -68,6 +68,15 @@ namespace I2C.Tests
             Assert.AreEqual(0, EvmBoard.Register(0x30, 0, 0, 0x10));
         }
 
+        [Test]
+        public void AicContinuationLinesLongerThanTheBufferAreWritten()
+        {
+            ConfigFactory.GetII2C(DeviceType.AIC3254).Connect();
+            Run("w 30 00 01\nw 30 10 AA\n> " + string.Join(" ", System.Linq.Enumerable.Repeat("BB", 70)) + "\n");
+            StringAssert.DoesNotContain("invalid", trace.ToString());
+            Assert.AreEqual(0xBB, EvmBoard.Register(0x30, 0, 1, 0x10 + 70));
+        }
+
         [TestCase("w 30 00 01\nq 30 05\n", "Line 2 is invalid: q 30 05")]
         [TestCase("w 30 00 01\nr 30 05 1 01\n", "Line 2 is invalid: r 30 05 1 01")]
         public void AicScriptReportsTheBadLine(string script, string message)
@@ -81,10 +90,11 @@ namespace I2C.Tests
         public void TasScriptWritesTheDevice()
         {
             BuildConfig.Product = BuildConfig.ProductType.Shadowbrook;
-            II2CCommandFile file = Run("W 0\nX10 01 02 03 04\nD 0\nX11 AB\n");
+            II2CCommandFile file = Run("W 0\nX10 01 02 03 04\nD 0\nX11 AB\nX12 0506\n");
 
             CollectionAssert.AreEqual(new byte[] { 1, 2, 3, 4 }, EvmBoard.Subaddress(0x68, 0x10));
             CollectionAssert.AreEqual(new byte[] { 0xAB }, EvmBoard.Subaddress(0x68, 0x11));
+            CollectionAssert.AreEqual(new byte[] { 5, 6 }, EvmBoard.Subaddress(0x68, 0x12));
             StringAssert.Contains("(0x10):  01 02 03 04", file.Output);
         }
 

@@ -54,6 +54,28 @@ namespace I2C.Tests
             CollectionAssert.AreEqual(coef, peeker.Data);
         }
 
+        [Test]
+        public void AicPokeWaitsForTheDacToRunBeforeItIsSwapped()
+        {
+            II2C i2c = ConfigFactory.GetII2C(DeviceType.AIC3254);
+            i2c.Connect();
+            i2c.targetState.Device = DeviceType.AIC3254;
+            IPeeker peeker = ConfigFactory.GetIPeeker(DeviceType.AIC3254);
+            i2c.Write(0x00, 1, new byte[] { 44 });
+            i2c.Write(0x01, 1, new byte[] { 0x04 });
+            i2c.Write(0x00, 1, new byte[] { 0 });
+            peeker.SetState();
+            peeker.Poke(true, 0x10, new byte[] { 0x00, 0x12, 0x34, 0x56 }, (byte)AICMemorySelect.DAC_COEFF);
+            peeker.Swap();
+            Assert.AreEqual(AICCoefBuffer.Secondary, i2c.targetState.DacBufferSelection);
+
+            i2c.Write(0x00, 1, new byte[] { 0 });
+            i2c.Write(0x3F, 1, new byte[] { 0xC0 });
+            peeker.SetState();
+            peeker.Swap();
+            Assert.AreEqual(AICCoefBuffer.Primary, i2c.targetState.DacBufferSelection);
+        }
+
         [TestCase((byte)TASMemorySelect.DspData, new byte[] { 0, 0, 0, 0, 0x20, 0, 0, 0 }, "1.0")]
         [TestCase((byte)TASMemorySelect.DspData, new byte[] { 0, 0, 0xFF, 0xFF, 0xF0, 0, 0, 0 }, "-0.5")]
         [TestCase((byte)TASMemorySelect.DspForegroundCoef, new byte[] { 0, 0, 0, 0, 0x0F, 0xC0, 0, 0 }, "-0.5")]
