@@ -23,13 +23,13 @@ namespace Windows.Tests
         /// content (an item it doesn't know is dropped without a write).
         /// </summary>
 
-        [TestCase("006_ControlConsole/src/AudioInterfaceGUI.xaml", "cbFormat=AudioI2SFormat", "cbLength=AudioI2SLength",
+        [TestCase("AudioInterfaceGUI/AudioInterfaceGUI.xaml", "cbFormat=AudioI2SFormat", "cbLength=AudioI2SLength",
             "cbLeftDAC=AudioLeftDACData", "cbRightDAC=AudioRightDACData", "cbSDIO=AudioSDIOSelect")]
-        [TestCase("018_ControlConsole/src/dacgui.xaml", "cbFreqUp=DACRampUpFreq", "cbStepUp=DACRampUpStep",
+        [TestCase("DACGUI/dacgui.xaml", "cbFreqUp=DACRampUpFreq", "cbStepUp=DACRampUpStep",
             "cbFreqDown=DACRampDownFreq", "cbStepDown=DACRampDownStep", "cbFreqEmergDown=DACEmergRampDownFreq",
             "cbStepEmergDown=DACEmergRampDownStep", "cbRLVol=DACLRVolume", "cbDACMode=DACMode")]
-        [TestCase("024_ControlConsole/src/DSPControlGUI.xaml", "cbProg=DSPProgram")]
-        [TestCase("047_ControlConsole/src/GPIOControlPCM5142GUI.xaml", "cbOutputGPIO#=GPIOOutSelection#",
+        [TestCase("DSPControlGUI/DSPControlGUI.xaml", "cbProg=DSPProgram")]
+        [TestCase("GPIOControlPCM5142GUI/GPIOControlPCM5142GUI.xaml", "cbOutputGPIO#=GPIOOutSelection#",
             "cbPolarityGPIO#=GPIOPolarity#", "cbOutControlGPIO#=GPIOOutControl#")]
         public void EveryItemIsWritten(string xaml, params string[] comboToProperty)
         {
