@@ -111,7 +111,7 @@ namespace ControlConsole
                 XAxisLabel = "Input dB";
                 YAxisLabel = "Output dB";
                 #endregion
-                double pgHeightInLogical = (int)Math.Round(Max.Y, MidpointRounding.AwayFromZero) - 55;
+                double pgHeightInLogical = (int)Math.Round(Max.Y, MidpointRounding.AwayFromZero) - Borderwidth;
 
                 dc.DrawRectangle(blackBrush, null, new Rect(0, 0, ActualWidth, ActualHeight));
                 dc.DrawText(new FormattedText("Threshold", CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Segoe UI"), 10, whiteBrush) { TextAlignment = TextAlignment.Left }, new Point(40, 20));
@@ -121,7 +121,7 @@ namespace ControlConsole
 
                 int midPoint = (int)(Max.X / 2);
                 dc.DrawText(new FormattedText(XAxisLabel, CultureInfo.CurrentCulture, FlowDirection.LeftToRight,
-                                                         new Typeface(new FontFamily("Segoe UIn"), FontStyles.Normal, FontWeights.Normal, FontStretches.Normal), 14, whiteBrush), new Point(midPoint, Max.Y - 28));
+                                                         new Typeface(new FontFamily("Segoe UIn"), FontStyles.Normal, FontWeights.Normal, FontStretches.Normal), fontSize, whiteBrush), new Point(midPoint, Max.Y - 28));
                 midPoint = (int)(Max.Y / 2);
                 RotateTransform rot = new RotateTransform();
                 rot.Angle = 270;
@@ -129,7 +129,7 @@ namespace ControlConsole
                 dc.PushTransform(rotT);
                 dc.DrawText(new FormattedText(YAxisLabel, CultureInfo.CurrentCulture, FlowDirection.LeftToRight,
                      new Typeface(new FontFamily("Segoe UI"), FontStyles.Normal, FontWeights.Normal, FontStretches.Normal),
-                     14,
+                     fontSize,
                      whiteBrush), new Point(-midPoint - 28, 0));
                 dc.Pop();
                 double InputAxisY = pgHeightInLogical + 5;
@@ -168,7 +168,7 @@ namespace ControlConsole
                     Point end = ConvertToScreen(currentX, MinOutput);
                     double posX = end.X;
 
-                    dc.DrawText(new FormattedText(Math.Round(currentX, 1).ToString(), CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Segoe UI"), 14, whiteBrush) { TextAlignment = TextAlignment.Left }
+                    dc.DrawText(new FormattedText(Math.Round(currentX, 1).ToString(), CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Segoe UI"), fontSize, whiteBrush) { TextAlignment = TextAlignment.Left }
                         , new Point((int)posX, InputAxisY));
 
                     xTicks.Add(new XTickInfo { Threshold = currentX, TickLocation = posX });
@@ -211,7 +211,7 @@ namespace ControlConsole
                     Point end = ConvertToScreen(MinInput, currentY);
                     double posY = end.Y;
 
-                    dc.DrawText(new FormattedText(Math.Round(currentY, 1).ToString(), CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Segoe UI"), 14, whiteBrush) { TextAlignment = TextAlignment.Right }
+                    dc.DrawText(new FormattedText(Math.Round(currentY, 1).ToString(), CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Segoe UI"), fontSize, whiteBrush) { TextAlignment = TextAlignment.Right }
                         , new Point(50, (int)posY - 7));
 
                     yTicks.Add(new YTickInfo { Offset = currentY, TickLocation = posY });

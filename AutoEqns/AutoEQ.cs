@@ -30,7 +30,7 @@ namespace AutoEq_ns
 		#region ctor
         public AutoEQ()
         {
-            regAddress = new string[7];
+            regAddress = new string[NumberOfFilters];
             data = new string[NumberOfFilters, NumberOfInstance];
             this.outputByteFormat = BytesFormat.TwentyBytes;
             curDir = Environment.CurrentDirectory + Path.DirectorySeparatorChar;

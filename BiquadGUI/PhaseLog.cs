@@ -543,7 +543,7 @@ namespace ControlConsole
                     new FormattedText(XAxisLabel,
                     CultureInfo.CurrentCulture,
                     FlowDirection.LeftToRight,
-                    new Typeface(new FontFamily("Times New Roman"), FontStyles.Normal, FontWeights.Black, FontStretches.Normal), 14, whiteBrush), new Point(calculator, Max.Y - 28));
+                    new Typeface(new FontFamily("Times New Roman"), FontStyles.Normal, FontWeights.Black, FontStretches.Normal), fontSize, whiteBrush), new Point(calculator, Max.Y - 28));
                 #endregion
 
                 #region Y Label
@@ -560,7 +560,7 @@ namespace ControlConsole
                     new FormattedText(YAxisLabel,
                     CultureInfo.CurrentCulture,
                     FlowDirection.LeftToRight,
-                    new Typeface(new FontFamily("Times New Roman"), FontStyles.Normal, FontWeights.Black, FontStretches.Normal), 14, whiteBrush), new Point(-calculator - 28, 0));
+                    new Typeface(new FontFamily("Times New Roman"), FontStyles.Normal, FontWeights.Black, FontStretches.Normal), fontSize, whiteBrush), new Point(-calculator - 28, 0));
                 dc.Pop();
                 #endregion
 

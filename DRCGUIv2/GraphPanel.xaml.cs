@@ -143,14 +143,14 @@ namespace ControlConsole
                 dc.DrawLine(new Pen(whiteBrush, 2), new Point(10, 40), new Point(30, 40));
 
                 int tx = (int)Max.X / 2;
-                dc.DrawText(new FormattedText(XAxisLabel, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface(new FontFamily("Times New Roman"), FontStyles.Normal, FontWeights.Black, FontStretches.Normal), 14, whiteBrush), new Point(tx, Max.Y - 28));
+                dc.DrawText(new FormattedText(XAxisLabel, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface(new FontFamily("Times New Roman"), FontStyles.Normal, FontWeights.Black, FontStretches.Normal), fontSize, whiteBrush), new Point(tx, Max.Y - 28));
 
                 tx = (int)Max.Y / 2;
                 var rt = new RotateTransform() { Angle = 270 };
                 dc.PushTransform(rt);
                 // Under the 270 degree rotation, negative X moves down the control. This centres
                 // the y-axis label vertically along the left side.
-                dc.DrawText(new FormattedText(YAxisLabel, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface(new FontFamily("Times New Roman"), FontStyles.Normal, FontWeights.Black, FontStretches.Normal), 14, whiteBrush), new Point(((-tx) - 28), 0));
+                dc.DrawText(new FormattedText(YAxisLabel, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface(new FontFamily("Times New Roman"), FontStyles.Normal, FontWeights.Black, FontStretches.Normal), fontSize, whiteBrush), new Point(((-tx) - 28), 0));
                 dc.Pop();
 
    
@@ -235,7 +235,7 @@ namespace ControlConsole
                     Point left = ConvertToScreen(MaxInput, offset);
                     Point right = ConvertToScreen(MinInput, offset);
                     double temp = right.Y;
-                    dc.DrawText(new FormattedText(Math.Round(offset, 1).ToString(), CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Times New Roman"), 14, whiteBrush) { TextAlignment = TextAlignment.Right }, new Point(50, (int)(temp - 7)));
+                    dc.DrawText(new FormattedText(Math.Round(offset, 1).ToString(), CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Times New Roman"), fontSize, whiteBrush) { TextAlignment = TextAlignment.Right }, new Point(50, (int)(temp - 7)));
 
                     yTicks.Add(new YTickInfo() { Offset = offset, TickLocation = temp }) ;
 

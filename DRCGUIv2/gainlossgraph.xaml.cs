@@ -400,7 +400,7 @@ namespace ControlConsole
                     double d = pt2.X;
 
                     dc.DrawText(new FormattedText(Math.Round(xcon, 1).ToString(), CultureInfo.CurrentCulture, FlowDirection.LeftToRight,
-                      new Typeface("Times New Roman"), 14, whiteBrush) { TextAlignment = System.Windows.TextAlignment.Left }, new Point((int)d, minxTicksav));
+                      new Typeface("Times New Roman"), fontSize, whiteBrush) { TextAlignment = System.Windows.TextAlignment.Left }, new Point((int)d, minxTicksav));
                     XTickInfo tickinfo = new XTickInfo();
                     tickinfo.Threshold = xcon;
                     tickinfo.TickLocation = d;
@@ -437,7 +437,7 @@ namespace ControlConsole
                     double d = pt2.Y;
 
                     dc.DrawText(new FormattedText(Math.Round(xcon, 1).ToString(), CultureInfo.CurrentCulture, FlowDirection.LeftToRight,
-                      new Typeface("Times New Roman"), 14, whiteBrush) { TextAlignment = System.Windows.TextAlignment.Right }, new Point(50, ((int)d) - fontSize / 2));
+                      new Typeface("Times New Roman"), fontSize, whiteBrush) { TextAlignment = System.Windows.TextAlignment.Right }, new Point(50, ((int)d) - fontSize / 2));
                     YTickInfo tickinfo = new YTickInfo();
                     tickinfo.Offset = xcon;
                     tickinfo.TickLocation = d;
