@@ -636,7 +636,7 @@ namespace ControlConsole
     public class AGLInstance
     {
         public Error4Handler Error;
-        IPopUp4 drcPopup;
+        IPopUp4 aglPopup;
 
         public ObservableCollection<Instance> Instances { get; set; }
         public String AGLEnable { get; set; }
@@ -649,7 +649,7 @@ namespace ControlConsole
 
         public AGLInstance(CalteZa.Gde.IPropertyAccess pAccess, string component, GraphPanel gp, IPopUp4 pop, Error4Handler er)
         {
-            drcPopup = pop;
+            aglPopup = pop;
             Error = er;
             Instances = new ObservableCollection<Instance>();
             // The grapher is made before any property is read, so Graph exists even when reading
@@ -713,7 +713,7 @@ namespace ControlConsole
                 // whatever was added before it.
                 if (Error != null)
                 {
-                    Error(drcPopup, String.Format("AGL GUI - {0}", e.Message));
+                    Error(aglPopup, String.Format("AGL GUI - {0}", e.Message));
                 }
             }
 

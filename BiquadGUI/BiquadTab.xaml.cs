@@ -1119,24 +1119,24 @@ namespace ControlConsole
         private void DeserializeBiquadXML(string filePath)
         {
             XmlSerializer deserializer = new XmlSerializer(typeof(BiquadStructure));
-            BiquadStructure computerInfoStructure;
+            BiquadStructure biquadStructure;
             using (StreamReader sr = new StreamReader(filePath))
             {
                 // XmlSerializer throws InvalidOperationException for a file that does not match
                 // BiquadStructure, and it is not caught here.
-                computerInfoStructure = (BiquadStructure)deserializer.Deserialize(sr);
+                biquadStructure = (BiquadStructure)deserializer.Deserialize(sr);
             }
             
-            if (computerInfoStructure != null)
+            if (biquadStructure != null)
             {
                 // A different ComponentName only warns. Matching rows are still overwritten.
-                if (computerInfoStructure.ComponentName != this.ComponentName)
+                if (biquadStructure.ComponentName != this.ComponentName)
                 {
-                    MessageBox.Show(string.Format("Incorrect ComponentName: {0}. This file is for a different component.", computerInfoStructure.ComponentName), "Component Name does not match");
+                    MessageBox.Show(string.Format("Incorrect ComponentName: {0}. This file is for a different component.", biquadStructure.ComponentName), "Component Name does not match");
                 }
 
                 // Repopulate biquad-specific parameters
-                foreach (BiquadInstanceStructure item in computerInfoStructure.BiquadInstances)
+                foreach (BiquadInstanceStructure item in biquadStructure.BiquadInstances)
                 {
                     foreach (IInstance filter in this.Filters)
                     {
@@ -1163,7 +1163,7 @@ namespace ControlConsole
                 }
 
                 // Repopulate "plain" parameters
-                foreach (ScalarInstanceStructure item in computerInfoStructure.ScalarInstances)
+                foreach (ScalarInstanceStructure item in biquadStructure.ScalarInstances)
                 {
                     foreach (IInstance filter in this.Filters)
                     {

@@ -406,7 +406,7 @@ namespace DRCGUI
                 // Parsed with the invariant culture, like the timing values below, so the decimal
                 // separator is always a point whatever the regional settings are.
                 Threshold1 = double.Parse(propValue, System.Globalization.NumberFormatInfo.InvariantInfo);
-                //AE12 Enable/Disable Functionality
+                // Enable/Disable Functionality
                 propValue = propAccess.GetPropertyValue(componentName, "DRCEnable");
                 // Compared case-insensitively; any other value, including an empty string, counts
                 // as disabled. A null value throws here and is caught below.

@@ -274,7 +274,7 @@ namespace DRCGUI
             this.Name = "FrmTimeConstants";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Time Constants";
-            this.Load += new System.EventHandler(this.TestformLoad);
+            this.Load += new System.EventHandler(this.FrmTimeConstantsLoad);
             this.grpTimeConstants.ResumeLayout(false);
             this.grpTimeConstants.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.ribbonControlAdv1)).EndInit();

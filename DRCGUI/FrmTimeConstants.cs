@@ -45,7 +45,7 @@ namespace DRCGUI
             }
         }
 
-        private void TestformLoad(object sender, EventArgs e)
+        private void FrmTimeConstantsLoad(object sender, EventArgs e)
         {
             UpdateFields();
         }
