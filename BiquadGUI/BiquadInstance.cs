@@ -560,12 +560,12 @@ namespace ControlConsole
                 // The lower bound depends on the current Fc, so Fc must be set before Q for the
                 // new Fc to apply. For example, Fc 1000 at 48000 gives 1000 / 24000 ≈ 0.0417. The
                 // bound is never negative, so it also covers the zero check above.
-                if (value < (Fc / ((double)SampleRate / 2)))
+                if (value < (Fc / (SampleRate / 2)))
                 {
                     if (Silent || !showErrors)
                     {
-                        OutputErrorMessage(string.Format("{0} : Biquad GUI : Property (Q) adjusted from {1} to {2}.", BQTab.ComponentName, value, Fc / ((double)SampleRate / 2)));
-                        value = Fc / ((double)SampleRate / 2);
+                        OutputErrorMessage(string.Format("{0} : Biquad GUI : Property (Q) adjusted from {1} to {2}.", BQTab.ComponentName, value, Fc / (SampleRate / 2)));
+                        value = Fc / (SampleRate / 2);
                     }
                 }
                 if (value != this.q)

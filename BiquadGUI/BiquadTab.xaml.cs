@@ -950,8 +950,8 @@ namespace ControlConsole
                 return;
             }
 
-            ((GainValidation)expression.ParentBinding.ValidationRules[0]).Max = ((BiquadInstance)expression.DataItem).GetMaxGain();
-            ((GainValidation)expression.ParentBinding.ValidationRules[0]).Min = ((BiquadInstance)expression.DataItem).GetMinGain();
+            ((GainValidation)expression.ParentBinding.ValidationRules[0]).Max = instance.GetMaxGain();
+            ((GainValidation)expression.ParentBinding.ValidationRules[0]).Min = instance.GetMinGain();
 
             // Validates on every keystroke without touching the source. The value reaches the
             // instance only in the LostFocus handler, because the binding uses an explicit update
@@ -971,7 +971,7 @@ namespace ControlConsole
             }
 
             // The upper limit is half the sample rate, e.g. 24000 Hz at 48000.
-            var sample = ((BiquadInstance)expression.DataItem).SampleRate;
+            var sample = instance.SampleRate;
             var test = sample / 2;
             ((FcValidation)expression.ParentBinding.ValidationRules[0]).Max = (int)test;
 
@@ -990,7 +990,7 @@ namespace ControlConsole
             }
 
             // Bandwidth has the same half-sample-rate ceiling as Fc, e.g. 22050 at 44100.
-            var sample = ((BiquadInstance)expression.DataItem).SampleRate;
+            var sample = instance.SampleRate;
             var test = sample / 2;
             ((BandwidthValidation)expression.ParentBinding.ValidationRules[0]).Max = (int)test;
 
@@ -1008,7 +1008,7 @@ namespace ControlConsole
             }
             // The minimum Q follows Fc relative to half the sample rate, so raising Fc raises the
             // lowest accepted Q.
-            double ratio = ((BiquadInstance)expression.DataItem).Fc / (((BiquadInstance)expression.DataItem).SampleRate / 2);
+            double ratio = instance.Fc / (instance.SampleRate / 2);
             ((QValidation)expression.ParentBinding.ValidationRules[0]).Min = ratio;
 
             expression.ValidateWithoutUpdate();

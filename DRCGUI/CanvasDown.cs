@@ -301,7 +301,7 @@ namespace DRCGUI
             {
                 // The start point is clipped, so the orange run begins at the left edge of the
                 // chart.
-                arrayList.Add(new Point(-124, (int)start[0].Saturation));
+                arrayList.Add(new Point(-124, start[0].Saturation));
             }
             for (int i = 0; i < start.Count - 1; i++)
             {
@@ -316,7 +316,7 @@ namespace DRCGUI
                     // limit.
                     if (start[i].Saturation == 0 || start[i + 1].Saturation == 0)
                     {
-                        int value = start[i].Saturation == 0 ? (int)start[i + 1].Saturation : (int)start[i].Saturation;
+                        int value = start[i].Saturation == 0 ? start[i + 1].Saturation : start[i].Saturation;
                         ptBeg.X = start[i].Point.X;
                         ptBeg.Y = -start[i].Point.X + start[i].Point.Y;
                         ptEnd.X = start[i + 1].Point.X;
@@ -339,7 +339,7 @@ namespace DRCGUI
             // chart.
             if (start[start.Count - 1].Saturation != 0)
             {
-                arrayList.Add(new Point(12, (int)start[start.Count - 1].Saturation));
+                arrayList.Add(new Point(12, start[start.Count - 1].Saturation));
             }
             //now iterate
             for (int i = 0; i < arrayList.Count; i += 2)

@@ -220,7 +220,7 @@ namespace ControlConsole
                     ptLEnd.Input = points[i + 1].Input;
                     ptLEnd.Gain = points[i + 1].Gain;
 
-                    saturation.Add(GetValidPoint(ptLBeg, ptLEnd, (double)sl));
+                    saturation.Add(GetValidPoint(ptLBeg, ptLEnd, sl));
                     gains.Add(saturation[saturation.Count - 1]);
                 }
                 else
