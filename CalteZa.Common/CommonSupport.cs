@@ -7,9 +7,9 @@ namespace CalteZa.Common
     /// <summary>
     /// Thrown when a component file's .encrypt/.endencrypt sections are malformed.
     /// </summary>
-    public class TargetManager : Exception
+    public class EncryptionSectionException : Exception
     {
-        public TargetManager(string line, int lineNumber)
+        public EncryptionSectionException(string line, int lineNumber)
             : base(string.Format("Bad encryption section at line {0}: {1}", lineNumber, line))
         {
             Line = line;

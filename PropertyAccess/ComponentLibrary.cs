@@ -57,7 +57,7 @@ namespace ControlConsole
             string compDir = System.IO.Path.Combine(FactoryPath, componentId);
             string xmlFile = System.IO.Path.ChangeExtension(componentId, ".xml");
            
-            Coordinates reader = new Coordinates(System.IO.Path.Combine(compDir, xmlFile));
+            DecryptingStreamReader reader = new DecryptingStreamReader(System.IO.Path.Combine(compDir, xmlFile));
 
             try
             {                

@@ -34,7 +34,7 @@ namespace Core.Tests
         public void EncryptedSectionReadsBack()
         {
             MemoryStream ms = new MemoryStream();
-            Points points = new Points(ms);
+            EncryptingStreamWriter points = new EncryptingStreamWriter(ms);
             foreach (string line in new[] { "; gain block", ".encrypt(" + Key + ")", "coef_a = 0x400000", "coef_b = 0x200000", ".endencrypt", "tail" })
             {
                 points.WriteLine(line);
@@ -44,7 +44,7 @@ namespace Core.Tests
             StringAssert.DoesNotContain("coef_a", written);
             StringAssert.Contains("tail", written);
 
-            Coordinates reader = new Coordinates(new MemoryStream(ms.ToArray()));
+            DecryptingStreamReader reader = new DecryptingStreamReader(new MemoryStream(ms.ToArray()));
             List<string> lines = new List<string>();
             for (string l = reader.ReadLine(); l != null; l = reader.ReadLine())
             {
@@ -59,14 +59,14 @@ namespace Core.Tests
         public void LastEncryptedLineWithoutLineBreakReadsBack()
         {
             MemoryStream ms = new MemoryStream();
-            Points points = new Points(ms);
+            EncryptingStreamWriter points = new EncryptingStreamWriter(ms);
             points.Write(".encrypt(" + Key + ")\r\ncoef_a = 1");
             points.WriteLine(".endencrypt");
             points.Flush();
-            Coordinates reader = new Coordinates(new MemoryStream(ms.ToArray()));
+            DecryptingStreamReader reader = new DecryptingStreamReader(new MemoryStream(ms.ToArray()));
             Assert.AreEqual(new[] { ".encrypt(" + Key + ")", "coef_a = 1", ".endencrypt" }, new[] { reader.ReadLine(), reader.ReadLine(), reader.ReadLine() });
             string file = Path.Combine(dir, "points.txt");
-            using (Points disposed = new Points(file))
+            using (EncryptingStreamWriter disposed = new EncryptingStreamWriter(file))
             {
                 disposed.WriteLine("hello");
             }
@@ -74,13 +74,13 @@ namespace Core.Tests
         }
 
         [Test]
-        public void MalformedEncryptLineThrowsTargetManager()
+        public void MalformedEncryptLineThrowsEncryptionSectionException()
         {
-            TargetManager e = Assert.Throws<TargetManager>(() => new Points(new MemoryStream()).WriteLine(".encrypt(not base64!)"));
+            EncryptionSectionException e = Assert.Throws<EncryptionSectionException>(() => new EncryptingStreamWriter(new MemoryStream()).WriteLine(".encrypt(not base64!)"));
             Assert.AreEqual(1, e.LineNumber);
-            Coordinates reader = new Coordinates(new MemoryStream(Encoding.ASCII.GetBytes("x\r\n.encrypt()\r\n")));
-            Assert.AreEqual(2, Assert.Throws<TargetManager>(() => reader.ReadLine()).LineNumber);
-            Assert.Throws<ArgumentException>(() => new Points(new MemoryStream()).WriteLine(".endencrypt"));
+            DecryptingStreamReader reader = new DecryptingStreamReader(new MemoryStream(Encoding.ASCII.GetBytes("x\r\n.encrypt()\r\n")));
+            Assert.AreEqual(2, Assert.Throws<EncryptionSectionException>(() => reader.ReadLine()).LineNumber);
+            Assert.Throws<ArgumentException>(() => new EncryptingStreamWriter(new MemoryStream()).WriteLine(".endencrypt"));
         }
 
         [Test]

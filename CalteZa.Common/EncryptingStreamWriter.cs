@@ -8,7 +8,7 @@ using CalteZa.Utilities;                                  // BuildConfig
 
 namespace CalteZa.Common
 {
-    // Points mirrors the StreamWriter behavior, but adds the ability to transparently
+    // EncryptingStreamWriter mirrors the StreamWriter behavior, but adds the ability to transparently
     // encrypt sections of the file.  All text written to this object is up to the caller to format,
     // but the object simply encrypts any text between two keyword lines.
     //
@@ -27,7 +27,7 @@ namespace CalteZa.Common
     // before closing the file.
     //
     // Upon encountering a file that already exists in the specified location, it will be overwritten.
-    public class Points : TextWriter
+    public class EncryptingStreamWriter : TextWriter
     {
         // Maximum length of an encrypted output line
         private const int LINELEN = 60;
@@ -62,17 +62,17 @@ namespace CalteZa.Common
         private string encryptedString;                  // encrypted string
         private TripleDES encAlg;                        // Temp storage for encryption
         private string currentKey;                       // Current key from .encrypt
-        private string pointsTag;                        // Determined by product for .IV
+        private string productIV;                        // Determined by product for .IV
         // Member variables to indicate current encryption state of the file
         private bool encrypting;                         // true if currently encrypting text
 
         // Opens a points file for writing with logic to encrypt any keyword-enclosed lines seamlessly.
-        public Points(Stream stream)
+        public EncryptingStreamWriter(Stream stream)
         {
             internalStreamWriter = new StreamWriter(stream);
         }
 
-        public Points(string filename)
+        public EncryptingStreamWriter(string filename)
         {
             // Open the file in the modes/shares required to get the job done
             internalStreamWriter = new StreamWriter(File.Open(filename, FileMode.Create, FileAccess.Write, FileShare.ReadWrite));
@@ -109,7 +109,7 @@ namespace CalteZa.Common
         {
             // Create a new memory stream and a new points object
             MemoryStream ms = new MemoryStream();
-            Points p = new Points(ms);
+            EncryptingStreamWriter p = new EncryptingStreamWriter(ms);
             p.Write(s);
             p.Flush();
 
@@ -130,9 +130,9 @@ namespace CalteZa.Common
             int lineno = 0;
 
             if (BuildConfig.Product == BuildConfig.ProductType.ADS)
-                pointsTag = "M4QP11RfWrw=";
+                productIV = "M4QP11RfWrw=";
             else
-                pointsTag = "75RhZkkR147=";
+                productIV = "75RhZkkR147=";
 
             // Parse the string into line chunks
             List<string> sList = new List<string>();
@@ -186,14 +186,14 @@ namespace CalteZa.Common
                         encAlg.KeySize = (int)(8 * 24); // 24 bytes in a 3-DES key
                         encAlg.Key = Convert.FromBase64String(currentKey);
 
-                        encAlg.IV = Convert.FromBase64String(pointsTag);
+                        encAlg.IV = Convert.FromBase64String(productIV);
                         // This is just the .encrypt(key) line, echo it out since it's clear.
                         internalStreamWriter.Write(line);
                     }
                     else
                     {
                         // Error!  Don't deal with this .encrypt any more, rather throw so we can find and fix the instance
-                        throw new TargetManager(line, lineno);
+                        throw new EncryptionSectionException(line, lineno);
                     }
                 }
                 else

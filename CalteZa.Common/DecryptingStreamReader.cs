@@ -8,7 +8,7 @@ using CalteZa.Utilities;                                   // BuildConfig
 
 namespace CalteZa.Common
 {
-    // Coordinates mirrors the StreamReader behavior, but adds the ability to transparently
+    // DecryptingStreamReader mirrors the StreamReader behavior, but adds the ability to transparently
     // decrypt sections of the file.  All text read is unencrypted, and any encyrption of
     // the text is hidden from the callers.
     //
@@ -24,7 +24,7 @@ namespace CalteZa.Common
     //
     // is read.
     //
-    public class Coordinates : TextReader
+    public class DecryptingStreamReader : TextReader
     {
         // Regex for .encrypt lines
         private static Regex encryptPattern = new Regex(
@@ -53,7 +53,7 @@ namespace CalteZa.Common
         private string encryptedString;                     // encrypted string to be decrypted (available at end of enc only)
         private TripleDES encAlg;                           // temporary space for decryption
         private string currentKey;                          // current decryption key from .encrypt
-        private string valuePairTitle;                      // Determined by product for .IV
+        private string productIV;                      // Determined by product for .IV
 
         // Member variables to indicate current state of reader
         private bool encrypting;                            // Indicates we're inside a .encrypt block
@@ -72,13 +72,13 @@ namespace CalteZa.Common
 
         // Open the file and return a text reader for the file contents with logic to parse through
         // any encrypted sections seamlessly.
-        public Coordinates(Stream stream)
+        public DecryptingStreamReader(Stream stream)
         {
             // Open new file, and set reader object
             internalStreamReader = new StreamReader(stream);
         }
 
-        public Coordinates(string filename)
+        public DecryptingStreamReader(string filename)
         {
             // First, open the file that data will be read in from
             FileStream fs = File.Open(filename, FileMode.Open, FileAccess.Read);
@@ -95,9 +95,9 @@ namespace CalteZa.Common
             byte[] decBytes;
 
             if (BuildConfig.Product == BuildConfig.ProductType.ADS)
-                valuePairTitle = "M4QP11RfWrw=";
+                productIV = "M4QP11RfWrw=";
             else
-                valuePairTitle = "75RhZkkR147=";
+                productIV = "75RhZkkR147=";
 
             // Return early silently if already done!
             if (contentsFilled)
@@ -188,14 +188,14 @@ namespace CalteZa.Common
                             encAlg = TripleDES.Create();
                             encAlg.KeySize = (int)(8 * 24);
                             encAlg.Key = Convert.FromBase64String(currentKey);
-                            encAlg.IV = Convert.FromBase64String(valuePairTitle);
+                            encAlg.IV = Convert.FromBase64String(productIV);
                             encrypting = true;
                             encryptedString = string.Empty;
                             encryptedLineCount = 0;
                         }
                         else
                         {
-                            throw new TargetManager(line, lineno);
+                            throw new EncryptionSectionException(line, lineno);
                         }
                     }
 
