@@ -299,13 +299,13 @@ namespace CalteZa.Common
             byte[] data = new byte[1];
 
             // A one-byte read of register 0 is the probe that shows the target answers on the bus.
-            I2CStatus count = this.Read((byte)0x00, 1, ref data);
-            if (count != I2CStatus.I2C_NO_ERROR)
+            I2CStatus status = this.Read((byte)0x00, 1, ref data);
+            if (status != I2CStatus.I2C_NO_ERROR)
             {
                 SDS_Debug.Print("DeviceConnect Failed : I2C Communication Error");
-                return count;
+                return status;
             }
-            return count;
+            return status;
         }
 
         /// <summary>
@@ -367,7 +367,7 @@ namespace CalteZa.Common
                          * else use the first device.
                          */
 
-                        List<UsbDriverWrapper> sampleGUIs = new List<UsbDriverWrapper>();
+                        List<UsbDriverWrapper> foundAdapters = new List<UsbDriverWrapper>();
 
                         // Search 10 USB ports
                         for (int j = 0; j < 10; ++j)
@@ -381,10 +381,10 @@ namespace CalteZa.Common
                             {
                                 break;
                             }
-                            sampleGUIs.Add(usb);
+                            foundAdapters.Add(usb);
                         }
 
-                        if (sampleGUIs.Count == 0)
+                        if (foundAdapters.Count == 0)
                         {
                             usb = null;
                             hasUSB = false;
@@ -392,23 +392,23 @@ namespace CalteZa.Common
                         }
 
                         // With more than one adapter, the user picks one by board type in a modal
-                        // dialog. DeviceNumber indexes sampleGUIs in the order they were found.
-                        if (sampleGUIs.Count > 1)
+                        // dialog. DeviceNumber indexes foundAdapters in the order they were found.
+                        if (foundAdapters.Count > 1)
                         {
                             DeviceSelect dialog = new DeviceSelect();
-                            foreach (UsbDriverWrapper sampleGUI in sampleGUIs)
+                            foreach (UsbDriverWrapper foundAdapter in foundAdapters)
                             {
-                                string boardType = sampleGUI.GetBoardType();
+                                string boardType = foundAdapter.GetBoardType();
                                 dialog.cmbDevice.Items.Add(boardType);
                             }
                             dialog.ShowDialog();
-                            usb = sampleGUIs[dialog.DeviceNumber];
+                            usb = foundAdapters[dialog.DeviceNumber];
                             /* Set the device to the selected device */
                         }
                         else
                         {
                             /* If only 1 device is in we will select the first device*/
-                            usb = sampleGUIs[0];
+                            usb = foundAdapters[0];
 
                             if ((usb == null) || (usb.m_LastResult != (int)I2CStatus.I2C_NO_ERROR))
                             {
@@ -520,7 +520,7 @@ namespace CalteZa.Common
                          * If greater than 1, prompt user to select device
                          * else use the first device.
                          */
-                        List<UsbDriverWrapper> sampleGUIs = new List<UsbDriverWrapper>();
+                        List<UsbDriverWrapper> foundAdapters = new List<UsbDriverWrapper>();
 
                         // Search 10 USB ports
                         for (int j = 0; j < 10; ++j)
@@ -531,10 +531,10 @@ namespace CalteZa.Common
                             {
                                 break;
                             }
-                            sampleGUIs.Add(usb);
+                            foundAdapters.Add(usb);
                         }
 
-                        if (sampleGUIs.Count == 0)
+                        if (foundAdapters.Count == 0)
                         {
                             usb = null;
                             hasUSB = false;
@@ -543,14 +543,14 @@ namespace CalteZa.Common
 
 
                         int deviceSelected = 0;
-                        foreach (UsbDriverWrapper sampleGUI in sampleGUIs)
+                        foreach (UsbDriverWrapper foundAdapter in foundAdapters)
                         {
-                            string boardType = sampleGUI.GetBoardType();
+                            string boardType = foundAdapter.GetBoardType();
                             // An exact, case-sensitive string match against the board type the
                             // firmware reports.
                             if (boardType == boardFWID)
                             {
-                                usb = sampleGUIs[deviceSelected];
+                                usb = foundAdapters[deviceSelected];
                                 /* Set the device to the selected device */
                                 break;
                             }
@@ -558,7 +558,7 @@ namespace CalteZa.Common
                             ++deviceSelected;
                         }
 
-                        if (deviceSelected == sampleGUIs.Count)
+                        if (deviceSelected == foundAdapters.Count)
                         {
                             usb = null;
                             hasUSB = false;
@@ -671,8 +671,8 @@ namespace CalteZa.Common
                         // do a simple register read
 
                         byte[] buf = new byte[1];
-                        I2CStatus count = Read((byte)0x00, 1, ref buf);
-                        if (count == I2CStatus.I2C_NO_ERROR)
+                        I2CStatus status = Read((byte)0x00, 1, ref buf);
+                        if (status == I2CStatus.I2C_NO_ERROR)
                         {
                             return true;
                         }
@@ -681,16 +681,16 @@ namespace CalteZa.Common
                         // instead of reusing it.
                         usb = null;
                         hasUSB = false;
-                        count = Connect();
-                        if (count != I2CStatus.I2C_NO_ERROR)
+                        status = Connect();
+                        if (status != I2CStatus.I2C_NO_ERROR)
                         {
                             return false;
                         }
 
                         // try again
 
-                        count = Read((byte)0x00, 1, ref buf);
-                        if (count == I2CStatus.I2C_NO_ERROR)
+                        status = Read((byte)0x00, 1, ref buf);
+                        if (status == I2CStatus.I2C_NO_ERROR)
                         {
                             return true;
                         }

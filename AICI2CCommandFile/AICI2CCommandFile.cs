@@ -427,11 +427,11 @@ namespace CalteZa.Common
                                     // don't-care on the left, so "01" tests only the two lowest
                                     // bits.
                                     char[] flagMask = flags.PadLeft(8, 'x').ToCharArray();
-                                    string ssirdStr = m_fCmd.Groups["inter_read_delay"].ToString();
+                                    string interReadDelayStr = m_fCmd.Groups["inter_read_delay"].ToString();
                                     // An omitted delay or retry count falls back to 32 ms and 512
                                     // tries.
-                                    int ssird = ssirdStr.Equals(string.Empty) ?
-                                        defaultReadDelay : int.Parse(ssirdStr, System.Globalization.NumberStyles.HexNumber);
+                                    int interReadDelay = interReadDelayStr.Equals(string.Empty) ?
+                                        defaultReadDelay : int.Parse(interReadDelayStr, System.Globalization.NumberStyles.HexNumber);
                                     string retryCountStr = m_fCmd.Groups["retry_count"].ToString();
                                     int retryCount = retryCountStr.Equals(string.Empty) ?
                                         defaultRetryCount : int.Parse(retryCountStr, System.Globalization.NumberStyles.HexNumber);
@@ -470,7 +470,7 @@ namespace CalteZa.Common
                                             // The delay is only taken after a mismatch, so a match
                                             // on the first read returns with no wait; the delay
                                             // text is parsed as hex milliseconds.
-                                            Thread.Sleep(ssird);
+                                            Thread.Sleep(interReadDelay);
                                         }
                                     }
                                     continue;

@@ -55,18 +55,18 @@ namespace CalteZa.Common
         /// </example>
         public static bool TryParseInt(string s, out int result)
         {
-            int foo;
+            int parsedValue;
             // The invariant culture makes parsing independent of the user's locale.
             // NumberStyles.Integer allows surrounding whitespace and a leading sign, but no
             // thousands separators or decimal point.
             bool parsed = Int32.TryParse(s, NumberStyles.Integer,
-                NumberFormatInfo.InvariantInfo, out foo);
-            if ((foo > Int32.MaxValue) || (foo < Int32.MinValue))
+                NumberFormatInfo.InvariantInfo, out parsedValue);
+            if ((parsedValue > Int32.MaxValue) || (parsedValue < Int32.MinValue))
             {
                 parsed = false;
             }
-            // On failure TryParse leaves foo at zero, so the caller gets 0 along with false.
-            result = foo;
+            // On failure TryParse leaves parsedValue at zero, so the caller gets 0 along with false.
+            result = parsedValue;
             return parsed;
         }
 
@@ -82,16 +82,16 @@ namespace CalteZa.Common
         [CLSCompliant(false)]
         public static bool TryParseUInt(string s, out uint result)
         {
-            uint foo;
+            uint parsedValue;
             // NumberStyles.Integer accepts a leading sign, so a negative value such as "-1" fails
             // for uint.
             bool parsed = UInt32.TryParse(s, NumberStyles.Integer,
-                NumberFormatInfo.InvariantInfo, out foo);
-            if ((foo > UInt32.MaxValue) || (foo < 0))
+                NumberFormatInfo.InvariantInfo, out parsedValue);
+            if ((parsedValue > UInt32.MaxValue) || (parsedValue < 0))
             {
                 parsed = false;
             }
-            result = foo;
+            result = parsedValue;
             return parsed;
         }
 
@@ -106,14 +106,14 @@ namespace CalteZa.Common
         /// </returns>
         public static bool TryParseInt(string s, out long result)
         {
-            long foo;
+            long parsedValue;
             bool parsed = Int64.TryParse(s, NumberStyles.Integer,
-                NumberFormatInfo.InvariantInfo, out foo);
-            if ((foo > Int64.MaxValue) || (foo < Int64.MinValue))
+                NumberFormatInfo.InvariantInfo, out parsedValue);
+            if ((parsedValue > Int64.MaxValue) || (parsedValue < Int64.MinValue))
             {
                 parsed = false;
             }
-            result = foo;
+            result = parsedValue;
             return parsed;
         }
 
@@ -128,14 +128,14 @@ namespace CalteZa.Common
         /// </returns>
         public static bool TryParseInt(string s, out short result)
         {
-            short foo;
+            short parsedValue;
             bool parsed = Int16.TryParse(s, NumberStyles.Integer,
-                NumberFormatInfo.InvariantInfo, out foo);
-            if ((foo > 32767) || (foo < -32768))
+                NumberFormatInfo.InvariantInfo, out parsedValue);
+            if ((parsedValue > 32767) || (parsedValue < -32768))
             {
                 parsed = false;
             }
-            result = foo;
+            result = parsedValue;
             return parsed;
         }
 
@@ -151,14 +151,14 @@ namespace CalteZa.Common
         [CLSCompliant(false)]
         public static bool TryParseInt(string s, out sbyte result)
         {
-            sbyte foo;
+            sbyte parsedValue;
             bool parsed = SByte.TryParse(s, NumberStyles.Integer,
-                NumberFormatInfo.InvariantInfo, out foo);
-            if ((foo > 127) || (foo < -128))
+                NumberFormatInfo.InvariantInfo, out parsedValue);
+            if ((parsedValue > 127) || (parsedValue < -128))
             {
                 parsed = false;
             }
-            result = foo;
+            result = parsedValue;
             return parsed;
         }
 

@@ -77,20 +77,20 @@ namespace ControlConsole
             // that raised the change. They are read again on every call, so edits to them take
             // effect on the next property change.
             String frameworkComponent = this.pAccess.GetFrameworkComponent();
-            String paramString1 = this.pAccess.GetPropertyValue(frameworkComponent, "USBType");
+            String usbType = this.pAccess.GetPropertyValue(frameworkComponent, "USBType");
             // Int32.Parse throws on an empty or non-numeric DefaultI2C. The unchecked cast to Byte
             // keeps only the low 8 bits, so 0x150 would become 0x50.
-            Byte paramByte1 = (Byte)Int32.Parse(this.pAccess.GetPropertyValue(frameworkComponent, "DefaultI2C"));
+            Byte defaultI2C = (Byte)Int32.Parse(this.pAccess.GetPropertyValue(frameworkComponent, "DefaultI2C"));
             String deviceType = this.pAccess.GetPropertyValue(frameworkComponent, "DeviceType");
 
             // obtain access to Control Console I2C
-            II2CHandler localII2CHandler1 = new II2CHandler();
+            II2CHandler i2cHandler = new II2CHandler();
             // A new handler is created and connected on every call. UpdateComponent therefore
             // connects once per property, about fifty times per run start.
-            localII2CHandler1.I2C = ConfigFactory.GetII2C(Enums.USBTypeFromString(paramString1), paramByte1, deviceType);
+            i2cHandler.I2C = ConfigFactory.GetII2C(Enums.USBTypeFromString(usbType), defaultI2C, deviceType);
             // Null is tested first so DeviceConnect is never called on a missing I2C object. If
             // either check fails, the change is dropped without any message.
-            if (localII2CHandler1.I2C == null || localII2CHandler1.I2C.DeviceConnect() != I2CStatus.I2C_SUCCESS)
+            if (i2cHandler.I2C == null || i2cHandler.I2C.DeviceConnect() != I2CStatus.I2C_SUCCESS)
             {
                 return;
             }
@@ -115,7 +115,7 @@ namespace ControlConsole
                     regAddress = 40;
                     // Register 40 also holds the word length in bits 0-1, which AudioI2SLength
                     // sets. Reading it first keeps those bits.
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -134,14 +134,14 @@ namespace ControlConsole
                     break;
                 case "AudioI2SLength":
                     regAddress = 40;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false; 
                         break;
                     }
                     // Both reads fetch the same register into the same buffer. The second value is
                     // the one that gets edited.
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -169,7 +169,7 @@ namespace ControlConsole
                     regAddress = 42;
                     // Register 42 holds both channel routings: left in bits 4-5 and right in bits
                     // 0-1.
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false; 
                         break;
@@ -187,7 +187,7 @@ namespace ControlConsole
                     break;
                 case "AudioRightDACData":
                     regAddress = 42;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false; 
                         break;
@@ -205,7 +205,7 @@ namespace ControlConsole
                     regAddress = 7;
                     // Register 7 is shared with DSPFilter, which uses bit 4. This case changes
                     // only bit 0.
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -222,7 +222,7 @@ namespace ControlConsole
                     // ControlPowerDown uses bit 0 and ControlStandby uses bit 4 of register 2.
                     // DSPProgram also sets bit 4 for a short time.
                     regAddress = 2;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -235,7 +235,7 @@ namespace ControlConsole
                     break;
                 case "ControlStandby":
                     regAddress = 2;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -249,7 +249,7 @@ namespace ControlConsole
                     regAddress = 64;
                     // Register 64 holds the emergency ramp-down settings: frequency in bits 6-7
                     // and step size in bits 4-5. Bits 0-3 are kept.
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -267,7 +267,7 @@ namespace ControlConsole
                     break;
                 case "DACEmergRampDownStep":
                     regAddress = 64;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -287,7 +287,7 @@ namespace ControlConsole
                 case "DACLRVolume":
                     regAddress = 60;
                     // Only bits 0-1 of register 60 are changed, and code 3 is never produced here.
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -306,7 +306,7 @@ namespace ControlConsole
                 case "DACMode":
                     // Only bit 0 of register 121 is touched. Mode 1 clears it and Mode 2 sets it.
                     regAddress = 121;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -324,7 +324,7 @@ namespace ControlConsole
                     // ramp-down step in bits 4-5, ramp-up frequency in bits 2-3 and ramp-up step
                     // in bits 0-1. Each case edits one field and keeps the other three.
                     regAddress = 63;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -341,7 +341,7 @@ namespace ControlConsole
                     break;
                 case "DACRampDownStep":
                     regAddress = 63;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -358,7 +358,7 @@ namespace ControlConsole
                     break;
                 case "DACRampUpFreq":
                     regAddress = 63;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -376,7 +376,7 @@ namespace ControlConsole
                     break;
                 case "DACRampUpStep":
                     regAddress = 63;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -395,7 +395,7 @@ namespace ControlConsole
                 case "DSPFilter":
                     // Bit 4 of register 7. Bit 0, which AudioSDIOSelect uses, is kept.
                     regAddress = 7;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -406,7 +406,7 @@ namespace ControlConsole
                 case "DSPLeftMute":
                     // Register 3 holds both mute bits: left in bit 4 and right in bit 0.
                     regAddress = 3;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -434,7 +434,7 @@ namespace ControlConsole
                     // A separate buffer holds the original register 2 value so it can be written
                     // back unchanged after the program is switched.
                     byte[] readVal2 = new byte[1];
-                    if (localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref readVal2) != I2CStatus.I2C_SUCCESS)
+                    if (i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref readVal2) != I2CStatus.I2C_SUCCESS)
                     {
                         break;
                     }
@@ -444,7 +444,7 @@ namespace ControlConsole
                     bitValue = 1;
                     writeVal[0] = readVal2[0];
                     writeVal[0] = (byte)((writeVal[0] & 0xEF) | ((byte)bitValue << 4));
-                    if (localII2CHandler1.I2CWrite(PAGE, (byte)regAddress, 1, writeVal) != I2CStatus.I2C_SUCCESS)
+                    if (i2cHandler.I2CWrite(PAGE, (byte)regAddress, 1, writeVal) != I2CStatus.I2C_SUCCESS)
                     {
                         // If this write fails, register 2 has not changed, so there is nothing to
                         // restore.
@@ -453,7 +453,7 @@ namespace ControlConsole
                     regAddress = 43;
                     // From here on writeVal holds register 43. readVal2 still holds the saved
                     // register 2 byte.
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         break;                        
                     }
@@ -471,7 +471,7 @@ namespace ControlConsole
                     // 0xE0 keeps bits 5-7 and replaces the 5-bit program field. Example: "User
                     // program in RAM" writes 31, which is 0x1F.
                     writeVal[0] = (byte)((writeVal[0] & 0xE0) | (byte)bitValue);
-                    if (localII2CHandler1.I2CWrite(PAGE, (byte)regAddress, 1, writeVal) != I2CStatus.I2C_SUCCESS)
+                    if (i2cHandler.I2CWrite(PAGE, (byte)regAddress, 1, writeVal) != I2CStatus.I2C_SUCCESS)
                     {
                         break;                        
                     }
@@ -482,13 +482,13 @@ namespace ControlConsole
                     // Writes back the exact byte read at the start, so power-down, standby and any
                     // other bits of register 2 return to their earlier state. The result is not
                     // checked.
-                    localII2CHandler1.I2CWrite(PAGE, (byte)regAddress, 1, readVal2);                    
+                    i2cHandler.I2CWrite(PAGE, (byte)regAddress, 1, readVal2);                    
                     break;
                 case "DSPRightMute":
                     // Bit 0 of register 3 is the right mute. Bit 4, which DSPLeftMute uses, is
                     // kept.
                     regAddress = 3;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -507,7 +507,7 @@ namespace ControlConsole
                 case "GPIODirection1":
                     regAddress = 8;
                     // Register 8 holds one bit per GPIO: GPIO n uses bit n-1.
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -520,7 +520,7 @@ namespace ControlConsole
                     break;
                 case "GPIODirection2":
                     regAddress = 8;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -531,7 +531,7 @@ namespace ControlConsole
                     break;
                 case "GPIODirection3":
                     regAddress = 8;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -541,7 +541,7 @@ namespace ControlConsole
                     break;
                 case "GPIODirection4":
                     regAddress = 8;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -551,7 +551,7 @@ namespace ControlConsole
                     break;
                 case "GPIODirection5":
                     regAddress = 8;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -561,7 +561,7 @@ namespace ControlConsole
                     break;
                 case "GPIODirection6":
                     regAddress = 8;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -574,7 +574,7 @@ namespace ControlConsole
                     // Only bits 0-1 of register 6 are cleared, and this case sets bit 0 alone,
                     // from "True" or "False".
                     regAddress = 6;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -591,7 +591,7 @@ namespace ControlConsole
                     // Boolean.Parse throws if that property is empty or not a boolean string.
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection1")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -615,7 +615,7 @@ namespace ControlConsole
                     regAddress = 86;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection2")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -637,7 +637,7 @@ namespace ControlConsole
                     regAddress = 86;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection3")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -660,7 +660,7 @@ namespace ControlConsole
                     regAddress = 86;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection4")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -682,7 +682,7 @@ namespace ControlConsole
                     regAddress = 86;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection5")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -704,7 +704,7 @@ namespace ControlConsole
                     regAddress = 86;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection6")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -728,7 +728,7 @@ namespace ControlConsole
                     regAddress = 80;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection1")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -765,7 +765,7 @@ namespace ControlConsole
                     regAddress = 81;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection2")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -799,7 +799,7 @@ namespace ControlConsole
                     regAddress = 82;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection3")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -833,7 +833,7 @@ namespace ControlConsole
                     regAddress = 83;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection4")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -867,7 +867,7 @@ namespace ControlConsole
                     regAddress = 84;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection5")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -901,7 +901,7 @@ namespace ControlConsole
                     regAddress = 85;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection6")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -938,7 +938,7 @@ namespace ControlConsole
                     regAddress = 87;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection1")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -960,7 +960,7 @@ namespace ControlConsole
                     regAddress = 87;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection2")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -982,7 +982,7 @@ namespace ControlConsole
                     regAddress = 87;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection3")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -1004,7 +1004,7 @@ namespace ControlConsole
                     regAddress = 87;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection4")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -1027,7 +1027,7 @@ namespace ControlConsole
                     regAddress = 87;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection5")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -1049,7 +1049,7 @@ namespace ControlConsole
                     regAddress = 87;
                     if (Boolean.Parse(pAccess.GetPropertyValue("SystemControl", "GPIODirection6")) == false)
                     {
-                        if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                        if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                         {
                             isValidData = false;
                             break;
@@ -1071,7 +1071,7 @@ namespace ControlConsole
                     // Register 59 holds both auto-mute times: left in bits 4-6 and right in bits
                     // 0-2.
                     regAddress = 59;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -1095,7 +1095,7 @@ namespace ControlConsole
                     break;
                 case "MuteRightChan":
                     regAddress = 59;
-                    if (!(localII2CHandler1.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
+                    if (!(i2cHandler.I2CRead(PAGE, (byte)regAddress, 1, ref writeVal) == I2CStatus.I2C_SUCCESS))
                     {
                         isValidData = false;
                         break;
@@ -1127,7 +1127,7 @@ namespace ControlConsole
             {
                 // regAddress and writeVal come from whichever case ran. Each case sets both before
                 // it can leave isValidData true.
-                localII2CHandler1.I2CWrite(PAGE, (byte)regAddress, 1, writeVal);
+                i2cHandler.I2CWrite(PAGE, (byte)regAddress, 1, writeVal);
             }
         }
 

@@ -65,8 +65,8 @@ namespace ControlConsole
                         //Volume1 & Volume2 have Left Channel & Right Channel
                         if (property.ToUpper() == "MUTE")
                         {
-                            bool tempStr = bool.Parse(volume);
-                            if (tempStr == true)
+                            bool muteOn = bool.Parse(volume);
+                            if (muteOn == true)
                             {
                                 // Mute on writes 0x03FF. That is 1023 steps, one below the -104 dB
                                 // value.
@@ -169,7 +169,7 @@ namespace ControlConsole
         /// </summary>
         public string GetHexValue(string component, string property, string valVolume)
         {
-            string tempStr;
+            string muteValue;
             uint volValue;
             byte[] buf;
             
@@ -192,12 +192,12 @@ namespace ControlConsole
                 case "Master":
                     //Volume1 & Volume2 have Left Channel & Right Channel
                     
-                    if (pAccess.TryGetPropertyValue(component, "Mute", out tempStr) == false)
+                    if (pAccess.TryGetPropertyValue(component, "Mute", out muteValue) == false)
                     {
                         return string.Empty;
                     }
 
-                    if (bool.Parse(tempStr))
+                    if (bool.Parse(muteValue))
                     {
                         // When muted, the result is the 0x03FF that OnPropertyChanged writes.
                         buf[0] = 0x03; buf[1] = 0xFF; return BitConverter.ToString(buf);
