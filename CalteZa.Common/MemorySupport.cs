@@ -1495,7 +1495,7 @@ namespace CalteZa.Common
             // A memory exists only if its width entry is present and is not -1. The other tables
             // are not consulted, so a memory can exist here while its address width getter throws.
             // For example, TAS3108 EEPROMCoef has a width but no address width entry.
-            if (!TASMemoryWidth[device].ContainsKey(memtype) || (TASMemoryWidth[device][memtype] == ((int)-1)))
+            if (!TASMemoryWidth[device].ContainsKey(memtype) || (TASMemoryWidth[device][memtype] == -1))
             {
                 return false;
             }
@@ -1507,7 +1507,7 @@ namespace CalteZa.Common
             {
                 throw new System.ArgumentException(String.Format("Device {0} not handled", device));
             }
-            if (!TASMemoryWidth[device].ContainsKey(memtype) || (TASMemoryWidth[device][memtype] == ((int)-1)))
+            if (!TASMemoryWidth[device].ContainsKey(memtype) || (TASMemoryWidth[device][memtype] == -1))
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not exist on device {1}", memtype, device));
             }
@@ -1520,7 +1520,7 @@ namespace CalteZa.Common
             {
                 throw new System.ArgumentException(String.Format("Device {0} not handled", device));
             }
-            if (!TASMemoryDefaultQ[device].ContainsKey(memtype) || (TASMemoryDefaultQ[device][memtype] == ((int)-1)))
+            if (!TASMemoryDefaultQ[device].ContainsKey(memtype) || (TASMemoryDefaultQ[device][memtype] == -1))
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not have a default Q value on device {1}", memtype, device));
             }
@@ -1533,7 +1533,7 @@ namespace CalteZa.Common
             {
                 throw new System.ArgumentException(String.Format("Device {0} not handled", device));
             }
-            if (!TASMemoryDefaultQ[device].ContainsKey(memtype) || (TASMemoryDefaultQ[device][memtype] == ((int)-1)))
+            if (!TASMemoryDefaultQ[device].ContainsKey(memtype) || (TASMemoryDefaultQ[device][memtype] == -1))
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not have a default Q value on device {1}", memtype, device));
             }
@@ -1548,7 +1548,7 @@ namespace CalteZa.Common
             {
                 throw new System.ArgumentException(String.Format("Device {0} not handled", device));
             }
-            if (!TASMemoryStoreWidth[device].ContainsKey(memtype) || (TASMemoryStoreWidth[device][memtype] == ((int)-1)))
+            if (!TASMemoryStoreWidth[device].ContainsKey(memtype) || (TASMemoryStoreWidth[device][memtype] == -1))
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not exist on device {1}", memtype, device));
             }
@@ -1561,7 +1561,7 @@ namespace CalteZa.Common
             {
                 throw new System.ArgumentException(String.Format("Device {0} not handled", device));
             }
-            if (!TASMemoryAddressWidth[device].ContainsKey(memtype) || (TASMemoryAddressWidth[device][memtype] == ((int)-1)))
+            if (!TASMemoryAddressWidth[device].ContainsKey(memtype) || (TASMemoryAddressWidth[device][memtype] == -1))
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not exist on device {1}", memtype, device));
             }
@@ -1585,7 +1585,7 @@ namespace CalteZa.Common
             }
             // The value -1 marks a memory the device lacks. A stored 0, such as the universal
             // entries on TAS3108, is returned as a valid maximum of 0.
-            if (maxaddress == ((int)-1))
+            if (maxaddress == -1)
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not exist on device {1}", memtype, device));
             }
@@ -1628,7 +1628,7 @@ namespace CalteZa.Common
             {
                 throw new System.ArgumentException(String.Format("Device {0} not handled", device));
             }
-            if (!TASMemoryMaxUserAllocationAddress[device].ContainsKey(memtype) || (TASMemoryMaxUserAllocationAddress[device][memtype] == ((int)-1)))
+            if (!TASMemoryMaxUserAllocationAddress[device].ContainsKey(memtype) || (TASMemoryMaxUserAllocationAddress[device][memtype] == -1))
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not exist on device {1}", memtype, device));
             }
@@ -1723,7 +1723,7 @@ namespace CalteZa.Common
             }
             // As on the TAS side, existence depends only on the width table. A -1 width, such as
             // the A-side memories on DAC31XX, counts as absent.
-            if (!AICMemoryWidth[device].ContainsKey(memtype) || (AICMemoryWidth[device][memtype] == ((int)-1)))
+            if (!AICMemoryWidth[device].ContainsKey(memtype) || (AICMemoryWidth[device][memtype] == -1))
             {
                 return false;
             }
@@ -1735,7 +1735,7 @@ namespace CalteZa.Common
             {
                 throw new System.ArgumentException(String.Format("Device {0} not handled", device));
             }
-            if (!AICMemoryWidth[device].ContainsKey(memtype) || (AICMemoryWidth[device][memtype] == ((int)-1)))
+            if (!AICMemoryWidth[device].ContainsKey(memtype) || (AICMemoryWidth[device][memtype] == -1))
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not exist on device {1}", memtype, device));
             }
@@ -1773,7 +1773,7 @@ namespace CalteZa.Common
             {
                 throw new System.ArgumentException(String.Format("Device {0} not handled", device));
             }
-            if (!AICMemoryDefaultQ[device].ContainsKey(memtype) || (AICMemoryDefaultQ[device][memtype] == ((int)-1)))
+            if (!AICMemoryDefaultQ[device].ContainsKey(memtype) || (AICMemoryDefaultQ[device][memtype] == -1))
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not have a default Q value on device {1}", memtype, device));
             }
@@ -1786,7 +1786,7 @@ namespace CalteZa.Common
             {
                 throw new System.ArgumentException(String.Format("Device {0} not handled", device));
             }
-            if (!AICMemoryDefaultQ[device].ContainsKey(memtype) || (AICMemoryDefaultQ[device][memtype] == ((int)-1)))
+            if (!AICMemoryDefaultQ[device].ContainsKey(memtype) || (AICMemoryDefaultQ[device][memtype] == -1))
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not have a default Q value on device {1}", memtype, device));
             }
@@ -1801,7 +1801,7 @@ namespace CalteZa.Common
             {
                 throw new System.ArgumentException(String.Format("Device {0} not handled", device));
             }
-            if (!AICMemoryStoreWidth[device].ContainsKey(memtype) || (AICMemoryStoreWidth[device][memtype] == ((int)-1)))
+            if (!AICMemoryStoreWidth[device].ContainsKey(memtype) || (AICMemoryStoreWidth[device][memtype] == -1))
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not exist on device {1}", memtype, device));
             }
@@ -1814,7 +1814,7 @@ namespace CalteZa.Common
             {
                 throw new System.ArgumentException(String.Format("Device {0} not handled", device));
             }
-            if (!AICMemoryAddressWidth[device].ContainsKey(memtype) || (AICMemoryAddressWidth[device][memtype] == ((int)-1)))
+            if (!AICMemoryAddressWidth[device].ContainsKey(memtype) || (AICMemoryAddressWidth[device][memtype] == -1))
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not exist on device {1}", memtype, device));
             }
@@ -1955,7 +1955,7 @@ namespace CalteZa.Common
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not exist on device {1}", memtype, device));
             }
-            if (maxaddress == ((int)-1))
+            if (maxaddress == -1)
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not exist on device {1}", memtype, device));
             }
@@ -2093,7 +2093,7 @@ namespace CalteZa.Common
             {
                 throw new System.ArgumentException(String.Format("Device {0} not handled", device));
             }
-            if (!AICMemoryMaxUserAllocationAddress[device].ContainsKey(memtype) || (AICMemoryMaxUserAllocationAddress[device][memtype] == ((int)-1)))
+            if (!AICMemoryMaxUserAllocationAddress[device].ContainsKey(memtype) || (AICMemoryMaxUserAllocationAddress[device][memtype] == -1))
             {
                 throw new System.ArgumentException(String.Format("Memory {0} does not exist on device {1}", memtype, device));
             }

@@ -44,12 +44,12 @@ namespace ControlConsole
 				string drcComp = pAccess.GetFrameworkComponent();
 
 				// Find usb type
-				string usbType = (string)pAccess.GetPropertyValue(drcComp, "USBType");
+				string usbType = pAccess.GetPropertyValue(drcComp, "USBType");
 
 				// Get Slave address
 				byte slaveAddress = (byte)int.Parse(pAccess.GetPropertyValue(drcComp, "DefaultI2C"));
 
-				string deviceType = (string)pAccess.GetPropertyValue(drcComp, "DeviceType");
+				string deviceType = pAccess.GetPropertyValue(drcComp, "DeviceType");
 
 				// I2C
 				II2CHandler i2cHandler = new II2CHandler();

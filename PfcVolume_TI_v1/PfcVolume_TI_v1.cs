@@ -218,7 +218,7 @@ namespace ControlConsole
 					byte address;
 
 					string transAddress = pAccess.GetPropertyValue(component, "I2CAddress1");
-					address = (byte)byte.Parse(transAddress);
+					address = byte.Parse(transAddress);
 
 
 					int length1 = 4;
@@ -228,7 +228,7 @@ namespace ControlConsole
 						length1 = int.Parse(tempLength);
 					}
 
-					uint value1 = (uint)uint.Parse(tValue);
+					uint value1 = uint.Parse(tValue);
 					int i = 0;
 
 					// Packs the value big-endian into the first length1 bytes, dropping the high
@@ -513,7 +513,7 @@ namespace ControlConsole
 				}
 				else
 				{
-					intValue = (uint)uint.Parse(valVolume);
+					intValue = uint.Parse(valVolume);
 					data_0x74[0] = (byte)(intValue & 0x000000FF);
 				}
 
@@ -572,7 +572,7 @@ namespace ControlConsole
 				// bytes that would be written.
 				byte[] data = new byte[length];
 
-				intValue = (uint)uint.Parse(valVolume);
+				intValue = uint.Parse(valVolume);
 
 				int i = 0;
 				if (length > 3) { data[i++] = (byte)((intValue & 0xFF000000) >> 24); }

@@ -69,8 +69,8 @@ namespace CalteZa.Common
 
             // If the registry value is missing, the default address is used. A stored value above
             // 255 makes Convert.ToByte throw while the object is being constructed.
-            slaveAddress = (byte?) GetRegistryValueAsByte(SLAVE_ADDRESS_KEYNAME) ?? DEFAULT_SLAVE_ADDRESS;
-            masterAddress = (byte?)GetRegistryValueAsByte(MASTER_ADDRESS_KEYNAME) ?? DEFAULT_MASTER_ADDRESS;
+            slaveAddress = GetRegistryValueAsByte(SLAVE_ADDRESS_KEYNAME) ?? DEFAULT_SLAVE_ADDRESS;
+            masterAddress = GetRegistryValueAsByte(MASTER_ADDRESS_KEYNAME) ?? DEFAULT_MASTER_ADDRESS;
             RetryCount = 8;
 
             if (I2CLog == null)
@@ -146,7 +146,7 @@ namespace CalteZa.Common
         {
             // The getter reads the registry again on each access, so a change made by another
             // process is picked up, and it updates the cached field.
-            get { return masterAddress = (byte?) GetRegistryValueAsByte(MASTER_ADDRESS_KEYNAME) ?? DEFAULT_MASTER_ADDRESS; }
+            get { return masterAddress = GetRegistryValueAsByte(MASTER_ADDRESS_KEYNAME) ?? DEFAULT_MASTER_ADDRESS; }
             set { masterAddress = value;
             SetRegistryValue(MASTER_ADDRESS_KEYNAME, masterAddress);
             }
@@ -235,7 +235,7 @@ namespace CalteZa.Common
 
         public I2CStatus CheckForController()
         {
-            //CCS_MERGE: hack for the test mode and simulation mode
+            // hack for the test mode and simulation mode
             if (simMode == true)
                 return I2CStatus.success;
             if (usb == null)
@@ -317,7 +317,7 @@ namespace CalteZa.Common
 
         public I2CStatus DeviceConnect()
         {
-            //CCS_MERGE: test mode
+            // test mode
             if (testMode == true)
                 return I2CStatus.success;
 
@@ -368,7 +368,7 @@ namespace CalteZa.Common
 
         public bool VerifyConnection()
         {
-            //CCS_MERGE: test mode
+            // test mode
             if (testMode == true)
                 return true;
 
