@@ -620,15 +620,15 @@ namespace ControlConsole
                     temp = cbTASI2CMode.IsChecked.Value ? 1 : 0;
 
                 string value;
-                I2CStatus registerReadValue = TASI2CReadHelper(length, temp, address, out value);
+                I2CStatus readStatus = TASI2CReadHelper(length, temp, address, out value);
                 mebTASData.Text = value;
                 // Any bus error disables the tab and disconnects the main form, so the user has to
                 // reconnect.
-                if (registerReadValue != I2CStatus.I2CNoError)
+                if (readStatus != I2CStatus.I2CNoError)
                 {
 
                     this.DeactivateGui();
-                    UpdateDemoGUIOutput(string.Format("Read Unsuccessful: {0}.", registerReadValue), true);
+                    UpdateDemoGUIOutput(string.Format("Read Unsuccessful: {0}.", readStatus), true);
                     ControlConsoleGUI.MainForm.Disconnect();
                 }
 
@@ -654,9 +654,9 @@ namespace ControlConsole
             string deviceString = propAccess.GetPropertyValue(componentString, "DeviceType");
 
             this.I2CHandler.I2C = ConfigFactory.GetII2C(Enums.USBTypeFromString(usbString), i2cDefault, deviceString);
-            I2CStatus registerReadValue = this.I2CHandler.I2CRead((byte)page, (byte)address, length, ref data);
+            I2CStatus readStatus = this.I2CHandler.I2CRead((byte)page, (byte)address, length, ref data);
             output = BitConverter.ToString(data);
-            return registerReadValue;
+            return readStatus;
         }
 
         /// <summary>
@@ -667,9 +667,9 @@ namespace ControlConsole
         {
             var data = new byte[length];
             this.I2CHandler.I2C = ConfigFactory.GetII2C(Enums.USBTypeFromString(usbType), (byte)defaultI2C, deviceString);
-            I2CStatus registerReadValue = this.I2CHandler.I2CRead((byte)page, (byte)address, length, ref data);
+            I2CStatus readStatus = this.I2CHandler.I2CRead((byte)page, (byte)address, length, ref data);
             output = BitConverter.ToString(data);
-            return registerReadValue;
+            return readStatus;
         }
 
         private void BtnTASWriteClick(object sender, RoutedEventArgs e)
@@ -704,11 +704,11 @@ namespace ControlConsole
                 if (cbTASI2CMode.IsChecked != null)
                     temp = cbTASI2CMode.IsChecked.Value ? 1 : 0;
 
-                I2CStatus registerWriteValue = this.I2CHandler.I2CWrite((byte)temp , address, length, data);
-                if(registerWriteValue != I2CStatus.I2CNoError)
+                I2CStatus writeStatus = this.I2CHandler.I2CWrite((byte)temp , address, length, data);
+                if(writeStatus != I2CStatus.I2CNoError)
                 {
                     this.DeactivateGui();
-                    UpdateDemoGUIOutput(string.Format("Write Unsuccessful: {0}.", registerWriteValue), true);
+                    UpdateDemoGUIOutput(string.Format("Write Unsuccessful: {0}.", writeStatus), true);
                     ControlConsoleGUI.MainForm.Disconnect();
                     return;
                 }
@@ -1144,7 +1144,7 @@ namespace ControlConsole
                 return "";
             }
 
-            I2CStatus registerReadValue = I2CStatus.I2CNoError;
+            I2CStatus readStatus = I2CStatus.I2CNoError;
             if (!IsRangeValid(regBegin, regEnd)) return "";
 
             string componentString = propAccess.GetFrameworkComponent();
@@ -1166,14 +1166,14 @@ namespace ControlConsole
             {
                 var register = (byte)i;
                 var tempData = new byte[1];
-                registerReadValue = this.I2CHandler.I2C.Read(register, 1, ref tempData);
+                readStatus = this.I2CHandler.I2C.Read(register, 1, ref tempData);
                 res[i - regBegin] = tempData[0];
             }
             mebAICData.Text = BitConverter.ToString(res);
-            if (registerReadValue != I2CStatus.I2CNoError)
+            if (readStatus != I2CStatus.I2CNoError)
             {
                 this.DeactivateGui();
-                this.UpdateDemoGUIOutput(string.Format("Read Unsuccessful: {0}.", registerReadValue), true);
+                this.UpdateDemoGUIOutput(string.Format("Read Unsuccessful: {0}.", readStatus), true);
                 ControlConsoleGUI.MainForm.Disconnect();
                 return "";
             }
@@ -1192,7 +1192,7 @@ namespace ControlConsole
                 return "";
             }
 
-             I2CStatus registerReadValue = I2CStatus.I2CNoError;
+             I2CStatus readStatus = I2CStatus.I2CNoError;
             if (!IsRangeValid(regBegin, regEnd)) return "";
             
             this.I2CHandler.I2C = ConfigFactory.GetII2C(Enums.USBTypeFromString(usbType), (byte)defaultI2C, deviceString);
@@ -1206,14 +1206,14 @@ namespace ControlConsole
             {
                 var register = (byte)i;
                 var tempData = new byte[1];
-                registerReadValue = this.I2CHandler.I2C.Read(register, 1, ref tempData);
+                readStatus = this.I2CHandler.I2C.Read(register, 1, ref tempData);
                 res[i - regBegin] = tempData[0];
             }
             mebAICData.Text = BitConverter.ToString(res);
-            if (registerReadValue != I2CStatus.I2CNoError)
+            if (readStatus != I2CStatus.I2CNoError)
             {
                 this.DeactivateGui();
-                this.UpdateDemoGUIOutput(string.Format("Read Unsuccessful: {0}.", registerReadValue), true);
+                this.UpdateDemoGUIOutput(string.Format("Read Unsuccessful: {0}.", readStatus), true);
                 ControlConsoleGUI.MainForm.Disconnect();
                 return "";
             }
@@ -1254,7 +1254,7 @@ namespace ControlConsole
         public void I2CWriteHelper(byte book, byte page, int beginReg, int endReg, string dataString)
         {
             byte[] strVal = new byte[(1)];
-            I2CStatus registerWriteValue = I2CStatus.I2CNoError;
+            I2CStatus writeStatus = I2CStatus.I2CNoError;
             
             string componentString = propAccess.GetFrameworkComponent();
             string usbString = propAccess.GetPropertyValue(componentString, "USBType");
@@ -1280,14 +1280,14 @@ namespace ControlConsole
             {
                 var register = (byte)i;
                  strVal[0] = data[count];
-                 registerWriteValue = this.I2CHandler.I2C.Write(false, register, 1, strVal);
+                 writeStatus = this.I2CHandler.I2C.Write(false, register, 1, strVal);
                 count++;
             }
 
-            if (registerWriteValue != I2CStatus.I2CNoError)
+            if (writeStatus != I2CStatus.I2CNoError)
             {
                 this.DeactivateGui();
-                this.UpdateDemoGUIOutput(string.Format("Write Unsuccessful: {0}.", registerWriteValue), true);
+                this.UpdateDemoGUIOutput(string.Format("Write Unsuccessful: {0}.", writeStatus), true);
                 ControlConsoleGUI.MainForm.Disconnect();
                 return;
             }

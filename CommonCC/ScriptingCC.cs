@@ -491,13 +491,13 @@ namespace ControlConsole
         {
             object param = controlName;
 
-            var primarySetup = ControlConsoleGUI.MainForm;
+            var mainForm = ControlConsoleGUI.MainForm;
 
-            var tabNames = primarySetup.PrimarySetup.GetTabNames();
+            var tabNames = mainForm.PrimarySetup.GetTabNames();
             var filteredTabNameByProcessFlow = tabNames.Where(ta => (ta.Contains("Process Flow"))).Single();
             // The tab writes its answer back through param. Null means the control name was not
             // found.
-            primarySetup.PrimarySetup.SendCallToTab(filteredTabNameByProcessFlow, "ControlEnabled", ref param);
+            mainForm.PrimarySetup.SendCallToTab(filteredTabNameByProcessFlow, "ControlEnabled", ref param);
 
             if(param == null)
             {
@@ -521,8 +521,8 @@ namespace ControlConsole
         {
             object param = new object();
 
-            var primarySetup = ControlConsoleGUI.MainForm;
-            var tabNames = primarySetup.PrimarySetup.GetTabNames();
+            var mainForm = ControlConsoleGUI.MainForm;
+            var tabNames = mainForm.PrimarySetup.GetTabNames();
             var filteredTabNameByProcessFlow = tabNames.Where(ta => (ta.Contains("Process Flow"))).SingleOrDefault();
 
             if(string.IsNullOrEmpty(filteredTabNameByProcessFlow))
@@ -531,7 +531,7 @@ namespace ControlConsole
                 return;
             }
 
-            primarySetup.PrimarySetup.SendCallToTab(filteredTabNameByProcessFlow, "StateOfAllControls", ref param);
+            mainForm.PrimarySetup.SendCallToTab(filteredTabNameByProcessFlow, "StateOfAllControls", ref param);
 
             // The tab replaces param with its list of controls. Controls with an empty Name are
             // removed before printing.
@@ -582,9 +582,9 @@ namespace ControlConsole
         {
             object paramObj = param;
 
-            var primarySetup = ControlConsoleGUI.MainForm;
+            var mainForm = ControlConsoleGUI.MainForm;
 
-            primarySetup.PrimarySetup.SendCallToTab(tabname, command, ref paramObj);
+            mainForm.PrimarySetup.SendCallToTab(tabname, command, ref paramObj);
         }
 
         public void SelectTab(string tabname)
@@ -925,9 +925,9 @@ namespace ControlConsole
                 gui
             };
 
-            var primarySetup = ControlConsoleGUI.MainForm;
+            var mainForm = ControlConsoleGUI.MainForm;
 
-            primarySetup.PrimarySetup.SendCallToTab(tab, "OpenGUI", ref param);
+            mainForm.PrimarySetup.SendCallToTab(tab, "OpenGUI", ref param);
         }
 
         /// <summary>
@@ -943,18 +943,18 @@ namespace ControlConsole
                 "false"
             };
 
-            var primarySetup = ControlConsoleGUI.MainForm;
+            var mainForm = ControlConsoleGUI.MainForm;
             
-            primarySetup.PrimarySetup.SendCallToTab(tab, "OpenGUI", ref param);
+            mainForm.PrimarySetup.SendCallToTab(tab, "OpenGUI", ref param);
         }
 
         public void SetI2CSlaveAddress(string i2c)
         {
             object param = i2c;
 
-            var primarySetup = ControlConsoleGUI.MainForm;
+            var mainForm = ControlConsoleGUI.MainForm;
 
-            primarySetup.PrimarySetup.SendCallToTab("Direct I²C Access", "SetI2CSlaveAddress", ref param);
+            mainForm.PrimarySetup.SendCallToTab("Direct I²C Access", "SetI2CSlaveAddress", ref param);
         }
 
         /// <summary>
@@ -970,31 +970,31 @@ namespace ControlConsole
                 "false"
             };
 
-            var primarySetup = ControlConsoleGUI.MainForm;
+            var mainForm = ControlConsoleGUI.MainForm;
 
-            primarySetup.PrimarySetup.SendCallToAllTabs("OpenGUI", ref param);
+            mainForm.PrimarySetup.SendCallToAllTabs("OpenGUI", ref param);
 
             param = component;
 
-            primarySetup.PrimarySetup.SendCallToAllTabs("ApplyGUI", ref param);
+            mainForm.PrimarySetup.SendCallToAllTabs("ApplyGUI", ref param);
         }
 
         public void CloseGUI(string tab)
         {
             object param = null;
 
-            var primarySetup = ControlConsoleGUI.MainForm;
+            var mainForm = ControlConsoleGUI.MainForm;
 
-            primarySetup.PrimarySetup.SendCallToTab(tab, "CloseGUI", ref param);
+            mainForm.PrimarySetup.SendCallToTab(tab, "CloseGUI", ref param);
         }
 
         public void ApplyGUI(string tab, string gui)
         {
             object param = gui;
 
-            var primarySetup = ControlConsoleGUI.MainForm;
+            var mainForm = ControlConsoleGUI.MainForm;
 
-            primarySetup.PrimarySetup.SendCallToTab(tab, "ApplyGUI", ref param);
+            mainForm.PrimarySetup.SendCallToTab(tab, "ApplyGUI", ref param);
         }
 
         /// <summary>
@@ -1152,10 +1152,10 @@ namespace ControlConsole
                     // Rebuilds the shared I2C object from the framework component's settings
                     // before writing.
                     ccGUI.I2CHandler.I2C = ConfigFactory.GetII2C(usbType, slaveI2CAddress, tiDeviceType);
-                    I2CStatus i2cReadStatus = ccGUI.I2CHandler.I2CWrite(0, reg, array.Length, array);
-                    if(i2cReadStatus != I2CStatus.Success)
+                    I2CStatus i2cWriteStatus = ccGUI.I2CHandler.I2CWrite(0, reg, array.Length, array);
+                    if(i2cWriteStatus != I2CStatus.Success)
                     {
-                        throw new Exception("Error writing, stat=" + i2cReadStatus);
+                        throw new Exception("Error writing, stat=" + i2cWriteStatus);
                     }
                 }
             }
@@ -1188,10 +1188,10 @@ namespace ControlConsole
                     byte slaveI2CAddress = (byte)int.Parse(propAccess.GetPropertyValue(fc, "DefaultI2C"));
                     string tiDeviceType = propAccess.GetPropertyValue(fc, "DeviceType");
                     ccGUI.I2CHandler.I2C = ConfigFactory.GetII2C(usbType, slaveI2CAddress, tiDeviceType);
-                    I2CStatus i2cReadStatus = ccGUI.I2CHandler.I2CWrite(page, reg, array.Length, array);
-                    if(i2cReadStatus != I2CStatus.Success)
+                    I2CStatus i2cWriteStatus = ccGUI.I2CHandler.I2CWrite(page, reg, array.Length, array);
+                    if(i2cWriteStatus != I2CStatus.Success)
                     {
-                        throw new Exception("Error writing, stat=" + i2cReadStatus);
+                        throw new Exception("Error writing, stat=" + i2cWriteStatus);
                     }
                 }
             }
@@ -1224,10 +1224,10 @@ namespace ControlConsole
                     byte slaveI2CAddress = (byte)int.Parse(propAccess.GetPropertyValue(fc, "DefaultI2C"));
                     string tiDeviceType = propAccess.GetPropertyValue(fc, "DeviceType");
                     ccGUI.I2CHandler.I2C = ConfigFactory.GetII2C(usbType, slaveI2CAddress, tiDeviceType);
-                    I2CStatus i2cReadStatus = ccGUI.I2CHandler.I2CWrite(page, reg, array.Length, array);
-                    if(i2cReadStatus != I2CStatus.Success)
+                    I2CStatus i2cWriteStatus = ccGUI.I2CHandler.I2CWrite(page, reg, array.Length, array);
+                    if(i2cWriteStatus != I2CStatus.Success)
                     {
-                        throw new Exception("Error writing, stat=" + i2cReadStatus);
+                        throw new Exception("Error writing, stat=" + i2cWriteStatus);
                     }
                 }
             }

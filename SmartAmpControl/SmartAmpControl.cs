@@ -16,7 +16,7 @@ namespace ControlConsole
         private string popUpDll;
         private string popUpText;
         private string tabName;
-        private PopUpGUIManager bqPopUpManager;
+        private PopUpGUIManager saPopUpManager;
 
         public String InstanceName { get; set; }
 
@@ -39,7 +39,7 @@ namespace ControlConsole
             this.RegisterPropertyAccess(propAccess);
             this.InstanceName = component;
             this.tabName = tab;
-            this.bqPopUpManager = popUpGUIManger;
+            this.saPopUpManager = popUpGUIManger;
          
         }
 
@@ -77,7 +77,7 @@ namespace ControlConsole
             if (e.ChangedButton == MouseButton.Left &&
                 e.ClickCount == 2)
             {
-                this.bqPopUpManager.OpenPopUpGui("SA", InstanceName, tabName);
+                this.saPopUpManager.OpenPopUpGui("SA", InstanceName, tabName);
                 // Marked handled so the double-click goes no further up the routed chain.
                 e.Handled = true;
             }
@@ -88,7 +88,7 @@ namespace ControlConsole
 
         public void LaunchPopUpGui()
         {
-            this.bqPopUpManager.OpenPopUpGui("SA", InstanceName, tabName);
+            this.saPopUpManager.OpenPopUpGui("SA", InstanceName, tabName);
         }
 
         #region Private Methods

@@ -17,7 +17,7 @@ namespace ControlConsole
         private string popUpDll;
         private string popUpText;
         private string tabName;
-        private PopUpGUIManager bqPopUpManager;
+        private PopUpGUIManager saPopUpManager;
         public string InstanceName { get; set; }
 
 
@@ -35,7 +35,7 @@ namespace ControlConsole
             RegisterPropertyAccess(propAccess);
             this.InstanceName = component;
             this.tabName = tab;
-            this.bqPopUpManager = popUpGUIManger;
+            this.saPopUpManager = popUpGUIManger;
         }
 
 
@@ -71,7 +71,7 @@ namespace ControlConsole
             if (e.ChangedButton == System.Windows.Input.MouseButton.Left && e.ClickCount == 2)
             {
                 //Open PopUpGUI and pass in info needed to generate
-                bqPopUpManager.OpenPopUpGui("SA", InstanceName, tabName);
+                saPopUpManager.OpenPopUpGui("SA", InstanceName, tabName);
                 // Marking the double-click handled stops it routing further.
                 e.Handled = true;
             }
@@ -79,7 +79,7 @@ namespace ControlConsole
 
         public void LaunchPopUpGui()
         {
-            bqPopUpManager.OpenPopUpGui("SA", InstanceName, tabName);
+            saPopUpManager.OpenPopUpGui("SA", InstanceName, tabName);
         }
 
         private void LaunchPopUpGui(object sender, EventArgs e)

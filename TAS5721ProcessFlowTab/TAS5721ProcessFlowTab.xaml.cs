@@ -366,21 +366,21 @@ namespace ControlConsole
         /// </summary>
         private void SetCeofWidthQForComponents()
         {
-            string fram = propAccess.GetFrameworkComponent();
-            string type = propAccess.GetPropertyValue(fram, "CoefWidth");
-            string defClass = propAccess.GetPropertyValue(fram, "CoefDefaultQ");
+            string framework = propAccess.GetFrameworkComponent();
+            string coefWidth = propAccess.GetPropertyValue(framework, "CoefWidth");
+            string coefDefaultQ = propAccess.GetPropertyValue(framework, "CoefDefaultQ");
 
-            if (bq1 != null) { propAccess.SetPropertyValue(bq1.InstanceName, "CoefWidth", type); propAccess.SetPropertyValue(bq1.InstanceName, "CoefDefaultQ", defClass); }
-            if (bq2 != null) { propAccess.SetPropertyValue(bq2.InstanceName, "CoefWidth", type); propAccess.SetPropertyValue(bq2.InstanceName, "CoefDefaultQ", defClass); }
-            if (bq3 != null) { propAccess.SetPropertyValue(bq3.InstanceName, "CoefWidth", type); propAccess.SetPropertyValue(bq3.InstanceName, "CoefDefaultQ", defClass); }
-            if (bq4 != null) { propAccess.SetPropertyValue(bq4.InstanceName, "CoefWidth", type); propAccess.SetPropertyValue(bq4.InstanceName, "CoefDefaultQ", defClass); }
-            if (bq5 != null) { propAccess.SetPropertyValue(bq5.InstanceName, "CoefWidth", type); propAccess.SetPropertyValue(bq5.InstanceName, "CoefDefaultQ", defClass); }
-            if (bq6 != null) { propAccess.SetPropertyValue(bq6.InstanceName, "CoefWidth", type); propAccess.SetPropertyValue(bq6.InstanceName, "CoefDefaultQ", defClass); }
-            if (bq7 != null) { propAccess.SetPropertyValue(bq7.InstanceName, "CoefWidth", type); propAccess.SetPropertyValue(bq7.InstanceName, "CoefDefaultQ", defClass); }
-            if (bq8 != null) { propAccess.SetPropertyValue(bq8.InstanceName, "CoefWidth", type); propAccess.SetPropertyValue(bq8.InstanceName, "CoefDefaultQ", defClass); }
-            if (bq9 != null) { propAccess.SetPropertyValue(bq9.InstanceName, "CoefWidth", type); propAccess.SetPropertyValue(bq9.InstanceName, "CoefDefaultQ", defClass); }
-            if (bq10 != null) { propAccess.SetPropertyValue(bq10.InstanceName, "CoefWidth", type); propAccess.SetPropertyValue(bq10.InstanceName, "CoefDefaultQ", defClass); }
-            if (bq11 != null) { propAccess.SetPropertyValue(bq11.InstanceName, "CoefWidth", type); propAccess.SetPropertyValue(bq11.InstanceName, "CoefDefaultQ", defClass); }
+            if (bq1 != null) { propAccess.SetPropertyValue(bq1.InstanceName, "CoefWidth", coefWidth); propAccess.SetPropertyValue(bq1.InstanceName, "CoefDefaultQ", coefDefaultQ); }
+            if (bq2 != null) { propAccess.SetPropertyValue(bq2.InstanceName, "CoefWidth", coefWidth); propAccess.SetPropertyValue(bq2.InstanceName, "CoefDefaultQ", coefDefaultQ); }
+            if (bq3 != null) { propAccess.SetPropertyValue(bq3.InstanceName, "CoefWidth", coefWidth); propAccess.SetPropertyValue(bq3.InstanceName, "CoefDefaultQ", coefDefaultQ); }
+            if (bq4 != null) { propAccess.SetPropertyValue(bq4.InstanceName, "CoefWidth", coefWidth); propAccess.SetPropertyValue(bq4.InstanceName, "CoefDefaultQ", coefDefaultQ); }
+            if (bq5 != null) { propAccess.SetPropertyValue(bq5.InstanceName, "CoefWidth", coefWidth); propAccess.SetPropertyValue(bq5.InstanceName, "CoefDefaultQ", coefDefaultQ); }
+            if (bq6 != null) { propAccess.SetPropertyValue(bq6.InstanceName, "CoefWidth", coefWidth); propAccess.SetPropertyValue(bq6.InstanceName, "CoefDefaultQ", coefDefaultQ); }
+            if (bq7 != null) { propAccess.SetPropertyValue(bq7.InstanceName, "CoefWidth", coefWidth); propAccess.SetPropertyValue(bq7.InstanceName, "CoefDefaultQ", coefDefaultQ); }
+            if (bq8 != null) { propAccess.SetPropertyValue(bq8.InstanceName, "CoefWidth", coefWidth); propAccess.SetPropertyValue(bq8.InstanceName, "CoefDefaultQ", coefDefaultQ); }
+            if (bq9 != null) { propAccess.SetPropertyValue(bq9.InstanceName, "CoefWidth", coefWidth); propAccess.SetPropertyValue(bq9.InstanceName, "CoefDefaultQ", coefDefaultQ); }
+            if (bq10 != null) { propAccess.SetPropertyValue(bq10.InstanceName, "CoefWidth", coefWidth); propAccess.SetPropertyValue(bq10.InstanceName, "CoefDefaultQ", coefDefaultQ); }
+            if (bq11 != null) { propAccess.SetPropertyValue(bq11.InstanceName, "CoefWidth", coefWidth); propAccess.SetPropertyValue(bq11.InstanceName, "CoefDefaultQ", coefDefaultQ); }
         }
 
         /// <summary>
