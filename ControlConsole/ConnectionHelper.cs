@@ -811,7 +811,7 @@ namespace ControlConsole
                                         stat = currentII2C.Write(false, addressA, 1, hex);
                                         if (stat != I2CStatus.NO_ERROR)
                                         {
-                                            msg = string.Format("Write failed: Line: {0} Register: {1}.", lineNumber, (byte)addressA);
+                                            msg = string.Format("Write failed: Line: {0} Register: {1}.", lineNumber, addressA);
                                             MainForm.PrimarySetup.SendCallToTab("Direct I²C Access", "OutputError", ref msg);
                                             msg = string.Format("Config execution failed.");
                                             MainForm.PrimarySetup.SendCallToTab("Direct I²C Access", "OutputError", ref msg);
@@ -957,7 +957,7 @@ namespace ControlConsole
                                     stat = currentII2C.Read(addressA, 1, ref hex);
                                     if (stat != I2CStatus.NO_ERROR)
                                     {
-                                        msg = string.Format("Read failed: Line: {0} Register: {1}.", lineNumber, (byte)addressA);
+                                        msg = string.Format("Read failed: Line: {0} Register: {1}.", lineNumber, addressA);
                                         MainForm.PrimarySetup.SendCallToTab("Direct I²C Access", "OutputError", ref msg);
                                         msg = string.Format("Config execution failed.");
                                         MainForm.PrimarySetup.SendCallToTab("Direct I²C Access", "OutputError", ref msg);

@@ -126,7 +126,7 @@ namespace ControlConsole {
             if (aigui == null || !aigui.IsLoaded) {
                 // Owning the window by the main form keeps it above that form and closes it when
                 // the form closes.
-                aigui = new AudioInterfaceGUI(propAccess) { Owner = (Window)ControlConsoleGUI.MainForm };
+                aigui = new AudioInterfaceGUI(propAccess) { Owner = ControlConsoleGUI.MainForm };
             }
             aigui.Show();
             // Show does nothing for a window that is already visible, so Activate is what brings a
@@ -136,7 +136,7 @@ namespace ControlConsole {
 
         private void BtnProgminiDspClick(object sender, RoutedEventArgs e) {
             if (dspcontgui == null || !dspcontgui.IsLoaded) {
-                dspcontgui = new DSPControlGUI(propAccess) { Owner = (Window)ControlConsoleGUI.MainForm };
+                dspcontgui = new DSPControlGUI(propAccess) { Owner = ControlConsoleGUI.MainForm };
             }
             dspcontgui.Show();
             dspcontgui.Activate();
@@ -144,7 +144,7 @@ namespace ControlConsole {
 
         private void BtnAdvMuteControlClick(object sender, RoutedEventArgs e) {
             if (amcgui == null || !amcgui.IsLoaded) {
-                amcgui = new AdvanceMuteControlGUI(propAccess) { Owner = (Window)ControlConsoleGUI.MainForm };
+                amcgui = new AdvanceMuteControlGUI(propAccess) { Owner = ControlConsoleGUI.MainForm };
             }
             amcgui.Show();
             amcgui.Activate();
@@ -155,7 +155,7 @@ namespace ControlConsole {
         /// </summary>
         private void BtnDacClick(object sender, RoutedEventArgs e) {
             if (dacgui == null || !dacgui.IsLoaded) {
-                dacgui = new DACGUI(propAccess) { Owner = (Window)ControlConsoleGUI.MainForm };
+                dacgui = new DACGUI(propAccess) { Owner = ControlConsoleGUI.MainForm };
             }
             dacgui.Show();
             dacgui.Activate();
@@ -163,7 +163,7 @@ namespace ControlConsole {
 
         private void BtnSpii2CClick(object sender, RoutedEventArgs e) {
             if (csgui == null || !csgui.IsLoaded) {
-                csgui = new ControlStatusPCM5142GUI(propAccess) { Owner = (Window)ControlConsoleGUI.MainForm };
+                csgui = new ControlStatusPCM5142GUI(propAccess) { Owner = ControlConsoleGUI.MainForm };
             }
             csgui.Show();
             csgui.Activate();
@@ -171,7 +171,7 @@ namespace ControlConsole {
 
         private void BtnGPIOClick(object sender, RoutedEventArgs e) {
             if (gpiocgui == null || !gpiocgui.IsLoaded) {
-                gpiocgui = new GPIOControlPCM5142GUI(propAccess) { Owner = (Window)ControlConsoleGUI.MainForm };
+                gpiocgui = new GPIOControlPCM5142GUI(propAccess) { Owner = ControlConsoleGUI.MainForm };
             }
             gpiocgui.Show();
             gpiocgui.Activate();
@@ -179,7 +179,7 @@ namespace ControlConsole {
 
         private void BtnPllClockClick(object sender, RoutedEventArgs e) {
             if (ctgui == null || !ctgui.IsLoaded) {
-                ctgui = new ClockTreePCM5142GUI(propAccess) { Owner = (Window)ControlConsoleGUI.MainForm };
+                ctgui = new ClockTreePCM5142GUI(propAccess) { Owner = ControlConsoleGUI.MainForm };
             }
             ctgui.Show();
             ctgui.Activate();
