@@ -136,10 +136,10 @@ namespace CalteZa.Common
         /// </remarks>
         /// <param name="value">The value of the <b>QFixed</b> to create.</param>
         public QFixed(float value)
-            : base(1, 31, value)
+            : base(defaultQFixedWholeBits, defaultQFixedFractionBits, value)
         {
             // The float constructor always uses Q1.31, but it marks the size as not default.
-            this.size = 32;
+            this.size = defaultQFixedWholeBits + defaultQFixedFractionBits;
             this.qValue = defaultQFixedFractionBits;
             this.usedDefaultSize = false;
         }

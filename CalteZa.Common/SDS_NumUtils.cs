@@ -131,7 +131,7 @@ namespace CalteZa.Common
             short parsedValue;
             bool parsed = Int16.TryParse(s, NumberStyles.Integer,
                 NumberFormatInfo.InvariantInfo, out parsedValue);
-            if ((parsedValue > 32767) || (parsedValue < -32768))
+            if ((parsedValue > Int16.MaxValue) || (parsedValue < Int16.MinValue))
             {
                 parsed = false;
             }
@@ -154,7 +154,7 @@ namespace CalteZa.Common
             sbyte parsedValue;
             bool parsed = SByte.TryParse(s, NumberStyles.Integer,
                 NumberFormatInfo.InvariantInfo, out parsedValue);
-            if ((parsedValue > 127) || (parsedValue < -128))
+            if ((parsedValue > SByte.MaxValue) || (parsedValue < SByte.MinValue))
             {
                 parsed = false;
             }
