@@ -137,17 +137,17 @@ namespace ControlConsole
             pcbKnobImage.MouseWheel += ImageMouseWheel;
             pcbKnobImage.MouseEnter += PcbKnobImageMouseEnter;
 
-            minVal = int.Parse("0");
-            maxVal = int.Parse("64");
-            string pcp = pAccess.GetFrameworkComponent();
-            int cw = int.Parse(pAccess.GetPropertyValue(pcp, "CoefWidth"));
-            int cdqw = int.Parse(pAccess.GetPropertyValue(pcp, "CoefDefaultQ"));
-            double aux = cdqw > 1 ? Math.Pow(2, (cw - cdqw - 1)) : 0;
+            minVal = 0;
+            maxVal = 64;
+            string framework = pAccess.GetFrameworkComponent();
+            int coefWidth = int.Parse(pAccess.GetPropertyValue(framework, "CoefWidth"));
+            int coefDefaultQ = int.Parse(pAccess.GetPropertyValue(framework, "CoefDefaultQ"));
+            double integerRange = coefDefaultQ > 1 ? Math.Pow(2, (coefWidth - coefDefaultQ - 1)) : 0;
             // The largest fixed-point value for the framework's coefficient format: 2^(CoefWidth -
             // CoefDefaultQ - 1) minus one least step 2^-CoefDefaultQ. For example CoefWidth 24 and
             // CoefDefaultQ 22 give 2 - 0.25e-6, about 1.99999976. When CoefDefaultQ is 1 or less
             // the power term is 0, so the result is negative.
-            this.maxFixed = aux - (1 / Math.Pow(2, cdqw));
+            this.maxFixed = integerRange - (1 / Math.Pow(2, coefDefaultQ));
 
             //Obtains the lesser of both max fixed values
             double maxFixedCompare = Convert.ToDouble((1 / new decimal(64)) * maxVal);
@@ -173,7 +173,7 @@ namespace ControlConsole
             this.PropValue = (int)(decimal.Parse(propValue, CultureInfo.InvariantCulture) * (64));
             // The image index is offset by |minVal|. Since minVal is 0 here, index = PropValue,
             // and imageFile needs a {0} placeholder for the frame number.
-            int valueMin = Math.Abs(this.minVal) + this.PropValue;
+            int frameIndex = Math.Abs(this.minVal) + this.PropValue;
 
 
             this.txtValue.MaxValue = maxFixed;
@@ -184,7 +184,7 @@ namespace ControlConsole
 
 
 
-            this.pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(this.imageFile, valueMin)));
+            this.pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(this.imageFile, frameIndex)));
             // This runs before propTimer exists, so the initial sync only updates the image and
             // raises PropertyChange. Nothing is written back to the property.
             SetPropertyValue();
@@ -230,9 +230,9 @@ namespace ControlConsole
                 // An outside change only redraws the knob. It does not restart the timer or raise
                 // PropertyChange, so it is not written back again.
                 PropValue = (int)(decimal.Parse(data.Value, CultureInfo.InvariantCulture) * (64));
-                int valueMin = Math.Abs(minVal) + PropValue;
+                int frameIndex = Math.Abs(minVal) + PropValue;
 
-                pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(imageFile, valueMin)));
+                pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(imageFile, frameIndex)));
             }
             else
                 if (data.PropertyName == enablePropertyName)
@@ -324,8 +324,8 @@ namespace ControlConsole
                 this.propTimer.Start();
             // The image, the timer and the PropertyChange event are all driven from PropValue, so
             // set PropValue before calling this.
-            int valueMin = Math.Abs(minVal) + PropValue;
-            this.pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(imageFile, valueMin)));
+            int frameIndex = Math.Abs(minVal) + PropValue;
+            this.pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(imageFile, frameIndex)));
             this.OnPropertyChange(this, new KnobPropertyChangeEventArgs(this.instanceName, this.PropName, this.PropValue));
         }
 
@@ -467,9 +467,9 @@ namespace ControlConsole
             // reduces to -min - |value|, which is not the same expression. The frame index is this
             // result divided by delta, then truncated.
             double valueRot = (maxValCustom - minValCustom) - (this.PropValueCustom < 0 ? maxValCustom + Math.Abs(PropValueCustom) : maxValCustom - PropValueCustom);
-            int valueMin = (int)(valueRot / deltaCustom);
+            int frameIndex = (int)(valueRot / deltaCustom);
 
-            this.pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(this.imageFile, valueMin)));
+            this.pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(this.imageFile, frameIndex)));
             SetPropertyValueCustom();
 
             // The custom knob waits 500 ms after the last change before writing, compared with 100
@@ -507,9 +507,9 @@ namespace ControlConsole
 
             double valueRot = (maxValCustom - minValCustom) - (this.PropValueCustom < 0 ? maxValCustom + Math.Abs(PropValueCustom) : maxValCustom - PropValueCustom);
 
-            int valueMin = (int)(valueRot / deltaCustom);
+            int frameIndex = (int)(valueRot / deltaCustom);
 
-            pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(imageFile, valueMin)));
+            pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(imageFile, frameIndex)));
         }
         #endregion
 
@@ -596,9 +596,9 @@ namespace ControlConsole
 
             double valueRot = (maxValCustom - minValCustom) - (this.PropValueCustom < 0 ? maxValCustom + Math.Abs(PropValueCustom) : maxValCustom - PropValueCustom);
 
-            int valueMin = (int)(valueRot / deltaCustom);
+            int frameIndex = (int)(valueRot / deltaCustom);
 
-            this.pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(imageFile, valueMin)));
+            this.pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(imageFile, frameIndex)));
             this.OnPropertyChangeCustom(this, new CustomKnobPropertyChangeEventArgs(this.instanceName, this.PropName, this.PropValueCustom));
         }
 
@@ -776,9 +776,9 @@ namespace ControlConsole
 
                     double valueRot = (maxValCustom - minValCustom) - (this.PropValueCustom < 0 ? maxValCustom + Math.Abs(PropValueCustom) : maxValCustom - PropValueCustom);
 
-                    int valueMin = (int)(valueRot / deltaCustom);
+                    int frameIndex = (int)(valueRot / deltaCustom);
 
-                    pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(imageFile, valueMin)));
+                    pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(imageFile, frameIndex)));
                     SetPropertyValueCustom();
                     SetToolTipCustom();
                 }
@@ -790,9 +790,9 @@ namespace ControlConsole
                     // The text box value is converted to 1/64 steps, truncating. Its MinValue and
                     // MaxValue limit what can be entered.
                     PropValue = (int)(((decimal)(double)txtValue.Value) * (64));
-                    int valueMin = Math.Abs(minVal) + PropValue;
+                    int frameIndex = Math.Abs(minVal) + PropValue;
 
-                    pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(imageFile, valueMin)));
+                    pcbKnobImage.Source = new BitmapImage(new Uri(string.Format(imageFile, frameIndex)));
                     SetPropertyValue();
                     SetToolTip();
                 }
