@@ -167,7 +167,7 @@ namespace ControlConsole
             i2cHandler.I2C = ConfigFactory.GetII2C(Enums.USBTypeFromString(strUSBType), bDefault, deviceType);
             // A null adapter or a nonzero DeviceConnect result is treated as no connection. Every
             // status label shows that state and no read is tried.
-            if (i2cHandler.I2C == null || i2cHandler.I2C.DeviceConnect() != 0)
+            if (i2cHandler.I2C == null || i2cHandler.I2C.DeviceConnect() != I2CStatus.SUCCESS)
             {
                 this.lblLeft1.Content = "No Connection";
                 this.lblLeft1.Foreground = Brushes.Red;
@@ -206,7 +206,7 @@ namespace ControlConsole
             // Reads one byte from register 0x5A. Bits 4 to 0 are Left stage 1, Left stage 2, Right
             // stage 1, Right stage 2 and Shifter; a clear bit means no overflow. For example, 0x11
             // flags Left stage 1 and the Shifter.
-            if (i2cHandler.I2CRead(0x00, 0x5A, 1, ref input) == 0)
+            if (i2cHandler.I2CRead(0x00, 0x5A, 1, ref input) == I2CStatus.SUCCESS)
             {
                 b = ((input[0] & 0x10) >> 4 == 0);
                 this.lblLeft1.Content = (b ? "No overflow" : "Overflow");
@@ -240,7 +240,7 @@ namespace ControlConsole
             }
             // Reads register 0x0A. Bit n goes to lblGpio n, e.g. 0x81 shows GPIO7 and GPIO0 as 1.
             // The same buffer is reused, so a failed read can leave the earlier byte in it.
-            if (i2cHandler.I2CRead(0x00, 0x0A, 1, ref input) == 0)
+            if (i2cHandler.I2CRead(0x00, 0x0A, 1, ref input) == I2CStatus.SUCCESS)
             {
                 b = ((input[0] & 0x01) == 0);
                 this.lblGpio0.Content = (b ? "0" : "1");
