@@ -538,17 +538,17 @@ namespace ControlConsole
 
                 #region X Label
                 //Draw Horizontal Label
-                int calculator = (int)Max.X / 2;
+                int centerPoint = (int)Max.X / 2;
                 dc.DrawText(
                     new FormattedText(XAxisLabel,
                     CultureInfo.CurrentCulture,
                     FlowDirection.LeftToRight,
-                    new Typeface(new FontFamily("Times New Roman"), FontStyles.Normal, FontWeights.Black, FontStretches.Normal), fontSize, whiteBrush), new Point(calculator, Max.Y - 28));
+                    new Typeface(new FontFamily("Times New Roman"), FontStyles.Normal, FontWeights.Black, FontStretches.Normal), fontSize, whiteBrush), new Point(centerPoint, Max.Y - 28));
                 #endregion
 
                 #region Y Label
                 //Draw Vertical Label
-                calculator = (int)Max.Y / 2;
+                centerPoint = (int)Max.Y / 2;
                 RotateTransform rotate = new RotateTransform()
                 {
                     Angle = 270
@@ -560,7 +560,7 @@ namespace ControlConsole
                     new FormattedText(YAxisLabel,
                     CultureInfo.CurrentCulture,
                     FlowDirection.LeftToRight,
-                    new Typeface(new FontFamily("Times New Roman"), FontStyles.Normal, FontWeights.Black, FontStretches.Normal), fontSize, whiteBrush), new Point(-calculator - 28, 0));
+                    new Typeface(new FontFamily("Times New Roman"), FontStyles.Normal, FontWeights.Black, FontStretches.Normal), fontSize, whiteBrush), new Point(-centerPoint - 28, 0));
                 dc.Pop();
                 #endregion
 

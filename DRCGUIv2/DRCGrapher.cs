@@ -84,7 +84,7 @@ namespace ControlConsole
         /// </summary>
         public Canvas NewCanvas(double threshold, double offset)
         {
-            Canvas pen = new Canvas()
+            Canvas plotCanvas = new Canvas()
             {
                 Visibility = Visibility.Hidden,
                 ToolTip = new ToolTip()
@@ -105,11 +105,11 @@ namespace ControlConsole
                 VerticalAlignment = VerticalAlignment.Top,
                 HorizontalAlignment = HorizontalAlignment.Left
             };
-            pen.Children.Add(ellipse);
+            plotCanvas.Children.Add(ellipse);
             // Every marker, including the gain graph's, is parented to graphPanel.MainGrid. A
             // Canvas can have only one parent, so it cannot also be added elsewhere.
-            graphPanel.MainGrid.Children.Add(pen);
-            return pen;
+            graphPanel.MainGrid.Children.Add(plotCanvas);
+            return plotCanvas;
         }
     }
 }

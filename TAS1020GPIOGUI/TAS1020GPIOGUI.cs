@@ -66,13 +66,13 @@ namespace ControlConsole
             var ii2c = ConfigFactory.GetII2C(USBType.HydraBoard, 0x30, "AIC3262");
             if (ii2c.ControllerConnect() == I2CStatus.SUCCESS)
             {
-                var page = ii2c.ControlGPIO(0, 0b_0000_0100);
-                page = ii2c.ControlGPIO(0, 0b_0000_0011);
+                var gpioResult = ii2c.ControlGPIO(0, 0b_0000_0100);
+                gpioResult = ii2c.ControlGPIO(0, 0b_0000_0011);
                 // Bank 0 shows only bits 6..0, so bit 7 of the value read is never displayed.
-                SetBitsBank0(page);
+                SetBitsBank0(gpioResult);
                 // Refresh runs the three reads in order, so after a refresh this label holds the
                 // ReadBank2 text.
-                lblStatus.Content = string.Format("ReadBank0: 0x{0}", page.ToString("X"));
+                lblStatus.Content = string.Format("ReadBank0: 0x{0}", gpioResult.ToString("X"));
             }
         }
         private void ReadBank1()
@@ -80,10 +80,10 @@ namespace ControlConsole
             var ii2c = ConfigFactory.GetII2C(USBType.HydraBoard, 0x30, "AIC3262");
             if (ii2c.ControllerConnect() == I2CStatus.SUCCESS)
             {
-                var page = ii2c.ControlGPIO(1, 0b_0000_0100);
-                page = ii2c.ControlGPIO(0, 0b_0000_0011);
-                SetBitsBank1(page);
-                lblStatus.Content = string.Format("ReadBank1: 0x{0}", page.ToString("X"));
+                var gpioResult = ii2c.ControlGPIO(1, 0b_0000_0100);
+                gpioResult = ii2c.ControlGPIO(0, 0b_0000_0011);
+                SetBitsBank1(gpioResult);
+                lblStatus.Content = string.Format("ReadBank1: 0x{0}", gpioResult.ToString("X"));
             }
         }
         private void ReadBank2()
@@ -93,10 +93,10 @@ namespace ControlConsole
             {
                 // Only bits 5..0 of bank 2 are displayed, so the top two bits of the value read
                 // are dropped.
-                var page = ii2c.ControlGPIO(0b_0000_0010, 0b_0000_0100);
-                page = ii2c.ControlGPIO(0, 0b_0000_0011);
-                SetBitsBank2(page);
-                lblStatus.Content = string.Format("ReadBank2: 0x{0}", page.ToString("X"));
+                var gpioResult = ii2c.ControlGPIO(0b_0000_0010, 0b_0000_0100);
+                gpioResult = ii2c.ControlGPIO(0, 0b_0000_0011);
+                SetBitsBank2(gpioResult);
+                lblStatus.Content = string.Format("ReadBank2: 0x{0}", gpioResult.ToString("X"));
             }
         }
         /// <summary>
@@ -109,11 +109,11 @@ namespace ControlConsole
             if (ii2c.ControllerConnect() == I2CStatus.SUCCESS)
             {
                 var value = GetBitsBank0();
-                var page = ii2c.ControlGPIO(0, 0b_0000_0100);
-                page = ii2c.ControlGPIO(value, 0b_0000_0010);
+                var gpioResult = ii2c.ControlGPIO(0, 0b_0000_0100);
+                gpioResult = ii2c.ControlGPIO(value, 0b_0000_0010);
                 // The status shows the value sent, not a read-back. Refresh then overwrites the
                 // label with the ReadBank2 text.
-                lblStatus.Content = string.Format(page == 1 ? "Write Failed: 0x{0}" : "Write Passed: 0x{0}", value.ToString("X"));
+                lblStatus.Content = string.Format(gpioResult == 1 ? "Write Failed: 0x{0}" : "Write Passed: 0x{0}", value.ToString("X"));
                 Refresh();
             }
         }
@@ -123,9 +123,9 @@ namespace ControlConsole
             if (ii2c.ControllerConnect() == I2CStatus.SUCCESS)
             {
                 var value = GetBitsBank1();
-                var page = ii2c.ControlGPIO(1, 0b_0000_0100);
-                page = ii2c.ControlGPIO(value, 0b_0000_0010);
-                lblStatus.Content = string.Format(page == 1 ? "Write Failed: 0x{0}" : "Write Passed: 0x{0}", value.ToString("X"));
+                var gpioResult = ii2c.ControlGPIO(1, 0b_0000_0100);
+                gpioResult = ii2c.ControlGPIO(value, 0b_0000_0010);
+                lblStatus.Content = string.Format(gpioResult == 1 ? "Write Failed: 0x{0}" : "Write Passed: 0x{0}", value.ToString("X"));
                 Refresh();
             }
         }
@@ -135,9 +135,9 @@ namespace ControlConsole
             if (ii2c.ControllerConnect() == I2CStatus.SUCCESS)
             {
                 var value = GetBitsBank2();
-                var page = ii2c.ControlGPIO(2, 0b_0000_0100);
-                page = ii2c.ControlGPIO(value, 0b_0000_0010);
-                lblStatus.Content = string.Format(page == 1 ? "Write Failed: 0x{0}" : "Write Passed: 0x{0}", value.ToString("X"));
+                var gpioResult = ii2c.ControlGPIO(2, 0b_0000_0100);
+                gpioResult = ii2c.ControlGPIO(value, 0b_0000_0010);
+                lblStatus.Content = string.Format(gpioResult == 1 ? "Write Failed: 0x{0}" : "Write Passed: 0x{0}", value.ToString("X"));
                 Refresh();
             }
         }
@@ -176,39 +176,39 @@ namespace ControlConsole
             var bits = Convert.ToString(value, 2);
             // Using the invariant culture keeps the digit parsing independent of the user's
             // locale.
-            var reg21Values = bits.PadLeft(8, '0').Select(c => int.Parse(c.ToString(CultureInfo.InvariantCulture))).ToArray();
-            txtB6.Value = reg21Values[1];
-            txtB5.Value = reg21Values[2];
-            txtB4.Value = reg21Values[3];
-            txtB3.Value = reg21Values[4];
-            txtB2.Value = reg21Values[5];
-            txtB1.Value = reg21Values[6];
-            txtB0.Value = reg21Values[7];
+            var bitValues = bits.PadLeft(8, '0').Select(c => int.Parse(c.ToString(CultureInfo.InvariantCulture))).ToArray();
+            txtB6.Value = bitValues[1];
+            txtB5.Value = bitValues[2];
+            txtB4.Value = bitValues[3];
+            txtB3.Value = bitValues[4];
+            txtB2.Value = bitValues[5];
+            txtB1.Value = bitValues[6];
+            txtB0.Value = bitValues[7];
         }
         private void SetBitsBank1(int value)
         {
             var bits = Convert.ToString(value, 2);
-            var reg21Values = bits.PadLeft(8, '0').Select(c => int.Parse(c.ToString(CultureInfo.InvariantCulture))).ToArray();
-            txtB1_7.Value = reg21Values[0];
-            txtB1_6.Value = reg21Values[1];
-            txtB1_5.Value = reg21Values[2];
-            txtB1_4.Value = reg21Values[3];
-            txtB1_3.Value = reg21Values[4];
-            txtB1_2.Value = reg21Values[5];
-            txtB1_1.Value = reg21Values[6];
-            txtB1_0.Value = reg21Values[7];
+            var bitValues = bits.PadLeft(8, '0').Select(c => int.Parse(c.ToString(CultureInfo.InvariantCulture))).ToArray();
+            txtB1_7.Value = bitValues[0];
+            txtB1_6.Value = bitValues[1];
+            txtB1_5.Value = bitValues[2];
+            txtB1_4.Value = bitValues[3];
+            txtB1_3.Value = bitValues[4];
+            txtB1_2.Value = bitValues[5];
+            txtB1_1.Value = bitValues[6];
+            txtB1_0.Value = bitValues[7];
         }
         private void SetBitsBank2(int value)
         {
             var bits = Convert.ToString(value, 2);
             // Indices 0 and 1 are skipped because bank 2 has only bits 5..0.
-            var reg21Values = bits.PadLeft(8, '0').Select(c => int.Parse(c.ToString(CultureInfo.InvariantCulture))).ToArray();
-            txtB2_5.Value = reg21Values[2];
-            txtB2_4.Value = reg21Values[3];
-            txtB2_3.Value = reg21Values[4];
-            txtB2_2.Value = reg21Values[5];
-            txtB2_1.Value = reg21Values[6];
-            txtB2_0.Value = reg21Values[7];
+            var bitValues = bits.PadLeft(8, '0').Select(c => int.Parse(c.ToString(CultureInfo.InvariantCulture))).ToArray();
+            txtB2_5.Value = bitValues[2];
+            txtB2_4.Value = bitValues[3];
+            txtB2_3.Value = bitValues[4];
+            txtB2_2.Value = bitValues[5];
+            txtB2_1.Value = bitValues[6];
+            txtB2_0.Value = bitValues[7];
         }
         /// <summary>
         /// Set uses mode 0b000 with the checked bits as the mask. Only the checked bits are sent,
@@ -221,9 +221,9 @@ namespace ControlConsole
             if (ii2c.ControllerConnect() == I2CStatus.SUCCESS)
             {
                 var value = GetCheckBitsBank0();
-                var page = ii2c.ControlGPIO(0, 0b_0000_0100);
-                page = ii2c.ControlGPIO(value, 0b_0000_0000);
-                lblStatus.Content = string.Format(page == 1 ? "Set Failed: 0x{0}" : "Set Passed: 0x{0}", value.ToString("X"));
+                var gpioResult = ii2c.ControlGPIO(0, 0b_0000_0100);
+                gpioResult = ii2c.ControlGPIO(value, 0b_0000_0000);
+                lblStatus.Content = string.Format(gpioResult == 1 ? "Set Failed: 0x{0}" : "Set Passed: 0x{0}", value.ToString("X"));
                 Refresh();
             }
         }
@@ -233,9 +233,9 @@ namespace ControlConsole
             if (ii2c.ControllerConnect() == I2CStatus.SUCCESS)
             {
                 var value = GetCheckBitsBank1();
-                var page = ii2c.ControlGPIO(1, 0b_0000_0100);
-                page = ii2c.ControlGPIO(value, 0b_0000_0000);
-                lblStatus.Content = string.Format(page == 1 ? "Set Failed: 0x{0}" : "Set Passed: 0x{0}", value.ToString("X"));
+                var gpioResult = ii2c.ControlGPIO(1, 0b_0000_0100);
+                gpioResult = ii2c.ControlGPIO(value, 0b_0000_0000);
+                lblStatus.Content = string.Format(gpioResult == 1 ? "Set Failed: 0x{0}" : "Set Passed: 0x{0}", value.ToString("X"));
                 Refresh();
             }
         }
@@ -245,9 +245,9 @@ namespace ControlConsole
             if (ii2c.ControllerConnect() == I2CStatus.SUCCESS)
             {
                 var value = GetCheckBitsBank2();
-                var page = ii2c.ControlGPIO(2, 0b_0000_0100);
-                page = ii2c.ControlGPIO(value, 0b_0000_0000);
-                lblStatus.Content = string.Format(page == 1 ? "Set Failed: 0x{0}" : "Set Passed: 0x{0}", value.ToString("X"));
+                var gpioResult = ii2c.ControlGPIO(2, 0b_0000_0100);
+                gpioResult = ii2c.ControlGPIO(value, 0b_0000_0000);
+                lblStatus.Content = string.Format(gpioResult == 1 ? "Set Failed: 0x{0}" : "Set Passed: 0x{0}", value.ToString("X"));
                 Refresh();
             }
         }
@@ -261,9 +261,9 @@ namespace ControlConsole
             if (ii2c.ControllerConnect() == I2CStatus.SUCCESS)
             {
                 var value = GetCheckBitsBank0();
-                var page = ii2c.ControlGPIO(0, 0b_0000_0100);
-                page = ii2c.ControlGPIO(value, 0b_0000_0001);
-                lblStatus.Content = string.Format(page == 1 ? "Clear Failed: 0x{0}" : "Clear Passed: 0x{0}", value.ToString("X"));
+                var gpioResult = ii2c.ControlGPIO(0, 0b_0000_0100);
+                gpioResult = ii2c.ControlGPIO(value, 0b_0000_0001);
+                lblStatus.Content = string.Format(gpioResult == 1 ? "Clear Failed: 0x{0}" : "Clear Passed: 0x{0}", value.ToString("X"));
                 Refresh();
             }
         }
@@ -273,9 +273,9 @@ namespace ControlConsole
             if (ii2c.ControllerConnect() == I2CStatus.SUCCESS)
             {
                 var value = GetCheckBitsBank1();
-                var page = ii2c.ControlGPIO(1, 0b_0000_0100);
-                page = ii2c.ControlGPIO(value, 0b_0000_0001);
-                lblStatus.Content = string.Format(page == 1 ? "Clear Failed: 0x{0}" : "Clear Passed: 0x{0}", value.ToString("X"));
+                var gpioResult = ii2c.ControlGPIO(1, 0b_0000_0100);
+                gpioResult = ii2c.ControlGPIO(value, 0b_0000_0001);
+                lblStatus.Content = string.Format(gpioResult == 1 ? "Clear Failed: 0x{0}" : "Clear Passed: 0x{0}", value.ToString("X"));
                 Refresh();
             }
         }
@@ -285,9 +285,9 @@ namespace ControlConsole
             if (ii2c.ControllerConnect() == I2CStatus.SUCCESS)
             {
                 var value = GetCheckBitsBank2();
-                var page = ii2c.ControlGPIO(2, 0b_0000_0100);
-                page = ii2c.ControlGPIO(value, 0b_0000_0001);
-                lblStatus.Content = string.Format(page == 1 ? "Clear Failed: 0x{0}" : "Clear Passed: 0x{0}", value.ToString("X"));
+                var gpioResult = ii2c.ControlGPIO(2, 0b_0000_0100);
+                gpioResult = ii2c.ControlGPIO(value, 0b_0000_0001);
+                lblStatus.Content = string.Format(gpioResult == 1 ? "Clear Failed: 0x{0}" : "Clear Passed: 0x{0}", value.ToString("X"));
                 Refresh();
             }
         }
