@@ -355,11 +355,11 @@ namespace DRCGUI
         /// </summary>
         private int GetY(Point start, Point end, int x)
         {
-            double x0 = start.Y;
-            double x1 = end.Y;
-            double y0 = (double)start.X;
-            double y1 = (double)end.X;
-            double slope = (x1 - x0) / (y1 - y0);
+            double y1 = start.Y;
+            double y2 = end.Y;
+            double x1 = (double)start.X;
+            double x2 = (double)end.X;
+            double slope = (y2 - y1) / (x2 - x1);
             double constant = -(slope * start.X - start.Y);
             double value = slope * (double)x + constant;
             return (int)Math.Round(value);
@@ -392,14 +392,14 @@ namespace DRCGUI
         /// </summary>
         private Point GetValidPoint(Point ptLBeg, Point ptLEnd, int saturationLevel)
         {
-            double x0 = ptLBeg.X;
-            double x1 = ptLBeg.Y;
-            double y0 = ptLEnd.X;
-            double y1 = ptLEnd.Y;
-            double slope = (y1 - x1) / (y0 - x0);
+            double x1 = ptLBeg.X;
+            double y1 = ptLBeg.Y;
+            double x2 = ptLEnd.X;
+            double y2 = ptLEnd.Y;
+            double slope = (y2 - y1) / (x2 - x1);
             if (double.IsInfinity(slope))
                 slope = 0;
-            double constant = x1 - slope * x0;
+            double constant = y1 - slope * x1;
             double returnX = slope == 0 ? 0 : (-saturationLevel + constant)/-slope;
             return new Point((int)Math.Round(returnX), saturationLevel);
         }
