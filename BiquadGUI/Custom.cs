@@ -64,14 +64,14 @@ namespace ControlConsole
         /// </summary>
         public static FilterCoefficients  CalculateCoefficients(double fc, double bandwidth, double samplerate)
         {
-            double RdSampPeriod = (2.0 * fc - bandwidth) / 2.0;
-            double RdCorrection = 2.0 * fc - RdSampPeriod;
-            double RdCalOmega2 = 2.0 * Math.PI * RdCorrection / samplerate;
-            double RdCalOmega1 = 2.0 * Math.PI * RdSampPeriod / samplerate;
+            double RdLowerEdge = (2.0 * fc - bandwidth) / 2.0;
+            double RdUpperEdge = 2.0 * fc - RdLowerEdge;
+            double RdCalOmega2 = 2.0 * Math.PI * RdUpperEdge / samplerate;
+            double RdCalOmega1 = 2.0 * Math.PI * RdLowerEdge / samplerate;
             // Geometric mean of the edge frequencies. Both edges must be positive, so bandwidth
             // must stay below 2·fc or Sqrt returns NaN.
-            double RdCalOmegaAtanhLog = Math.Sqrt(RdCalOmega1 * RdCalOmega2);
-            double RdBWTanPi = Math.Tan(RdCalOmegaAtanhLog / 2);
+            double RdCentreOmega = Math.Sqrt(RdCalOmega1 * RdCalOmega2);
+            double RdBWTanPi = Math.Tan(RdCentreOmega / 2);
             // Bandwidth of zero makes the tangent zero and this term infinite, which turns the
             // coefficients into NaN.
             double RdCtanBw = (1.0 / Math.Tan((RdCalOmega2 - RdCalOmega1) / 2.0) * RdBWTanPi);
