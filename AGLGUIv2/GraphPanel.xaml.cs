@@ -125,8 +125,7 @@ namespace ControlConsole
                 midPoint = (int)(Max.Y / 2);
                 RotateTransform rot = new RotateTransform();
                 rot.Angle = 270;
-                var rotT = rot;
-                dc.PushTransform(rotT);
+                dc.PushTransform(rot);
                 dc.DrawText(new FormattedText(YAxisLabel, CultureInfo.CurrentCulture, FlowDirection.LeftToRight,
                      new Typeface(new FontFamily("Segoe UI"), FontStyles.Normal, FontWeights.Normal, FontStretches.Normal),
                      fontSize,
