@@ -1,5 +1,5 @@
 using System;
-using System.Threading;
+using System.Windows;
 using CalteZa.Common;
 using CalteZa.Gde;
 
@@ -53,41 +53,40 @@ namespace ControlConsole
 		}
 
 		/// <summary>
-		/// If the first ApplyHelper throws, this waits up to 30 one-second polls for the window to
-		/// load. It then retries once if the window is loaded, and otherwise rethrows the first
-		/// error. A second failure propagates to the caller.
+		/// If the first ApplyHelper throws, this retries once: at once if the window is loaded,
+		/// and otherwise when it finishes loading. A second failure propagates.
 		/// </summary>
 		public void Apply()
 		{
 			if (FormMain != null)
 			{
                 bool success = true;
-                Exception firstError = null;
                 
                 try
                 {
                     FormMain.ApplyHelper(false);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     SDS_Debug.Print("Did not apply Biquad GUI on first try...");
-                    firstError = ex;
                     success = false;
                 }
                 if((!success) )
 				{
-					for (int i = 0; i < 30; i++)
-					{
-						if (!FormMain.IsLoaded)
-							Thread.Sleep(1000);
-					}
 					if (FormMain.IsLoaded)
 					{
                         FormMain.ApplyHelper(false);
 					}
 					else
 					{
-						throw firstError;
+						BiquadTab form = FormMain;
+						RoutedEventHandler onLoaded = null;
+						onLoaded = (s, e) =>
+						{
+							form.Loaded -= onLoaded;
+							form.ApplyHelper(false);
+						};
+						form.Loaded += onLoaded;
 					}
 				}
                 
