@@ -1446,15 +1446,19 @@ public int SetTargetIP(bool enableTCPCommunication, bool enableSPICommunication,
 
                 // Set the Page to 0
                 this.i2c.I2CLoggingComment = String.Format("//Setting Page: 0x{0:x}", bookByte[0]);
-                this.i2c.Write(false, 0, 1, bookByte);
-                // Store the new Book
-                this.i2c.targetState.Book = (byte)book;
-                // Up the page interally
-                this.i2c.targetState.Page = 0;
+                if (this.i2c.Write(false, 0, 1, bookByte) == I2CStatus.Success)
+                {
+                    // Up the page interally
+                    this.i2c.targetState.Page = 0;
+                }
 
                 // Set the Book
                 this.i2c.I2CLoggingComment = String.Format("//Setting Book: 0x{0:x}", pageByte[0]);
-                this.i2c.Write(false, 0x7F, 1, pageByte);
+                if (this.i2c.Write(false, 0x7F, 1, pageByte) == I2CStatus.Success)
+                {
+                    // Store the new Book
+                    this.i2c.targetState.Book = (byte)book;
+                }
             }
         }
 

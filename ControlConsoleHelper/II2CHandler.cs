@@ -103,13 +103,17 @@ namespace ControlConsole
                         return;
                     }
                     // Page 0 is written to register 0 first because the book register 0x7F is
-                    // written only after the page is reset to 0; the cached page is set to 0 to
-                    // match.
-                    I2C.Write(false, 0, 1, writeData2);
-                    I2C.targetState.Book = (byte)book;
-                    I2C.targetState.Page = 0;
+                    // written only after the page is reset to 0; the cached page and book are
+                    // set only once their writes succeed.
+                    if (I2C.Write(false, 0, 1, writeData2) == I2CStatus.SUCCESS)
+                    {
+                        I2C.targetState.Page = 0;
+                    }
 
-                    I2C.Write(false, 0x7F, 1, writeData);
+                    if (I2C.Write(false, 0x7F, 1, writeData) == I2CStatus.SUCCESS)
+                    {
+                        I2C.targetState.Book = (byte)book;
+                    }
                 }
             }
             catch (Exception ex)

@@ -76,6 +76,26 @@ namespace I2C.Tests
             Assert.AreEqual(AICCoefBuffer.Primary, i2c.targetState.DacBufferSelection);
         }
 
+        // A book switch that the device refused is made again at the next access.
+        [Test]
+        public void AicBookSwitchThatFailedIsMadeAgain()
+        {
+            II2C i2c = ConfigFactory.GetII2C(DeviceType.AIC3263);
+            i2c.Connect();
+            i2c.targetState.Device = DeviceType.AIC3263;
+            IPeeker peeker = ConfigFactory.GetIPeeker(DeviceType.AIC3263);
+            byte[] coef = { 0x00, 0x12, 0x34, 0x56 };
+            EvmBoard.Absent.Add(i2c.I2CDeviceAddress);
+            peeker.Poke(false, 0x10, coef, (byte)AICMemorySelect.DAC_COEFF);
+            EvmBoard.Absent.Clear();
+            peeker.Poke(false, 0x10, coef, (byte)AICMemorySelect.DAC_COEFF);
+
+            int book, page, reg;
+            new MemorySupport().GetBookPageAndRegister(DeviceType.AIC3263, 0x10, AICMemorySelect.DAC_COEFF, out book, out page, out reg);
+            Assert.AreNotEqual(0, book);
+            Assert.AreEqual(0x12, EvmBoard.Register(i2c.I2CDeviceAddress, book, page, reg));
+        }
+
         [TestCase((byte)TASMemorySelect.DspData, new byte[] { 0, 0, 0, 0, 0x20, 0, 0, 0 }, "1.0")]
         [TestCase((byte)TASMemorySelect.DspData, new byte[] { 0, 0, 0xFF, 0xFF, 0xF0, 0, 0, 0 }, "-0.5")]
         [TestCase((byte)TASMemorySelect.DspForegroundCoef, new byte[] { 0, 0, 0, 0, 0x0F, 0xC0, 0, 0 }, "-0.5")]
