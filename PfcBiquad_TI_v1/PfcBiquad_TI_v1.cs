@@ -56,10 +56,9 @@ namespace ControlConsole
                               {
                                   I2C = ConfigFactory.GetII2C(Enums.USBTypeFromString(useUSBStr), byteUSB, devName)
                               };
-            i2cHandler.I2C.TestMode = i2cHandler.I2C.TestMode | ControlConsoleGUI.MainForm.TestMode;
-
             if (i2cHandler.I2C != null)
             {
+                i2cHandler.I2C.TestMode = i2cHandler.I2C.TestMode | ControlConsoleGUI.MainForm.TestMode;
                 i2cHandler.I2C.ControllerConnect();
             }
             // Without a device connection nothing is written and no error is reported to the
