@@ -23,8 +23,14 @@ public class RCCD2Wrapper : IDisposable
 		Module1.rccd_close_rstream(opts, req);
 	}
 
-	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean t)
+	protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] Boolean t)
 	{
+		// Frees the block the constructor allocated; a second Dispose finds it gone.
+		if (req_sz != null)
+		{
+			Module1.delete(req_sz);
+			req_sz = null;
+		}
 	}
 
 	public void Dispose()

@@ -1,6 +1,7 @@
 // Stand-in for the native rccd2 library that RCCD2Wrapper (095) wraps: the global functions
-// (Module1: operator new, rccd_close_rstream) and the option/request structures. Only what the
-// wrapper calls. Memory comes from the process heap; closing a stream marks the request closed.
+// (Module1: operator new and delete, rccd_close_rstream) and the option/request structures. Only
+// what the wrapper calls. Memory comes from the process heap; closing a stream marks the request
+// closed.
 using System.Runtime.InteropServices;
 
 public struct rccd_options
@@ -25,6 +26,12 @@ public static unsafe class Module1
             p[i] = 0;
         }
         return p;
+    }
+
+    /// <summary>The native operator delete: frees memory that @new returned.</summary>
+    public static void delete(void* p)
+    {
+        Marshal.FreeHGlobal((System.IntPtr)p);
     }
 
     /// <summary>Closes the result stream of a request; a null request has nothing open.</summary>
