@@ -325,7 +325,7 @@ namespace DRCGUI
                 var index = currentInstance.InstanceNumber - 1;
 
                 var cmb = sender as ComboBox;
-                if (cmb != null && cmb.SelectedIndex != index)
+                if (cmb != null && cmb.SelectedIndex != index && validate())
                 {
                     ApplyFormulaTimeConstants(currentInstance.InstanceNumber);
                     var scale = Frame.InstanceInfo.NumberOfBands;
@@ -360,20 +360,21 @@ namespace DRCGUI
 
         private bool validate()
         {
-            // Only emptiness is checked here; range limits are enforced later in GetErrors.
-            if (txtAttack.Text == "")
+            // Only emptiness (a lone '.' counts as empty) is checked here; range limits are
+            // enforced later in GetErrors.
+            if (txtAttack.Text == "" || txtAttack.Text == ".")
             {
                 MessageBox.Show("Enter the Attack Value", "DRC-GUI");
                 txtAttack.Focus();
                 return false;
             }
-            if (txtDecay.Text == "")
+            if (txtDecay.Text == "" || txtDecay.Text == ".")
             {
                 MessageBox.Show("Enter the Decay Value", "DRC-GUI");
                 txtDecay.Focus();
                 return false;
             }
-            if (txtEnergy.Text == "")
+            if (txtEnergy.Text == "" || txtEnergy.Text == ".")
             {
                 MessageBox.Show("Enter the Energy Value", "DRC-GUI");
                 txtEnergy.Focus();

@@ -96,14 +96,28 @@ namespace DRCGUI.Tests
             DRCGuiForm form = new DRCGuiForm("DRC2", pa, null, null, null);
             form.Show();
             Timer timer = new Timer { Interval = 200 };
-            string shown = null;
+            string shown = null, refused = null;
             timer.Tick += delegate
             {
+                // A lone '.' is refused as an empty box, with a message.
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box != null)
+                {
+                    refused = box.Text;
+                    box.Close();
+                    return;
+                }
                 FrmTimeConstants dlg = Application.OpenForms.OfType<FrmTimeConstants>().FirstOrDefault();
                 if (dlg == null || !dlg.Visible) return;
-                timer.Stop();
                 TextBox attack = Find<TextBox>(dlg, "txtAttack");
-                shown = attack.Text;
+                if (shown == null)
+                {
+                    shown = attack.Text;
+                    attack.Text = ".";
+                    dlg.BeginInvoke((MethodInvoker)Find<Button>(dlg, "btnOk").PerformClick);
+                    return;
+                }
+                timer.Stop();
                 attack.Text = "20";
                 Find<Button>(dlg, "btnOk").PerformClick();
             };
@@ -111,6 +125,7 @@ namespace DRCGUI.Tests
             Find<Button>(form, "btnTimeConstants").PerformClick();
 
             Assert.AreEqual("2", shown);
+            Assert.AreEqual("DRC-GUI", refused);
             Assert.AreEqual("10", pa.GetPropertyValue("DRC2", "B1_Attack"));
             Assert.AreEqual(0.002265004693079553, double.Parse(pa.GetPropertyValue("DRC2", "B1_aa"), CultureInfo.InvariantCulture), 1e-15);
             Assert.AreEqual("10", pa.GetPropertyValue("DRC2", "B2_Attack"));
