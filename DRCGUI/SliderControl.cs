@@ -272,7 +272,7 @@ namespace DRCGUI
             // Pixel Y of the value's centre; 0 when GetTickPos rejects the value.
             double a = GetTickPos(dPos);
 
-            rcThumbTmp = new Rectangle(rcChannel.Left - nThumbWidth / 2, (int)a + yD, nThumbWidth, nThumbHeight);
+            rcThumbTmp = new Rectangle(rcChannel.Left - nThumbWidth / 2, (int)a + (int)y1, nThumbWidth, nThumbHeight);
             Graphics dc = this.CreateGraphics();
 
             //Draws the thumb if it lies within the channel
@@ -462,9 +462,8 @@ namespace DRCGUI
         private void DrawText(Graphics dc)
         {
 
-            // The step is truncated to an integer here, so labels follow whole-number steps of
-            // TickFrequency.
-            for (int i = nMin; i <= nMax; i += (int)nTickFrequency)
+            // Labels step by TickFrequency, as the ticks in DrawTicks do.
+            for (double i = nMin; i <= nMax; i += nTickFrequency)
             {
                 int tickpos = (int)GetTickPos(i);
                 tickpos = tickpos + 1; 

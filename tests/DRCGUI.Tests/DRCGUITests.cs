@@ -77,6 +77,26 @@ namespace DRCGUI.Tests
             Assert.AreEqual(new Point(x, y), p);
         }
 
+        // Stepping the Offset 1 slider by key reaches its Max, and its own ticks at a fractional
+        // frequency paint.
+        [Test, Timeout(20000)]
+        public void OffsetSliderStepsToItsEnds()
+        {
+            DRCGuiForm form = new DRCGuiForm("DRC1", pa, null, null, null);
+            form.Show();
+            SliderControl slider = Find<SliderControl>(form, "sliderOffset");
+            MethodInfo processKey = typeof(SliderControl).GetMethod("ProcessKey", BindingFlags.NonPublic | BindingFlags.Instance);
+            for (int i = 0; i < 60; i++)
+            {
+                processKey.Invoke(slider, new object[] { slider, Keys.Up });
+            }
+            Assert.AreEqual("-30", Find<TextBox>(form, "txtOffset").Text);
+
+            slider.LetControlDrawTheTicMark = 1;
+            slider.TickFrequency = 0.5;
+            slider.Refresh();
+        }
+
         [Test]
         public void TimeConstantsConvertBothWays()
         {
