@@ -227,6 +227,8 @@ namespace CalteZa.Common
             device = dev;
             Processor = proc;
             memSupport = new MemorySupport();
+            // Each loop gets its own block, count and label names, so a program can hold several.
+            blockName = "Overlay_Block_" + blocks++;
         }
 
         public int Cycles
@@ -250,7 +252,7 @@ namespace CalteZa.Common
         public List<string> GetString()
         {
             List<string> ret = new List<string>();
-            string block_name = "Overlay_Block_0";
+            string block_name = blockName;
             string proc = Processor== Enums.AICTargetProcessor.ADC_miniDSP?"miniDSP_A":"miniDSP_D";
             // Integer division: an odd Cycles drops the remainder. OverlayGenerator guarantees an
             // even value.
@@ -281,6 +283,8 @@ namespace CalteZa.Common
 
             return ret;
         }
+        private static int blocks = 0;
+        private readonly string blockName;
         private MemorySupport memSupport;
         private int cycles;
         private Enums.DeviceType device;

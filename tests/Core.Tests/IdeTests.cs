@@ -51,14 +51,20 @@ namespace Core.Tests
 
         // Loop cost: acc_init, nop (+ a nop with a register pipeline phase), then count+2
         // (count+3) iterations of acc and jump; the nops fill the rest of the memory.
-        [TestCase(DeviceType.AIC3254, 8, 21, 3, "Overlay_Block_0_NopLoop 8 ")]
-        [TestCase(DeviceType.AIC3262B, 6, 20, 1, "Overlay_Block_0_NopLoop 8 ")]
+        // Each loop has its own codeblock, count and label.
+        [TestCase(DeviceType.AIC3254, 8, 21, 3, "_NopLoop 8 ")]
+        [TestCase(DeviceType.AIC3262B, 6, 20, 1, "_NopLoop 8 ")]
         public void OverlayLoopFillsCyclesExactly(DeviceType device, int memory, int cycles, int nops, string jump)
         {
             List<string> lines = new OverlayGenerator(memory, cycles, AICTargetProcessor.ADC, device).GetString();
+            List<string> other = new OverlayGenerator(memory, cycles, AICTargetProcessor.ADC, device).GetString();
             Assert.AreEqual(nops, lines.TakeWhile(l => l == "nop").Count());
             Assert.AreEqual(".endcodeblock", lines[nops]);
-            StringAssert.Contains(jump, lines.Last());
+            string block = lines[nops + 3].Split(' ')[1];
+            StringAssert.StartsWith("Overlay_Block_", block);
+            StringAssert.Contains(" " + block + "_Count =", lines[nops + 2]);
+            StringAssert.Contains(block + jump, lines.Last());
+            Assert.AreNotEqual(block, other[nops + 3].Split(' ')[1]);
             int loopCycles = lines.Count(l => l.StartsWith("acc_init") || l == "nop") - nops + 2 * int.Parse(jump.Split(' ')[1]);
             Assert.AreEqual(cycles, nops + loopCycles);
         }
