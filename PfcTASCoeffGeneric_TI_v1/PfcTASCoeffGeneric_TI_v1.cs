@@ -156,14 +156,12 @@ namespace ControlConsole
 
                                 string propValueStr;
                                 Int64 coefValue; 
-                                bool valueFound;
 
                                 // An IntegerConstant stores its number in the AssocProperty text
                                 // itself, not in a property, so that text is parsed as the value.
                                 if (type == "IntegerConstant")
                                 {
                                     propValueStr = assocProperty;
-                                    valueFound = true;
                                 }
                                 else
                                 {
@@ -176,17 +174,13 @@ namespace ControlConsole
                                         {
                                             throw new ArgumentException(assocProperty);
                                         }
-                                        valueFound = true;
                                     }
                                     catch (ArgumentException)
                                     {
                                         // If the assoc Property is not available, we still want to send zero
                                         propValueStr = "0";
                                         // A missing property still takes up its byte slot as zero.
-                                        // Because valueFound is false, its bytes are not added to
-                                        // total.
                                         type = "Int";
-                                        valueFound = false;
                                     }
                                 }
 
@@ -296,13 +290,9 @@ namespace ControlConsole
                                     coefValue >>= 8;
                                 }
 
-                                // Only items with a value read from a property or constant count
-                                // toward the length sent.
-                                if (valueFound)
-                                {
-                                    // Keep up with how many coefficients are being modified.
-                                    total += (byte)numBytes;
-                                }
+                                // Every item counts toward the length sent, a missing property
+                                // as its zero bytes.
+                                total += (byte)numBytes;
                             }
 
                             // Lists that contain no changed property are not written, which avoids

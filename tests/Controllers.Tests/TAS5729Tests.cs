@@ -76,6 +76,14 @@ namespace Controllers.Tests
             Assert.AreEqual(bytes, board.Read(register, length));
         }
 
+        // DRC2Enable, which DRC1 lacks, is sent as zero: the block keeps its full length.
+        [Test]
+        public void AMissingPropertyIsWrittenAsZero()
+        {
+            Board board = new Board("TAS5729").Set("DRC1", "DRCEnable", "Enabled");
+            CollectionAssert.AreEqual(new byte[] { 0, 0, 1, 0 }, EvmBoard.Subaddress(board.I2C.I2CDeviceAddress, 70));
+        }
+
         [Test]
         public void AnEnumNameOutsideTheMapIsRefused()
         {
