@@ -331,7 +331,7 @@ namespace CalteZa.Common
                                         controller.SetSlaveAddress();
                                     }
                                     byte tmpRegAddr = byte.Parse(m_rCmd.Groups["register"].ToString(), System.Globalization.NumberStyles.HexNumber);
-                                    int tmpReadRepeatLength = int.Parse(m_rCmd.Groups["length"].ToString(), System.Globalization.NumberStyles.Integer);
+                                    int tmpReadRepeatLength = int.Parse(m_rCmd.Groups["length"].ToString(), System.Globalization.NumberStyles.HexNumber);
                                     string tmpStrValidationData = m_rCmd.Groups["data"].ToString();
 
                                     // Convert Input string into integer byte array

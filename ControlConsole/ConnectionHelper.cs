@@ -667,6 +667,21 @@ namespace ControlConsole
                                 foreach (String stM in data.Trim().Split(new Char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
                                 {
                                     hex[0] = byte.Parse(stM, System.Globalization.NumberStyles.HexNumber);
+                                    // A full buffer is flushed before the byte is added.
+                                    if (len == output.Length)
+                                    {
+                                        stat = currentII2C.Write(false, addr, len, output);
+                                        if (stat != I2CStatus.NO_ERROR)
+                                        {
+                                            msg = string.Format("Write failed: Line: {0} Register: {1}.", lineNumber, addr);
+                                            MainForm.PrimarySetup.SendCallToTab("Direct I²C Access", "OutputError", ref msg);
+                                            msg = string.Format("Config execution failed.");
+                                            MainForm.PrimarySetup.SendCallToTab("Direct I²C Access", "OutputError", ref msg);
+                                            return;
+                                        }
+                                        addr += len;
+                                        len = 0;
+                                    }
                                     output[len++] = hex[0];
                                 }
                                 continue;
@@ -930,7 +945,7 @@ namespace ControlConsole
                                 byte addressA = byte.Parse(rCmdAIC_Match.Groups["register"].ToString(), System.Globalization.NumberStyles.HexNumber);
 
                                 // Length
-                                int length = int.Parse(rCmdAIC_Match.Groups["length"].ToString(), System.Globalization.NumberStyles.Integer);
+                                int length = int.Parse(rCmdAIC_Match.Groups["length"].ToString(), System.Globalization.NumberStyles.HexNumber);
 
                                 // Checking data
                                 String vData = rCmdAIC_Match.Groups["data"].ToString();

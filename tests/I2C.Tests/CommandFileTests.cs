@@ -59,6 +59,7 @@ namespace I2C.Tests
                 "> CC\n" +
                 "m 30 05 0F 3C\n" +
                 "r 30 06 1 BB\n" +
+                "r 30 05 0A 8E BB CC\n" +
                 "d 1\n");
 
             Assert.AreEqual(0x8E, EvmBoard.Register(0x30, 0, 1, 0x05));
