@@ -76,12 +76,8 @@ namespace PfcSystemControl_TI_v1
                     // from the device are kept.
                     data[0] = (byte)( (data[0] & 0x7F) | (volMute << 7) );
 
-                    // Bit 4 (fade) is only changed for values above zero, so a value of 0 clears
-                    // mute but leaves the fade bit as read.
-                    if (volfade>0)
-                    {                        
-                        data[0] = (byte)( (data[0] & 0xEF) | (volZero << 4) );    
-                    }
+                    // Bit 4 carries fade.
+                    data[0] = (byte)( (data[0] & 0xEF) | (volZero << 4) );    
 
                     i2c.I2C.Write(TAS5760VolumeSubAddr, TAS5760VolumeSize, data);                       
                     break;

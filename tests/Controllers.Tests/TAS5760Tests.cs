@@ -7,7 +7,7 @@ namespace Controllers.Tests
     {
         // 086: mute in bit 7 and fade in bit 4 of the volume control, speed in bit 5, gain in bit 3.
         [TestCase("VolFade", "3", 3, 0x01, 0x91)]
-        [TestCase("VolFade", "0", 3, 0x91, 0x11)]
+        [TestCase("VolFade", "0", 3, 0x91, 0x01)]
         [TestCase("VolSpeed", "1", 3, 0x01, 0x21)]
         [TestCase("VolGain", "1", 6, 0x04, 0x0C)]
         public void SystemControl(string property, string value, int register, int before, int after)
