@@ -106,10 +106,20 @@ namespace CalteZa.Common
 
         private static void SetRegistryValue(string keyname, byte value)
         {
-            var key = Registry.LocalMachine.OpenSubKey(PPS_REGISTRY_SUBKEY, true);
-            if (key == null)
+            RegistryKey key;
+            try
             {
-                key = Registry.LocalMachine.OpenSubKey(PPS_WIN7_REGISTRY_SUBKEY, true);
+                key = Registry.LocalMachine.OpenSubKey(PPS_REGISTRY_SUBKEY, true);
+                if (key == null)
+                {
+                    key = Registry.LocalMachine.OpenSubKey(PPS_WIN7_REGISTRY_SUBKEY, true);
+                }
+            }
+            catch (System.Security.SecurityException)
+            {
+                // Without administrator rights the machine-wide key can't be opened for writing;
+                // the address is then used without being saved.
+                key = null;
             }
             Registry.LocalMachine.Close();
 
