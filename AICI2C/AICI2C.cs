@@ -738,7 +738,8 @@ namespace CalteZa.Common
                 this.Connect();
             }
 
-            return usb.GetFirmwareVersion();
+            // 0 when no adapter could be connected.
+            return usb == null ? 0 : usb.GetFirmwareVersion();
         }
 
         public bool ProgramEEPROM(int nFlowSampleRate, string strPath)

@@ -57,6 +57,15 @@ namespace I2C.Tests
             Assert.IsFalse(i2c.VerifyConnection());
         }
 
+        [Test]
+        public void AicFirmwareVersionWithoutAnAdapterIsZero()
+        {
+            II2C i2c = ConfigFactory.GetII2C(DeviceType.AIC3254);
+            i2c.Disconnect();
+            EvmBoard.Adapters = 0;
+            Assert.AreEqual(0, i2c.GetFirmwareVersion());
+        }
+
         [TestCase(USBType.TUSB1020B_AIC3xxx, 0x32, "AIC3254")]
         [TestCase(USBType.TUSB1020B_TAS3xxx, 0x6A, "TAS5754")]
         [TestCase(USBType.TAS3210, 0x6A, "TAS3108")]
